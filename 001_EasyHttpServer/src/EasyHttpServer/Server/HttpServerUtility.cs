@@ -1,0 +1,68 @@
+using System;
+ 
+namespace EasyHttpServer.Server
+{
+    public class HttpServerUtility
+    {
+        /// <summary>
+        /// Byte form of the "Content-Type" header name, for locating a part header inside raw
+        /// upload bytes.
+        /// </summary>
+        public static byte[] pattern = {
+        Convert.ToByte('C'),
+        Convert.ToByte('o'),
+        Convert.ToByte('n'),
+        Convert.ToByte('t'),
+        Convert.ToByte('e'),
+        Convert.ToByte('n'),
+        Convert.ToByte('t'),
+        Convert.ToByte('-'),
+        Convert.ToByte('T'),
+        Convert.ToByte('y'),
+        Convert.ToByte('p'),
+        Convert.ToByte('e')};
+
+        /// <summary>
+        /// Blank line (CRLF CRLF) that ends a header block; the body starts right after it.
+        /// </summary>
+        public static byte[] pattern2 = 
+        {
+        Convert.ToByte('\r'),
+        Convert.ToByte('\n'),
+        Convert.ToByte('\r'),
+        Convert.ToByte('\n')
+        };
+
+        /// <summary>
+        /// Three CRLFs followed by dashes, for matching an empty value right before the next
+        /// boundary line.
+        /// </summary>
+        public static byte[] pattern3 = {
+        Convert.ToByte('\r'),
+        Convert.ToByte('\n'),
+        Convert.ToByte('\r'),
+        Convert.ToByte('\n'),
+        Convert.ToByte('\r'),
+        Convert.ToByte('\n'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-')
+        };
+
+        /// <summary>
+        /// Ten dashes, for matching the run of dashes that starts a multipart boundary line.
+        /// </summary>
+        public static byte[] pattern4 = {
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-'),
+        Convert.ToByte('-')
+        };
+    }
+}
