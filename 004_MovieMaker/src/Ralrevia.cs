@@ -1,24 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
 using MovieMaker;
+using Ralrevia.Base;
 
 namespace MovieMaker
 {
     public class Ralrevia
     {
-        public enum SeverityType
-        {
-            DebugInfo = 0,
-            Sev_Critical = 1,
-            Sev_Warning = 2
-        }
-        public class ErrorEventArgs : EventArgs
-        {
-            public string Message { get; set; }
-            public string Function { get; set; }
-            public Exception Exception { get; set; }
-            public SeverityType Severity { get; set; }
-        }
         public class Base
         {
             public event EventHandler<ErrorEventArgs> Error;

@@ -35,6 +35,12 @@ namespace WinRT.Dialog
             InitializeCreators();
         }
 
+        protected DynamicPage()
+        {
+            this.Controls = new List<UIElement>();
+            this.Loaded += OnPageLoaded;
+        }
+
         /// <summary>
         /// T must have a public parameterless constructor and implement IDynamicControlCreator;
         /// adding the same type twice throws from Dictionary.Add.
@@ -138,8 +144,6 @@ namespace WinRT.Dialog
         private void AddControl(UIElement control, PropertyInfo property)
         {
             var spacingAttribute = property.GetCustomAttribute<SpacingAttribute>();
-            // Controls must be assigned before generation starts, since nothing here creates the
-            // list.
             if (spacingAttribute != null && spacingAttribute.Position == SpacingPosition.Top) this.Controls.Add(new Border() { Height = spacingAttribute.Value });
             this.Controls.Add(control);
             if (spacingAttribute != null && spacingAttribute.Position == SpacingPosition.Bottom) this.Controls.Add(new Border() { Height = spacingAttribute.Value });
