@@ -34,7 +34,7 @@ namespace YouTubeEngine.Services
 
         public static YouTubeService Istance
         {
-            get { return _istance ?? (new YouTubeService()); }
+            get { return _istance ?? (_istance = new YouTubeService()); }
         }
 
         private readonly ApplicationDataService _applicationSettings;
@@ -278,10 +278,11 @@ namespace YouTubeEngine.Services
                     // The login finishes through AuthenticateAndContinue, and the resulting
                     // session is saved later by Finalize, not here.
                     await LoginAsyncInternal(YouTubePermissionType.YouTubeUpload);
+                    return false;
                 }
 
-                // This uses the session read before login started, so its refresh token comes from
-                // settings stored earlier.
+                // This uses the session read from the settings stored earlier, so its refresh token
+                // comes from the last sign-in.
                 await RefreshTokenAsync(session);
 
                 // The result is the stored flag as read before login and refresh, not the outcome
@@ -326,7 +327,7 @@ namespace YouTubeEngine.Services
             // On Windows Phone 8.1 the app may be suspended here, and the result comes back later
             // as continuation event args that are passed to Finalize.
             WebAuthenticationBroker.AuthenticateAndContinue(uri, new Uri("http://localhost"));
-            return null;
+            return Task.FromResult<Session>(null);
         }
 
         private string GetCode(string webAuthResultResponseData)
