@@ -260,7 +260,7 @@ namespace RennoNo
         public static void Clear()
         {
             Singleton.Clear();
-            mLicenses.Clear();
+            mLicenses?.Clear();
         }
 
         public static void LoadAll()

@@ -25,7 +25,7 @@ namespace RennoNo
         {
             add
             {
-                return CurrentAppFacade.LicenseChanged.Add(value);
+                CurrentAppFacade.LicenseChanged.Add(value);
             }
             remove
             {

@@ -170,14 +170,17 @@ namespace RennoNo
             PaymentInProgress = true;
             ViewModel.CountryCode = PaymentStorage.GetPaymentCountry();
 
-            // On this early return Completed is raised with an error, but the wait handle is never
-            // set, so a ShowAsync call would keep waiting.
+            // On this early return Completed is raised with an error and a waiting ShowAsync call
+            // gets the same result.
             if (!DeviceInfo2.IsNetworkConnectionAvailable)
             {
+                var error = PaymentCompletedArgs.FromError("No Internet connection available", true);
                 if (Completed != null)
                 {
-                    Completed(this, PaymentCompletedArgs.FromError("No Internet connection available", true));
+                    Completed(this, error);
                 }
+                paymentResult = error;
+                paymentEventWaiter.Set();
                 return;
             }
 

@@ -290,7 +290,7 @@ namespace RennoNo
     /// <summary>
     /// Data returned from a purchase.
     /// </summary>
-    internal sealed partial class PurchaseResult
+    public sealed partial class PurchaseResult
     {
         internal PurchaseResult() { }
 
@@ -301,7 +301,7 @@ namespace RennoNo
         {
             OfferId = pr.OfferId;
             ReceiptXml = pr.ReceiptXml;
-            Status = pr.Status;
+            Status = (PurchaseStatus)pr.Status;
             TransactionId = pr.TransactionId;
             Amount = "";
         }
@@ -310,7 +310,7 @@ namespace RennoNo
     /// <summary>
     /// Information about a consumable that has not been fulfilled yet.
     /// </summary>
-    internal sealed partial class UnfulfilledConsumableInfo
+    public sealed partial class UnfulfilledConsumableInfo
     {
         internal UnfulfilledConsumableInfo() { }
 
@@ -341,7 +341,7 @@ namespace RennoNo
     /// <summary>
     /// Properties that allow you to specify additional information about a product at the time of purchase.
     /// </summary>
-    internal sealed partial class ProductPurchaseDisplay
+    public sealed partial class ProductPurchaseDisplay
     {
         internal Windows.ApplicationModel.Store.ProductPurchaseDisplayProperties WASProperties
         {
@@ -388,7 +388,7 @@ namespace RennoNo
     /// <summary>
     /// Product listing contains details about an application's add-on.
     /// </summary>
-    internal sealed partial class ProductListing2
+    public sealed partial class ProductListing2
     {
         internal String ServiceId
         {

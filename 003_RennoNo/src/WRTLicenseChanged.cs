@@ -1,6 +1,6 @@
 namespace RennoNo
 {
-    using System.Runtime.InteropServices.WindowsRuntime;
+    using WinRT;
     using Windows.ApplicationModel.Store;
 
     class WRTLicenseChanged
@@ -15,7 +15,7 @@ namespace RennoNo
                     return default(EventRegistrationToken);
             }
 
-			var table = EventRegistrationTokenTable<LicenseChangedEventHandler>.GetOrCreateEventRegistrationTokenTable(ref mTokenTable);
+			var table = (mTokenTable ??= new EventRegistrationTokenTable<LicenseChangedEventHandler>());
 
 			var data = new HandlerData();
 			data.Handler = value;
@@ -39,8 +39,8 @@ namespace RennoNo
 
 				if (data.Token == value)
 				{
-					var table = EventRegistrationTokenTable<LicenseChangedEventHandler>.GetOrCreateEventRegistrationTokenTable(ref mTokenTable);
-					table.RemoveEventHandler(value);
+					var table = (mTokenTable ??= new EventRegistrationTokenTable<LicenseChangedEventHandler>());
+					table.RemoveEventHandler(value, out _);
 
                     CurrentApp.LicenseInformation.LicenseChanged -= data.WASHandler;
 
@@ -51,14 +51,25 @@ namespace RennoNo
 			}
 		}
 
+		public void Remove(LicenseChangedEventHandler value)
+		{
+			foreach (var data in mHandlers)
+			{
+				if (data.Handler == value)
+				{
+					Remove(data.Token);
+					break;
+				}
+			}
+		}
+
 
 
 		public void Invoke()
 		{
-			var table = EventRegistrationTokenTable<LicenseChangedEventHandler>.GetOrCreateEventRegistrationTokenTable(ref mTokenTable);
-            var localCopy = table.InvocationList;
-            if (localCopy != null)
-                localCopy();
+			var table = (mTokenTable ??= new EventRegistrationTokenTable<LicenseChangedEventHandler>());
+            foreach (var h in mHandlers.ToArray())
+                h.Handler();
 
         }
 
