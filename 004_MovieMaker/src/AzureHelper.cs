@@ -64,7 +64,7 @@ namespace MovieMaker
             }  
         }
 
-        public enum LicenseStatus { Undefined = 0, NotFound = 1, Found = 2, Used = 3, JustAdded = 4, SoldOut = 5, OtherProduct = 6, NetworkError = 7 };
+        public enum LicenseStatus { Undefined = 0, NotFound = 1, Found = 2, Used = 3, JustAdded = 4, SoldOut = 5, OtherProduct = 6, NetworkError = 7, Invalid = 8 };
 
         public async Task<LicenseStatus> RedeemCode(string promoCode, IAPHelper.ProductId Id)
         {
@@ -82,10 +82,10 @@ namespace MovieMaker
                 // check : if a different product than buyed, try upgrade
                 if (finalRet.ProductId != Id.ToString())
                 {
-                    if (finalRet.ProductId == Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5.ToString())
-                        Id = Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5;
-                    else if (finalRet.ProductId == Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5_Review.ToString())
-                        Id = Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5_Review;
+                    if (finalRet.ProductId == global::Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5.ToString())
+                        Id = global::Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5;
+                    else if (finalRet.ProductId == global::Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5_Review.ToString())
+                        Id = global::Ralrevia.IAPTools.IAPHelper.ProductId.SlotCoinsX5_Review;
                     else return LicenseStatus.OtherProduct;
                 }
                     

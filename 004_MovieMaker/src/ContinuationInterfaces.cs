@@ -1,5 +1,7 @@
 using Windows.ApplicationModel.Activation;
 
+namespace MovieMaker;
+
 /// <summary>
 /// A page implements this so a file open picker result, delivered after the app resumes, can be
 /// passed back to it.

@@ -1,4 +1,3 @@
-using Ralrevia.Media;
 using System;
 using System.Threading.Tasks;
 using Windows.Graphics.Imaging;

@@ -137,7 +137,7 @@ namespace MovieMaker
             throw new NotSupportedException();
         }
 
-        public FileAttributes Attributes
+        public Windows.Storage.FileAttributes Attributes
         {
             get { throw new NotSupportedException(); }
         }

@@ -25,7 +25,7 @@ namespace MovieMaker
         {
             // Paid status is read once, when the record is created, so a purchase made afterwards
             // is not reflected.
-            IsPaid = App.IAP.IsBuyed(Ralrevia.IAPTools.IAPHelper.ProductId.TimeUnlock);
+            IsPaid = App.IAP.IsBuyed(global::Ralrevia.IAPTools.IAPHelper.ProductId.TimeUnlock);
             Culture = System.Globalization.CultureInfo.CurrentCulture.Name;
             AppName = "MovieMaker";
             AppVersion = Utils.Appversion();

@@ -14,6 +14,7 @@ namespace MovieMaker
         Title = 6,
         BlackVideo = 7,
         Voice = 8,
-        DetachedAudio = 9
+        DetachedAudio = 9,
+        Audio = 10
     }
 }

@@ -97,7 +97,7 @@ namespace MovieMaker
             {
                 // The cast to int keeps only the low 32 bits of a byte count. At 2^31 bytes or
                 // more the result wraps, and can come out negative or too small.
-                var ram = (int) MemoryInfoNative.MemoryInfo.Current.TotalPhys;
+                var ram = (int) Windows.System.Diagnostics.SystemDiagnosticInfo.GetForCurrentSystem().MemoryUsage.GetReport().TotalPhysicalSizeInBytes;
                 return ram;
             }
             catch (Exception e)
@@ -112,7 +112,7 @@ namespace MovieMaker
             {
                 // Zero means "not read yet", so the native query runs at most once per process
                 // after it succeeds. The value stays cached for the app's lifetime.
-                if (ramDevice == 0) ramDevice = (long) MemoryInfoNative.MemoryInfo.Current.TotalPhys;
+                if (ramDevice == 0) ramDevice = (long) Windows.System.Diagnostics.SystemDiagnosticInfo.GetForCurrentSystem().MemoryUsage.GetReport().TotalPhysicalSizeInBytes;
 
                 // TotalPhys is in bytes, so the 600,000,000 cutoff is about 572 MiB and flags 512
                 // MB phones with some margin. A device with exactly 600,000,000 bytes still counts
