@@ -91,6 +91,8 @@ namespace EasyHttpServer.Server
         public void Dispose()
         {
             listener.Dispose();
+            listenerFiles.Dispose();
+            dt.Stop();
         }
 
         public async Task<bool> redirectToPage(String path, Stream resp)
@@ -416,7 +418,7 @@ namespace EasyHttpServer.Server
                             {
                                  string[] p2 = p.Split(new char[] { '=' });
                                  
-                                 parameter.Add(p2[0],p2[1].Replace("%20"," "));
+                                 parameter.Add(p2[0], p2.Length > 1 ? p2[1].Replace("%20"," ") : "");
                                
                             }
                         }
@@ -542,7 +544,9 @@ namespace EasyHttpServer.Server
                   
             // render page
             if (pi!=null){
-                res = await pi.render(filePath, res, parameters,values);
+                res = await pi.renderHeader(await readPackageFile("html\\header.html"), parameters, values)
+                    + await pi.render(filePath, await readPackageFile(filePath), parameters,values)
+                    + await pi.renderFooter(await readPackageFile("html\\footer.html"), parameters, values);
             }
                               
             string mime = Util.getContentType(filePath);
@@ -558,6 +562,14 @@ namespace EasyHttpServer.Server
 
 
         
+
+        private static async Task<string> readPackageFile(String filePath)
+        {
+            using (StreamReader reader = new StreamReader(await Windows.ApplicationModel.Package.Current.InstalledLocation.OpenStreamForReadAsync(filePath)))
+            {
+                return await reader.ReadToEndAsync();
+            }
+        }
 
         private async Task sendPage(Stream resp, String filePath, bool addHeaderFooter)
         {
