@@ -50,13 +50,10 @@ namespace EasyHttpServer.Server
         };
 
         /// <summary>
-        /// Ten dashes, for matching the run of dashes that starts a multipart boundary line.
+        /// Six dashes, for matching the run of dashes that starts a multipart boundary line (a
+        /// browser's boundary line starts with "------WebKitFormBoundary" or longer runs).
         /// </summary>
         public static byte[] pattern4 = {
-        Convert.ToByte('-'),
-        Convert.ToByte('-'),
-        Convert.ToByte('-'),
-        Convert.ToByte('-'),
         Convert.ToByte('-'),
         Convert.ToByte('-'),
         Convert.ToByte('-'),

@@ -15,6 +15,7 @@ namespace RemoteDesktopManager.Http
             if (path.StartsWith("html\\movie_maker_convert\\"))
             {
                 await html.movie_maker.generateWlmp(resp);
+                return true;
             }
             if (path.StartsWith("html\\movie_maker\\"))
             {
@@ -65,6 +66,7 @@ namespace RemoteDesktopManager.Http
                     }
                     html.movie_maker.mmfilepath = mmfilepath;
                     await server.loadPage("html\\movie_maker.html", "html\\movie_maker.html", new html.movie_maker(), resp, parameters, values);
+                    return true;
                 }
                 catch
                 {
@@ -118,6 +120,7 @@ namespace RemoteDesktopManager.Http
                         path = html.files.currentDir + Path.GetFileName(path).Replace("%20", " ");
                     }
                     await server.downloadFile(resp, path);
+                    return true;
                 }
                 catch
                 {

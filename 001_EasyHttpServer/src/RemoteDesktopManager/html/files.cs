@@ -145,9 +145,9 @@ namespace RemoteDesktopManager.html
                             string token = item2.Token;
 
 
-                            await StorageApplicationPermissions.FutureAccessList.GetFolderAsync(token);
+                            var folder9 = await StorageApplicationPermissions.FutureAccessList.GetFolderAsync(token);
 
-                            sb.Append("files.html?f=9&f2=" + i +"|" + KnownFolders.MusicLibrary.DisplayName + "</br>");
+                            sb.Append("files.html?f=9&f2=" + i +"|" + folder9.Name + "</br>");
 
                             i++;
                         }
@@ -189,6 +189,7 @@ namespace RemoteDesktopManager.html
                     var folders1 = await folder1.GetFoldersAsync();
                     var item2 = folders1.FirstOrDefault();
                     if (item2!=null) folderList += "<p><i class=\"glyphicons-icon folder_open\"></i><a href='files.html?f=3'>Sd card</a></p>";
+                    html = html.Replace("<div class=\"row-fluid bs-icons\">", "<div class=\"row-fluid bs-icons\">" + folderList);
                 }
 
 
@@ -439,12 +440,18 @@ namespace RemoteDesktopManager.html
                         sb.Append("<p><i class=\"glyphicons-icon folder_open\"></i><a href='files.html?f=" + parameters["f"] + "&p=" + item.Path + "'>" + item.Name + "</a></p>");
 
                     }
+
+                    foreach (var item in await f.GetFilesAsync())
+                    {
+                        sb.Append("<p><i class=\"glyphicons-icon file\"></i><a href='" + fileLink(item.Name, item.Path) + "'>" + item.Name + "</a></p>");
+                    }
                 }
                 catch
                 (Exception e)
                 {
                     sb.Append(e.Message);
                 }
+                html = html.Replace("<div class=\"row-fluid bs-icons\">", "<div class=\"row-fluid bs-icons\">" + sb.ToString());
 
             }
 
@@ -454,6 +461,24 @@ namespace RemoteDesktopManager.html
 
 
 
+
+        /// <summary>
+        /// Where a listed file leads: a project to its page, a song or video to its player route,
+        /// any other file to its download.
+        /// </summary>
+        internal static string fileLink(string name, string path)
+        {
+            switch (Path.GetExtension(name).ToLower())
+            {
+                case ".mm": return "movie_maker/" + name;
+                case ".mp3": return "play_mp3/" + name;
+                case ".mp4":
+                case ".avi":
+                case ".wmv":
+                case ".mov": return "play_avi/" + name;
+                default: return "files.html?pd=" + path;
+            }
+        }
 
         string writeError(string p)
         {

@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using EasyHttpServer.Server;
+using EasyHttpServer.Utils;
+using RemoteDesktopManager.html;
+using RemoteDesktopManager.MovieMaker;
+using Xunit;
+
+namespace MovieMaker.Tests
+{
+    public class EasyHttpServerTests
+    {
+        [Fact]
+        public void Locate_GivesEveryMatchAtOrAfterTheStart()
+        {
+            byte[] data = Encoding.ASCII.GetBytes("abcabcab");
+
+            Assert.Equal(new[] { 0, 3, 6 }, data.Locate(Encoding.ASCII.GetBytes("ab")));
+            Assert.Equal(new[] { 3, 6 }, data.Locate(Encoding.ASCII.GetBytes("ab"), 1));
+            Assert.Empty(data.Locate(Encoding.ASCII.GetBytes("abd")));
+        }
+
+        // The server's own reading of an upload chunk (HttpServer.ProcessRequestAsync).
+        static byte[] uploadedBytes(byte[] request)
+        {
+            int[] pos = request.Locate(HttpServerUtility.pattern);
+            int start = pos[1];
+            int lHeader = request.Locate(HttpServerUtility.pattern2, start)[0] + 4;
+            int[] i1 = request.Locate(HttpServerUtility.pattern3, start);
+            int[] i2 = request.Locate(HttpServerUtility.pattern4, lHeader);
+            bool writ = i1.Length == 0 || (i2.Length != 0 && i1[0] > i2[0]);
+            return writ ? request.Skip(lHeader).Take(i2[0] - lHeader - 2).ToArray() : null;
+        }
+
+        static byte[] multipart(string fileContent)
+        {
+            return Encoding.ASCII.GetBytes(
+                "POST /files.html?f=0 HTTP/1.1\r\nHost: phone:8000\r\n" +
+                "Content-Type: multipart/form-data; boundary=----WebKitFormBoundaryX\r\nContent-Length: 290\r\n\r\n" +
+                "------WebKitFormBoundaryX\r\nContent-Disposition: form-data; name=\"path\"\r\n\r\nC:\\Data\r\n" +
+                "------WebKitFormBoundaryX\r\nContent-Disposition: form-data; name=\"file\"; filename=\"a.txt\"\r\n" +
+                "Content-Type: text/plain\r\n\r\n" + fileContent + "\r\n------WebKitFormBoundaryX--\r\n");
+        }
+
+        [Fact]
+        public void Locate_FindsTheFileOfAMultipartUpload()
+        {
+            Assert.Equal("hello phone", Encoding.ASCII.GetString(uploadedBytes(multipart("hello phone"))));
+            Assert.Null(uploadedBytes(multipart("")));
+        }
+
+        [Fact]
+        public void Util_Headers_EndTheResponseWithoutABody()
+        {
+            Assert.Equal("HTTP/1.1 302 Found Elsewhere\r\nContent-Length:0\r\nLocation: /login.html\r\nConnection: close\r\n\r\n", Util.getRedirectHeader("/login.html"));
+            Assert.Equal("HTTP/1.1 404 Not Found\r\nContent-Length:0\r\nConnection: close\r\n\r\n", Util.get404Header());
+        }
+
+        [Fact]
+        public void Util_ContentType_IsAHeaderLineChosenByExtensionInAnyCase()
+        {
+            Assert.Equal("Content-Type: text/html\r\n", Util.getContentType("html\\files.html"));
+            Assert.Equal("Content-Type: image/jpeg\r\n", Util.getContentType("PHOTO.JPG"));
+            Assert.Equal("Content-Type: video/mp4\r\n", Util.getContentType("clip.mp4"));
+            Assert.Equal("", Util.getContentType("Trip.wlmp"));
+            Assert.Equal("", Util.getContentType("README"));
+        }
+
+        [Fact]
+        public void FilesListing_LinksEachFileToItsRoute()
+        {
+            Assert.Equal("movie_maker/Trip.mm", files.fileLink("Trip.mm", "C:\\Data\\Trip.mm"));
+            Assert.Equal("play_mp3/Song.MP3", files.fileLink("Song.MP3", "C:\\Data\\Song.MP3"));
+            Assert.Equal("play_avi/clip.mp4", files.fileLink("clip.mp4", "C:\\Data\\clip.mp4"));
+            Assert.Equal("files.html?pd=C:\\Data\\notes.txt", files.fileLink("notes.txt", "C:\\Data\\notes.txt"));
+        }
+
+        [Fact]
+        public async Task Wlmp_PutsEachClipOnItsTrackWithItsTrims()
+        {
+            Project project = movie_maker.newProject("Trip");
+            movie_maker.addClip(project, 1, "C:\\Videos\\a.mp4", "2", TimeSpan.FromSeconds(20), TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(5), 1);
+            movie_maker.addClip(project, 1, "C:\\Pictures\\b.jpg", "1", TimeSpan.FromSeconds(7), TimeSpan.Zero, TimeSpan.FromSeconds(7), 1);
+            movie_maker.addClip(project, 1, "", "7", TimeSpan.FromSeconds(3), TimeSpan.Zero, TimeSpan.FromSeconds(3), 1);
+            movie_maker.addClip(project, 1, "C:\\Videos\\a.mp4", "2", TimeSpan.FromSeconds(20), TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(4), 1);
+            movie_maker.addClip(project, 2, "C:\\Music\\c.mp3", "3", TimeSpan.FromSeconds(180), TimeSpan.Zero, TimeSpan.FromSeconds(60), 1);
+
+            MemoryStream resp = new MemoryStream();
+            await movie_maker.writeWlmp(resp, project);
+
+            string text = Encoding.UTF8.GetString(resp.ToArray());
+            int body = text.IndexOf("\r\n\r\n") + 4;
+            Assert.StartsWith("HTTP/1.1 200 OK\r\nContent-Length: " + (resp.Length - body) + "\r\n", text);
+            Assert.Contains("Content-Disposition: attachment; filename=Trip.wlmp\r\n", text.Substring(0, body));
+
+            XElement root = XDocument.Load(new MemoryStream(resp.ToArray(), body, (int)resp.Length - body)).Root;
+            Assert.Equal("Project", root.Name.LocalName);
+            Assert.Equal("65540", (string)root.Attribute("version"));
+            Assert.Equal(new[] { "1|C:\\Videos\\a.mp4|1", "2|C:\\Pictures\\b.jpg|2", "3|C:\\Music\\c.mp3|4" },
+                root.Element("MediaItems").Elements("MediaItem").Select(m => m.Attribute("id").Value + "|" + m.Attribute("filePath").Value + "|" + m.Attribute("mediaItemType").Value));
+
+            XElement extents = root.Element("Extents");
+            Assert.Equal(new[] { "5|1|2|7", "7|1|10|14" }, extents.Elements("VideoClip").Select(c => c.Attribute("extentID").Value + "|" + c.Attribute("mediaItemID").Value + "|" + c.Attribute("inTime").Value + "|" + c.Attribute("outTime").Value));
+            Assert.Equal("6|2|7", extents.Elements("ImageClip").Select(c => c.Attribute("extentID").Value + "|" + c.Attribute("mediaItemID").Value + "|" + c.Attribute("duration").Value).Single());
+            Assert.Equal("8|3|0|60", extents.Elements("AudioClip").Select(c => c.Attribute("extentID").Value + "|" + c.Attribute("mediaItemID").Value + "|" + c.Attribute("inTime").Value + "|" + c.Attribute("outTime").Value).Single());
+            Assert.Equal(new[] { "1:5,6,7", "2:8", "3:", "4:" },
+                extents.Elements("ExtentSelector").Select(s => s.Attribute("extentID").Value + ":" + string.Join(",", s.Element("ExtentRefs").Elements("ExtentRef").Select(r => r.Attribute("id").Value))));
+        }
+    }
+}
