@@ -17,7 +17,6 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
 using MovieMaker.Common;
-using CimbalinoExtenxions;
 using Windows.Storage;
 using System.Runtime.CompilerServices;
 using Microsoft.WindowsAzure.MobileServices;
@@ -42,13 +41,15 @@ namespace MovieMaker
 		public static bool JustAddedMedia = false;
 		public static bool flagReplaceMedia = false;
 
-		public static Ralrevia.IAPTools.IAPHelper IAP = null;
+		public static global::Ralrevia.IAPTools.IAPHelper IAP = null;
 
 		public static bool FlagU2YT = false;
 		public static bool FlagU2IG = false;
 		public static string LastEncodedMoviePath = "";
 		public static ImageSource IGUploaderThumb = null;
         public static bool KeepTracksSynched = false; 
+		// The app's name, as its folders in the Music and Pictures libraries are named (MainPage.OkCancelFileDialog).
+		public static string appName = "MovieMaker";
 
 		/// <summary>
 		/// Cache of waveform images keyed by string. Entries stay for the life of the process
@@ -115,6 +116,7 @@ namespace MovieMaker
 
 			this.InitializeComponent();
             this.Suspending += OnSuspending;
+            this.Resuming += OnResuming;
             // The theme is set in the constructor, before any window content exists.
             this.RequestedTheme = ApplicationTheme.Dark;
 			
@@ -335,11 +337,11 @@ namespace MovieMaker
 			catch (Exception) { }
 		}
 
-		public static void Base_Error(object sender, Ralrevia.ErrorEventArgs e)
+		public static void Base_Error(object sender, global::Ralrevia.Base.ErrorEventArgs e)
 		{
 			try
 			{
-				if (e.GetType() == typeof(Ralrevia.IAPTools.IAPHelper))
+				if (e.GetType() == typeof(global::Ralrevia.IAPTools.IAPHelper))
 				{
 					DisplayMessage(e.Message, e.Function, "ok");
 				}

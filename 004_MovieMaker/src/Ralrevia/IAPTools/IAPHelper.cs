@@ -1093,7 +1093,7 @@ namespace Ralrevia.IAPTools
 
                     Dictionary<FortumoKeys, string> fortumoData = FortumoIAPs[id];
 
-                    FortumoCurrentPayment = new RennoNo.Payment(fortumoData[FortumoKeys.ServiceID], fortumoData[FortumoKeys.Secret]);
+                    FortumoCurrentPayment = new RennoNo.Payment2(fortumoData[FortumoKeys.ServiceID], fortumoData[FortumoKeys.Secret]);
                     FortumoCurrentPayment.Completed -= Fortumo_PaymentCompleted;
                     FortumoCurrentPayment.Completed += Fortumo_PaymentCompleted;
 
@@ -1106,7 +1106,7 @@ namespace Ralrevia.IAPTools
 
                     FortumoCurrentPaymentProductId = id;
 
-                    RennoNo.PaymentEventArgs response = await FortumoCurrentPayment.ShowAsync();
+                    RennoNo.PaymentCompletedArgs response = await FortumoCurrentPayment.ShowAsync();
 
                     if (FortumoCurrentPayment != null)
                     {
@@ -1114,7 +1114,7 @@ namespace Ralrevia.IAPTools
                         FortumoCurrentPayment = null;
                     }
 
-                    if (response.status == RennoNo.PaymentStatus.ok)
+                    if (response.status == RennoNo.PaymentStatuses.ok)
                     {
                         MessageDialog msg = new MessageDialog("Payment with Fortumo is complete, thank you!\r\n\r\nNow install the unlock to be able to use the plugin.", "Finalizing");
                         msg.Commands.Add(new UICommand("Install"));
@@ -1152,15 +1152,15 @@ namespace Ralrevia.IAPTools
             }
         }
 
-        public RennoNo.Payment FortumoCurrentPayment = null;
+        public RennoNo.Payment2 FortumoCurrentPayment = null;
         public ProductId FortumoCurrentPaymentProductId;
 
-        private async void Fortumo_PaymentCompleted(object sender, RennoNo.PaymentEventArgs e)
+        private async void Fortumo_PaymentCompleted(object sender, RennoNo.PaymentCompletedArgs e)
         {
             bool freeUnlocked = false;
             try
             {
-                if (e.status == RennoNo.PaymentStatus.ok)
+                if (e.status == RennoNo.PaymentStatuses.ok)
                 {
                     string unlocked = Utils.GetSettings(FortumoCurrentPaymentProductId.ToString(), "-1", false);
                     if (unlocked == "-1") //not required with invoicing
@@ -1168,15 +1168,15 @@ namespace Ralrevia.IAPTools
                         Utils.SaveSettings(FortumoCurrentPaymentProductId.ToString(), "PaidNotUnlocked");
                     }
                 }
-                else if (e.status == RennoNo.PaymentStatus.failed)
+                else if (e.status == RennoNo.PaymentStatuses.failed)
                 {
                     await App.DisplayMessage("The purchase is failed, please retry later.");
                 }
-                else if (e.status == RennoNo.PaymentStatus.pending)
+                else if (e.status == RennoNo.PaymentStatuses.cancelled)
                 {
                     await App.DisplayMessage("The purchase was aborted.");
                 }
-                else if (e.status == RennoNo.PaymentStatus.pending)
+                else if (e.status == RennoNo.PaymentStatuses.pending)
                 {
                     await App.DisplayMessage("The purchase is still pending, please retry later.");
                 }
