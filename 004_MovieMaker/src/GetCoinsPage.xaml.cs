@@ -2,8 +2,6 @@ using System;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
 using MovieMaker.Common;
-using MovieMaker.Library;
-using MovieMaker.Utilities;
 using Windows.UI.Xaml.Shapes;
 using Windows.UI.Xaml.Media;
 using Microsoft.WindowsAzure.MobileServices;
@@ -13,11 +11,9 @@ using Ralrevia.Controls;
 using Windows.Storage.Streams;
 using Windows.UI;
 using Windows.UI.Xaml;
-using RalreviaControls;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Input;
 using Windows.UI.ViewManagement;
-using Telerik.Windows.Data;
 using MovieMaker.Models;
 
 namespace MovieMaker
@@ -39,7 +35,7 @@ namespace MovieMaker
         public GetCoinsPage()
         {
             this.InitializeComponent();
-            StoreItemCoins.Product = new ExtraContentModel(name: "10 Extra Coins", imageUri: "ms-appx:///Assets/coins.png", playStoreID: "my_extra_10c", windowsPhoneStoreID: "00000000-0000-0000-0000-000000000000");
+            StoreItemCoins.Product = new ExtraContentModel(title: "10 Extra Coins", image: "ms-appx:///Assets/coins.png");
             // The state is picked by the enum member's name, so each name must match a VisualState
             // x:Name in the XAML. The page always starts in NotPublished.
             VisualStateManager.GoToState(this, GUIReviewCheckStates.NotPublished.ToString(), false);
@@ -121,7 +117,7 @@ namespace MovieMaker
                 webBrowser.Navigate(new Uri("http://www.windowsphone.com/s?appid=00000000-0000-0000-0000-000000000000"));
                 // After 2000 ms the progress indicator is hidden and full opacity returns, whether
                 // or not the store page opened.
-                Utils.RunDelayedMs(delayTime: 2000, context: async () => 
+                Utils.RunDelayedMs(delay_ms: 2000, a: async () => 
                 {
                     await App.HideStatusBar();
                     ContentRoot.Opacity = 1.0;                    

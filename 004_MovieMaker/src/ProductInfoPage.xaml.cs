@@ -4,7 +4,7 @@ namespace MovieMaker
     using MovieMaker.Models;
     using MovieMaker.Pages;
     using System;
-    using Ralrevia.IAPTools;
+    using global::Ralrevia.IAPTools;
     using Windows.ApplicationModel.Resources;
     using Windows.Foundation;
     using Windows.Foundation.Collections;

@@ -38,7 +38,7 @@ namespace MovieMaker
                 this.InitializeComponent();
 
                 // Read once and reused by the title checks below.
-                var timeUnlocked = App.IAP.IsBuyed(Ralrevia.IAPTools.IAPHelper.ProductId.TimeUnlock);
+                var timeUnlocked = App.IAP.IsBuyed(global::Ralrevia.IAPTools.IAPHelper.ProductId.TimeUnlock);
 
                 var title = "MOVIE MAKER 8.1";
                 // Order matters: the first matching branch wins. Early adopter hides every other
@@ -154,6 +154,18 @@ namespace MovieMaker
                 }
             }
             catch (Exception exc) { App.DisplayMessage(exc, "OnNavigatedTo"); }
+        }
+
+        /// <summary>
+        /// Abre as informações do produto tocado, com as suas formas de pagamento.
+        /// </summary>
+        private void ListViewProducts_ItemClick(object sender, Windows.UI.Xaml.Controls.ItemClickEventArgs e)
+        {
+            try
+            {
+                App.IAP.ShowProductInfo((ExtraContentModel)e.ClickedItem);
+            }
+            catch (Exception exc) { App.DisplayMessage(exc, "ListViewProducts_ItemClick"); }
         }
 
         /// <summary>

@@ -45,6 +45,25 @@ namespace MovieMaker.Pages
             this.InitializeComponent();
         }
         //######################
+        // Init: runs on every navigation to the page
+        private void Init()
+        {
+            // Removed before adding, so a page kept in the frame's cache is not hooked twice.
+            Loaded -= FeelingLuckyPage_Loaded;
+            Loaded += FeelingLuckyPage_Loaded;
+            SB_Wheel1.Completed -= SB_Wheel1_Completed;
+            SB_Wheel1.Completed += SB_Wheel1_Completed;
+            SB_Wheel2.Completed -= SB_Wheel2_Completed;
+            SB_Wheel2.Completed += SB_Wheel2_Completed;
+            SB_Wheel3.Completed -= SB_Wheel3_Completed;
+            SB_Wheel3.Completed += SB_Wheel3_Completed;
+            SB_LeverReturn.Completed -= SB_LeverReturn_Completed;
+            SB_LeverReturn.Completed += SB_LeverReturn_Completed;
+
+            // The lever track pulses until the first pull (StartSlotLoop stops it).
+            SB_Waiting.Begin();
+        }
+        //######################
         // Loaded
         private async void FeelingLuckyPage_Loaded(object sender, RoutedEventArgs e)
         {

@@ -20,7 +20,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
   
     public sealed partial class U 
     {
-        private StatusBar statusBar;
+        private StatusBar statusBar = StatusBar.GetForCurrentView();
         private int percK;
         private CoreClient telerikTaskClient;
 
@@ -229,7 +229,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
 
                 // Publishing continues only when the paid-feature allowance permits it. Otherwise
                 // the click does nothing further.
-                if (await App.IAP.CanUseIAP(Ralrevia.IAPTools.IAPHelper.ProductId.InstagramUpload, 3*8, 7, true, false))
+                if (await App.IAP.CanUseIAP(global::Ralrevia.IAPTools.IAPHelper.ProductId.InstagramUpload, 3*8, 7, true, false))
                 {
                     statusBar.ProgressIndicator.Text = "publishing...";
                     statusBar.ProgressIndicator.ProgressValue = 0;
@@ -270,7 +270,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
                     if (OK)
                     {
                         // Usage is charged only after a successful upload.
-                        App.IAP.AddUsage(Ralrevia.IAPTools.IAPHelper.ProductId.InstagramUpload);
+                        App.IAP.AddUsage(global::Ralrevia.IAPTools.IAPHelper.ProductId.InstagramUpload);
 
 
                         // The counter is stored as a string, so "4" is read, incremented and

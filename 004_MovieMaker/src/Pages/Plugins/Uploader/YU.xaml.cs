@@ -3,8 +3,8 @@
 namespace MovieMaker.Pages.Plugins.Uploader
 {
 	using System;
-	using Ralrevia.IAPTools;
-	using Ralrevia;
+	using global::Ralrevia.IAPTools;
+	using global::Ralrevia;
 	using Windows.ApplicationModel.Background;
     using Windows.ApplicationModel.Core;
     using Windows.ApplicationModel.Activation;
@@ -60,7 +60,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
 			this.InitializeComponent();
 		}
 
-		void client_Error(object sender, Ralrevia.Base.ErrorEventArgs e)
+		void client_Error(object sender, global::Ralrevia.Base.ErrorEventArgs e)
 		{
 			App.DisplayMessage(e.Exception, "@force");
 		}
@@ -194,7 +194,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
 					return;
 				}
 				// The upload only proceeds if the purchase or usage check allows it.
-				if (!await App.IAP.CanUseIAP(Ralrevia.IAPTools.IAPHelper.ProductId.YouTubeClient, 24, 7, true, false))
+				if (!await App.IAP.CanUseIAP(global::Ralrevia.IAPTools.IAPHelper.ProductId.YouTubeClient, 24, 7, true, false))
 				{
 					return;
 				}
@@ -281,7 +281,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
 				await this.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, ResetUploadState);
 				if (e.Value)
 				{
-					App.IAP.AddUsage(Ralrevia.IAPTools.IAPHelper.ProductId.YouTubeClient);
+					App.IAP.AddUsage(global::Ralrevia.IAPTools.IAPHelper.ProductId.YouTubeClient);
 					await statusBar.HideAsync();
 					await App.DisplayMessage("Video successfully upladed.", "YouTube", "ok");
 
@@ -323,7 +323,7 @@ namespace MovieMaker.Pages.Plugins.Uploader
 			}
 		}
 
-		private async void YoutubeClient_Error(object sender, Ralrevia.Base.ErrorEventArgs e)
+		private async void YoutubeClient_Error(object sender, global::Ralrevia.Base.ErrorEventArgs e)
 		{
 			try
 			{
