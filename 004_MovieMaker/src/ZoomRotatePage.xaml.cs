@@ -169,7 +169,7 @@ namespace MovieMaker
             {
                 // If the purchase check fails, nothing is locked or started, so the page stays
                 // usable.
-                if (!await App.IAP.CanUseIAP(Ralrevia.IAPTools.IAPHelper.ProductId.ZoomTR, 0, 7))
+                if (!await App.IAP.CanUseIAP(global::Ralrevia.IAPTools.IAPHelper.ProductId.ZoomTR, 0, 7))
                     return;
 
                 // The controls are locked and dimmed while elaborating; ExitElaboration restores

@@ -1,6 +1,3 @@
-using MovieMaker.Controls;
-using MovieMaker.DataModel;
-using MovieMaker.Dialogs;
 using System;
 using Windows.Phone.UI.Input;
 using Windows.Storage;

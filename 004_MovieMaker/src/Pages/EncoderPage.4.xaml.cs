@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading.Tasks;
-using Ralrevia.Http;
 using Windows.ApplicationModel.DataTransfer;
 using Windows.Graphics.Imaging;
 using Windows.Media.Capture;
@@ -56,7 +55,7 @@ namespace MovieMaker.Pages
                 else
                 {
                     // A false result ends encoding without a further message from this method.
-                    if (!await App.IAP.CanUseIAP(Ralrevia.IAPTools.IAPHelper.ProductId.TimeUnlock, 0, 7, true, false))
+                    if (!await App.IAP.CanUseIAP(global::Ralrevia.IAPTools.IAPHelper.ProductId.TimeUnlock, 0, 7, true, false))
                     {
                         return;
                     }
@@ -172,11 +171,11 @@ namespace MovieMaker.Pages
                 var tmpFile = await ApplicationData.Current.TemporaryFolder.CreateFileAsync(Guid.NewGuid().ToString() + ".mp4", CreationCollisionOption.GenerateUniqueName);
                 if (!customized)
                 {
-                    // A null profile tells SaveMediaToDisk to use the default it chooses, not a
+                    // A null profile tells RenderFile to use the default it chooses, not a
                     // 1080p or 720p one.
                     if (encodingQuality == VideoEncodingQuality.Auto)
                         prof = null;
-                    if (await SaveMediaToDisk(srcFile, tmpFile, prof, mtp) == false)
+                    if (await RenderFile(srcFile, tmpFile, prof, mtp) == false)
                         return;
                 }
                 else if (!App.FlagU2IG)
@@ -222,7 +221,7 @@ namespace MovieMaker.Pages
                         //instagram resolution 640x640
                         prof.Video.Width = (uint)customResize;
                         prof.Video.Height = (uint)customResize;
-                        if (await SaveMediaToDisk(srcFile, tmpFile, prof, mtp) == false)
+                        if (await RenderFile(srcFile, tmpFile, prof, mtp) == false)
                             return;
                     }
                     else

@@ -38,7 +38,7 @@ namespace MovieMaker.Pages
                 }
 
                 frame = await App.movieMaker.ExtractSingleClipFrame(thumbTime);
-                mem = await ImageUtils.SquareImage(frame);
+                mem = await ImageManipulator.SquareImage(frame);
 
                 var outputSettings = new Windows.Graphics.Imaging.BitmapTransform
                 {

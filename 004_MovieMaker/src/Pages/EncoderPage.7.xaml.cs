@@ -16,7 +16,6 @@ using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Navigation;
 using Windows.Storage.Streams;
 using Windows.Storage.Pickers;
-using MovieMaker.Messages;
 using Lumia.Imaging;
 
 namespace MovieMaker.Pages

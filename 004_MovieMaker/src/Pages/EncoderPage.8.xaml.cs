@@ -1,6 +1,5 @@
 using Lumia.Imaging;
 using Lumia.Imaging.Adjustments;
-using LumiaEffects;
 using MovieMaker.Common;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
@@ -11,7 +10,6 @@ using System;
 using Windows.UI.Popups;
 using Windows.Storage.Pickers;
 using System.Threading.Tasks;
-using Microsoft.Xaml.Interactivity;
 using Windows.UI.Core;
 using Windows.Storage.AccessCache;
 using Windows.System.Display;
@@ -29,7 +27,6 @@ using System.IO;
 using VideoEffects;
 using Windows.ApplicationModel.Store;
 using Windows.Media.Editing;
-using Ralrevia.HelpingHandCore;
 using Windows.Media.Effects;
 using Windows.Media.MediaProperties;
 
@@ -115,7 +112,7 @@ namespace MovieMaker.Pages
 
                                 // Associates the new temp clip with the destination path.
                                 Extensions.AddOrUpdateFilePath(App.currentClip, file.Path);
-                                App.movieMaker.AddClip(App.currentClip);
+                                App.movieMaker.AddClip(App.currentClip, TimeSpan.Zero, MediaTypeEnum.Video, true, 100);
                             }
                         }
                         catch (TaskCanceledException)

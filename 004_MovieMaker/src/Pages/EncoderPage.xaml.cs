@@ -1,12 +1,18 @@
-using MovieMaker.Editor;
-using MovieMaker.Storage;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Windows.ApplicationModel.Activation;
+using Windows.Foundation;
 using Windows.Media.Editing;
 using Windows.Media.MediaProperties;
+using Windows.Media.Transcoding;
+using Windows.Storage;
+using Windows.Storage.AccessCache;
+using Windows.Storage.Pickers;
+using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Navigation;
 
 
 namespace MovieMaker.Pages
@@ -25,6 +31,122 @@ namespace MovieMaker.Pages
         private const VideoEncodingQuality QualitySq720x720 = (VideoEncodingQuality)108;
         private const VideoEncodingQuality QualitySq800x800 = (VideoEncodingQuality)109;
         private const VideoEncodingQuality QualitySq1080x1080 = (VideoEncodingQuality)110;
+
+        /// <summary>
+        /// Bit rates offered in ComboBoxRate, in bits per second. The format presets select them by
+        /// index: 1 for QVGA, 4 for VGA/NTSC/PAL, 5 (the default) for WVGA, 7 for 720p, 9 for 1080p.
+        /// </summary>
+        private readonly IList<int> encodingRates = new List<int>() { 250000, 500000, 1000000, 1500000, 2000000, 3000000, 4000000, 6000000, 8000000, 12000000 };
+
+        /// <summary>
+        /// True when the page saves the soundtrack ("mp3" navigation parameter), false for a movie.
+        /// </summary>
+        private bool IsMp3 = false;
+        private StorageFolder selectedFolder = null;
+        private StatusBar statusBar = StatusBar.GetForCurrentView();
+        private IAsyncOperationWithProgress<TranscodeFailureReason, double> renderOperation = null;
+        private IAsyncActionWithProgress<double> renderOperation2 = null;
+        private int progressDone = 0;
+
+        public EncoderPage()
+        {
+            this.InitializeComponent();
+        }
+
+        private string FormatRate(int rate)
+        {
+            if (rate >= 1000000)
+                return (rate / 1000000.0).ToString("0.#") + " Mbit/s";
+            return (rate / 1000).ToString() + " kbit/s";
+        }
+
+        private void UpdateSelectedFolderTxt()
+        {
+            TextBoxDestinationFolder.Text = selectedFolder == null ? "" : selectedFolder.Path;
+        }
+
+        /// <summary>
+        /// Back cancels a running render (the export then restores the page and the project);
+        /// otherwise it leaves the page.
+        /// </summary>
+        private void HardwareButtons_BackPressed(object sender, Windows.Phone.UI.Input.BackPressedEventArgs e)
+        {
+            try
+            {
+                if (e != null)
+                    e.Handled = true;
+                if (renderOperation2 != null && renderOperation2.Status == AsyncStatus.Started)
+                {
+                    renderOperation2.Cancel();
+                    return;
+                }
+                if (renderOperation != null && renderOperation.Status == AsyncStatus.Started)
+                {
+                    renderOperation.Cancel();
+                    return;
+                }
+                if (Frame.CanGoBack)
+                    Frame.GoBack();
+            }
+            catch (Exception ex)
+            {
+                App.DisplayMessage(ex, "HardwareButtons_BackPressed");
+            }
+        }
+
+        /// <summary>
+        /// The picked folder becomes the destination and is remembered, under SaveMusicFolder for
+        /// audio and SaveVideoFolder for movies, for the next visit.
+        /// </summary>
+        private void App_ContinuationEventArgsChanged(object sender, IContinuationActivatedEventArgs e)
+        {
+            try
+            {
+                FolderPickerContinuationEventArgs args = e as FolderPickerContinuationEventArgs;
+                if (args == null || args.Folder == null)
+                    return;
+                selectedFolder = args.Folder;
+                string key = IsMp3 ? "SaveMusicFolder" : "SaveVideoFolder";
+                // Access to a picked folder outside the libraries lasts only through this list.
+                StorageApplicationPermissions.FutureAccessList.AddOrReplace(key, selectedFolder);
+                Utils.SaveSettings(key, selectedFolder.Path);
+                UpdateSelectedFolderTxt();
+            }
+            catch (Exception ex)
+            {
+                App.DisplayMessage(ex, "App_ContinuationEventArgsChanged");
+            }
+        }
+
+        /// <summary>
+        /// Called last when the page is left; the page keeps nothing else to release.
+        /// </summary>
+        private void pm(NavigationEventArgs e)
+        {
+        }
+
+        private void AppBarButtonAccept_Click(object sender, RoutedEventArgs e)
+        {
+            EncodeMedia();
+        }
+
+        /// <summary>
+        /// The picked folder arrives through ContinueFolderPicker.
+        /// </summary>
+        private void ButtonBrowseDestinationFolder_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                FolderPicker picker = new FolderPicker();
+                picker.SuggestedStartLocation = IsMp3 ? PickerLocationId.MusicLibrary : PickerLocationId.VideosLibrary;
+                picker.FileTypeFilter.Add("*");
+                picker.PickFolderAndContinue();
+            }
+            catch (Exception ex)
+            {
+                App.DisplayMessage(ex, "ButtonBrowseDestinationFolder_Click");
+            }
+        }
 
         #region Public Methods
         #region Careator

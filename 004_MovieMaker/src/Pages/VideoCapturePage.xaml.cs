@@ -23,7 +23,6 @@ using Windows.UI.Xaml.Media;
 using Windows.Foundation;
 using Windows.Media;
 using Windows.Storage;
-using Microsoft.Xaml.Interactions.Media;
 
 
 

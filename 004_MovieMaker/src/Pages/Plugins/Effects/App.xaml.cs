@@ -594,7 +594,7 @@ namespace MovieMaker.Pages.Plugins.Effects
 
                 // An undo point is recorded before the timeline is modified and again after it, so
                 // one undo returns to the clip without the effect.
-                await App.movieMaker.AddUndo(HistoryTypeEnum.TimeLine);
+                await App.movieMaker.AddUndo();
 
                 MediaClip clip = await MediaClip.CreateFromFileAsync(destinationFile);
 
@@ -615,7 +615,7 @@ namespace MovieMaker.Pages.Plugins.Effects
                 App.movieMaker.AddClip(clip, App.currentClip.EndTimeInComposition, MediaTypeEnum.Video, true);
                 App.movieMaker.Clips.Remove(App.currentClip);
 
-                await App.movieMaker.AddUndo(HistoryTypeEnum.TimeLine);
+                await App.movieMaker.AddUndo();
 
                 App.currentClip = clip;
 

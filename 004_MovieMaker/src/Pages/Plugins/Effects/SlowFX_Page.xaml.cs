@@ -179,7 +179,7 @@ namespace MovieMaker.Pages.Plugins.Effects
             {
                 mediaPlayer.Pause();
 
-                if (await App.IAP.CanUseIAP(Ralrevia.IAPTools.IAPHelper.ProductId.FxTrBasePack))
+                if (await App.IAP.CanUseIAP(global::Ralrevia.IAPTools.IAPHelper.ProductId.FxTrBasePack))
                 {
                     await EncodeVideoEffect(currentSlowEffect.ActivatableClassId, currentSlowEffect.Properties as PropertySet);
                 }                
@@ -265,7 +265,7 @@ namespace MovieMaker.Pages.Plugins.Effects
                     // End editing if completed successfully
                     if (transcodeOperation.Status == AsyncStatus.Completed)
                     {
-                        await App.movieMaker.AddUndo(OperationTypeEnum.Effect);
+                        await App.movieMaker.AddUndo();
 
                         var newClip = await MediaClip.CreateFromFileAsync(destinationFile);
                         newClip.AddOrUpdateFilePath(destinationFile.Path);
@@ -275,10 +275,10 @@ namespace MovieMaker.Pages.Plugins.Effects
                         {
                             newClip.Volume = 0d;
                         }
-                        App.movieMaker.AddClip(newClip, App.currentClip.EndTimeInComposition);
+                        App.movieMaker.AddClip(newClip, App.currentClip.EndTimeInComposition, MediaTypeEnum.Video);
 
                         App.movieMaker.Clips.Remove(App.currentClip);
-                        await App.movieMaker.AddUndo(OperationTypeEnum.Effect);
+                        await App.movieMaker.AddUndo();
                         App.currentClip = newClip;
 
                         await App.SecureNavigate(typeof(EffectsPage), ToolBarItemEnum.Effects_Category);

@@ -1,0 +1,64 @@
+#pragma warning disable 1591
+
+// Written by hand: what the XAML compiler generates from SlowFX_Page.xaml (there is no XAML compiler here).
+
+namespace MovieMaker.Pages.Plugins.Effects {
+    
+    
+    partial class SlowEffectPage : global::Windows.UI.Xaml.Controls.Page {
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonCancel;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonAccept;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Grid MainScreens;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Grid PanelMovieplayer;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Grid PanelMoviePreview;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Border PanelRulerBarsEditing;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Border BorderTitle;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.StackPanel PanelBars_Editing;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Grid PanelVolume;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.TextBlock TextBlockVolume;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.Slider SliderSlowRate;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.AppBarButton IconMute;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.Controls.MediaElement mediaPlayer;
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        private bool _contentLoaded;
+        
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded)
+                return;
+
+            _contentLoaded = true;
+            global::Windows.UI.Xaml.Application.LoadComponent(this, new global::System.Uri("ms-appx:///Pages/Plugins/Effects/SlowFX_Page.xaml"));
+
+            AppBarButtonCancel = (global::Windows.UI.Xaml.Controls.AppBarButton)this.FindName("AppBarButtonCancel");
+            AppBarButtonAccept = (global::Windows.UI.Xaml.Controls.AppBarButton)this.FindName("AppBarButtonAccept");
+            MainScreens = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("MainScreens");
+            PanelMovieplayer = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("PanelMovieplayer");
+            PanelMoviePreview = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("PanelMoviePreview");
+            PanelRulerBarsEditing = (global::Windows.UI.Xaml.Controls.Border)this.FindName("PanelRulerBarsEditing");
+            BorderTitle = (global::Windows.UI.Xaml.Controls.Border)this.FindName("BorderTitle");
+            PanelBars_Editing = (global::Windows.UI.Xaml.Controls.StackPanel)this.FindName("PanelBars_Editing");
+            PanelVolume = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("PanelVolume");
+            TextBlockVolume = (global::Windows.UI.Xaml.Controls.TextBlock)this.FindName("TextBlockVolume");
+            SliderSlowRate = (global::Windows.UI.Xaml.Controls.Slider)this.FindName("SliderSlowRate");
+            IconMute = (global::Windows.UI.Xaml.Controls.AppBarButton)this.FindName("IconMute");
+            mediaPlayer = (global::Windows.UI.Xaml.Controls.MediaElement)this.FindName("mediaPlayer");
+        }
+    }
+}
+
+#pragma warning restore 1591
