@@ -54,7 +54,7 @@ namespace Ralrevia.Controls
         private double valueStart;
         private double valueEnd;
         private BoundsType bounds = BoundsType.Enclosing;
-        private bool isLeftThumbSelected = true;
+        private bool isLeftThumbSelected;
         private double dragPosition;
 
         public event EventHandler<RangeDoubleValueChangedEventArgs> ValueChanged;
@@ -84,6 +84,7 @@ namespace Ralrevia.Controls
             thumbStart.DragDelta += (s, e) => Drag(true, e.HorizontalChange);
             thumbEnd.DragDelta += (s, e) => Drag(false, e.HorizontalChange);
 
+            IsLeftThumbSelected = true;
             Content = canvas;
             SizeChanged += (s, e) => UpdateParts();
         }
