@@ -21,13 +21,11 @@ using Windows.Media;
 using LorenzRoxSoftware.Audio.MovieMaker;
 using Windows.Media.Effects;
 using Microsoft.WindowsAzure.MobileServices;
-using Windows.Phone.Networking.Voip;
 using Windows.Security.Authentication.OnlineId;
 using Windows.System.UserProfile;
 using Windows.UI.Xaml.Shapes;
-using EasyHttp.Infrastructure;
-using EasyHttp.Http;
 using Windows.UI.Core;
+using Ralrevia.Base;
 
 namespace MovieMaker
 {
@@ -58,7 +56,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "Init", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "Init", SeverityType.Sev_Critical);
             }
         }
         public async Task SaveProject(Windows.Storage.StorageFile file)
@@ -71,7 +69,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "SaveProject", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "SaveProject", SeverityType.Sev_Critical);
             }            
         }   
         public async Task OpenProject(Windows.Storage.StorageFile file, bool skipResetStreamSource=false, bool cleanAllUndos=false)
@@ -102,7 +100,7 @@ namespace MovieMaker
                 // Every load failure is reported as missing media files, whatever the actual
                 // exception was.
                 RaiseError(new Exception("Project destFile not valid: it seems you deleted/removed some clips/images/tracks the movie was composed by."), "OpenProject failed",
-                    Ralrevia.SeverityType.Sev_Critical);
+                    SeverityType.Sev_Critical);
             }
         }
         public async Task<ImageStream> ExtractFirstClipFrame(MediaClip clip, int maxWidth, int maxHeight)
@@ -116,7 +114,7 @@ namespace MovieMaker
             return await ExtractSingleClipFrame(clip.EndTimeInComposition - TimeSpan.FromMilliseconds(10),
                                                 maxWidth, maxHeight);
         }
-        public async Task ChangeAllImageDurations(TimeSpan duration)
+        public async Task ChangeAllImageDuration(TimeSpan duration)
         {
             bool resetStreamSource=false;
             try
@@ -144,7 +142,7 @@ namespace MovieMaker
                         // skipped per clip and done once after the loop.
                         AddClip(newimage, image.StartTimeInComposition,
                                 MediaTypeEnum.Image, skipResetStreamSource: true,
-                                maxDragMarginSeconds: 100);
+                                adjustClipPosition_ms: 100);
 
                         // remove old image
                         await RemoveClip(image, true);
@@ -155,51 +153,8 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "ChangeAllImageDuration", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "ChangeAllImageDuration", SeverityType.Sev_Critical);
             }      
-        }        
-        public async Task<ImageStream> ExtractSingleClipFrame(TimeSpan position, int maxWidth, int maxHeight)
-        {
-            var bitmapImage = await ExtractSlideFrameAsync(position, maxWidth, maxHeight);
-            Windows.UI.Xaml.Media.Imaging.BitmapImage wrappedBitmap = (Windows.UI.Xaml.Media.Imaging.BitmapImage)bitmapImage;
-
-            // Clips are in timeline order, so the last one whose start is at or before the
-            // position is the one playing there; null if the position comes before every clip.
-            var clips = m_composition.Clips.Where(x => x.StartTimeInComposition <= position);
-            Windows.Media.Editing.MediaClip currentClip = (clips != null && clips.Count() > 0) ? clips.Last() : null;
-
-            int scaledWidth = 0, scaledHeight = 0;
-            string aspectRatio = GetStoredAspectRatioFromClip(currentClip);
-            if (string.IsNullOrEmpty(aspectRatio))
-            {
-                scaledWidth = MaxMovieWidth;
-                scaledHeight = MaxMovieHeight;
-            }
-            else
-            {
-                // The stored ratio is read as "width:height"; a value with no ':' or with
-                // non-numeric parts throws here.
-                string[] parts = aspectRatio.Split(':');
-                double width = Convert.ToDouble(parts[0]);
-                double height = Convert.ToDouble(parts[1]);
-                double ratio = width / height;
-                // if landscape
-                if (ratio > 1)
-                {
-                    scaledWidth = MaxMovieWidth;
-                    // Landscape keeps the full width and derives the height from the ratio, e.g.
-                    // "16:9" with a width of 1280 gives 1280 / 1.777… = 720.
-                    scaledHeight = (int)(MaxMovieWidth / ratio);
-                }
-                else // portrait
-                {
-                    // Portrait and square ratios (ratio <= 1) use the full movie box without
-                    // scaling.
-                    scaledWidth = MaxMovieWidth;
-                    scaledHeight = MaxMovieHeight;
-                }
-            }
-            return await CreateImageStreamFromBitmapImage(wrappedBitmap, backgroundColor, scaledWidth, scaledHeight);
         }        
     }
 }

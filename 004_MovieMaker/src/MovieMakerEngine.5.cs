@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Ralrevia;
+using Ralrevia.Base;
 using Windows.Foundation;
 using Windows.Graphics.Imaging;
 using Windows.Media;

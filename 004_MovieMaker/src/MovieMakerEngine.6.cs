@@ -13,6 +13,7 @@ using Windows.Media.Transcoding;
 using Windows.Storage;
 using Windows.Storage.Streams;
 using Windows.UI.Xaml.Media.Imaging;
+using Ralrevia.Base;
 
 namespace MovieMaker
 {
@@ -138,7 +139,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "AddSlowMotionEffect", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "AddSlowMotionEffect", SeverityType.Sev_Critical);
                 return clip;
             }
 
@@ -308,7 +309,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "AddTrack", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "AddTrack", SeverityType.Sev_Critical);
             }
         }
 
@@ -383,7 +384,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "CropTrack", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "CropTrack", SeverityType.Sev_Critical);
             }
         }
         #endregion
@@ -393,7 +394,7 @@ namespace MovieMaker
         /// <summary>
         /// Add new undo state based upon actual version of project
         /// </summary>
-        public async Task AddUndo()
+        public async Task AddUndo(int cont = 0)
         {
             // Reentrant calls are dropped rather than queued, so a snapshot requested while
             // another is being saved is lost.
@@ -428,7 +429,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "AddUndo", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "AddUndo", SeverityType.Sev_Critical);
             }
             finally
             {
@@ -440,7 +441,7 @@ namespace MovieMaker
         /// Revert project into a previous version
         /// </summary>
         /// <param name="deleteAllRedos">Delete all redos</param>
-        public async Task Undo(bool deleteAllRedos)
+        public async Task Undo(bool deleteAllRedos = false)
         {
             try
             {
@@ -468,7 +469,7 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
-                RaiseError(ex, "Undo", Ralrevia.SeverityType.Sev_Critical);
+                RaiseError(ex, "Undo", SeverityType.Sev_Critical);
             }
         }
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Ralrevia;
+using Ralrevia.Base;
 using Windows.Storage;
 
 namespace MovieMaker

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Ralrevia;
+using Ralrevia.Base;
 using Windows.Storage;
 using Windows.Storage.AccessCache;
 using Windows.Storage.Streams;
@@ -35,7 +36,7 @@ namespace MovieMaker
                 }
 
                 var outputFile = await undoFld.CreateFileAsync(maxUndoLevel.ToString() + "._mm", CreationCollisionOption.ReplaceExisting);
-                await SaveProject(outputFile, skipResetStreamSource, false);
+                await SaveProject(outputFile);
                 // Files numbered above the new snapshot are deleted; CleanUndos also sets both
                 // levels to the new snapshot, so after a save current equals max.
                 await CleanUndos(maxUndoLevel + 1);
@@ -45,24 +46,6 @@ namespace MovieMaker
                 RaiseError(exc, "AddRedo");
             }
 
-        }
-
-        public async Task Undo(bool skipResetStreamSource = false)
-        {
-            try
-            {
-                // Level 0 is the oldest snapshot, so there is nothing earlier to open.
-                if (currentUndoLevel == 0) return;
-                currentUndoLevel = currentUndoLevel - 1;
-                // The level is decremented before the file is loaded, so a failed load still
-                // leaves the level moved.
-                var inputFile = await undoFld.GetFileAsync(currentUndoLevel.ToString() + "._mm");
-                await OpenProject(inputFile, skipResetStreamSource, false);
-            }
-            catch(Exception exc)
-            {
-                RaiseError(exc, "Undo");
-            }
         }
 
         public async Task Redo()
@@ -88,7 +71,7 @@ namespace MovieMaker
         /// Deletes every snapshot numbered fromIdxIncluded or higher and sets both levels to
         /// fromIdxIncluded - 1, never below 0; e.g. 5 leaves "0._mm" to "4._mm" with levels at 4.
         /// </summary>
-        public async Task CleanUndos(int fromIdxIncluded)
+        public async Task CleanUndos(int fromIdxIncluded = 0)
         {
             try
             {

@@ -15,6 +15,7 @@ using Windows.Foundation.Collections;
 using Windows.Graphics.Imaging;
 using Windows.Media.Capture;
 using Ralrevia;
+using Ralrevia.Base;
 using Lumia.Imaging;
 
 namespace MovieMaker
@@ -32,7 +33,10 @@ namespace MovieMaker
         int maxUndoLevel;
         bool busyAddingndo;
 
-        public event EventHandler<Ralrevia.ValueEventArgs<double>> OnProgress;
+        public event EventHandler<ValueEventArgs<double>> OnProgress;
+        public event EventHandler<ValueEventArgs<double>> OnChapter;
+        // the listener of the renders this engine runs (AddRotation, MergeClips)
+        EventHandler<ValueEventArgs<double>> m_parentHandler { get { return OnProgress; } }
         public MediaElement MediaPlayer { get; set; }
 
         public TimeSpan Duration { get { return m_composition.Duration; } }
@@ -60,30 +64,6 @@ namespace MovieMaker
         {
             MediaPlayer = mediaElement;
             Init(setTemporaryFolderUnderVideo);
-        }
-
-        private async void Init(bool setTemporaryFolderUnderVideo = false)
-        {
-            StorageFolder temp_fld = ApplicationData.Current.TemporaryFolder;
-            
-            if (setTemporaryFolderUnderVideo)
-            {
-                try
-                {
-                    StorageFolder movies_fld = Windows.Storage.KnownFolders.VideosLibrary;
-                    temp_fld = await movies_fld.CreateFolderIfNoExist("WindowsMovieMaker");
-                }
-                catch (Exception ex)
-                {
-                    temp_fld = ApplicationData.Current.TemporaryFolder;
-                } // use phone or TemporaryFolder
-            }
-
-            TemporaryFolder = temp_fld;
-
-            undoFld = await TemporaryFolder.CreateFolderIfNoExist(undoFolderName);
-            maxUndoLevel = (await undoFld.GetFilesAsync()).Count();
-            currentUndoLevel = maxUndoLevel - 1;
         }
 
 
@@ -122,25 +102,6 @@ namespace MovieMaker
             }
         }
 
-        public async Task SaveProject(StorageFile file)
-        {
-#if DEBUG
-            Debug.WriteLine("SaveProject");
-#endif
-            try
-            {
-                string output = await m_composition.GetStateForPersistence();
-
-                await file.WriteAllText(output);
-                return;
-            }
-            catch (Exception ex)
-            {
-                this.RaiseError(ex, "SaveProject", SeverityType.Sev_Critical);
-                return;
-            }
-        }
-
 
         public void CheckIndexes()
         {
@@ -169,30 +130,6 @@ namespace MovieMaker
             catch (Exception ex)
             {
                 this.RaiseError(ex, "CheckIndexes", SeverityType.Sev_Critical);
-            }
-        }
-
-        public async Task OpenProject(StorageFile file, bool skipResetStreamSource = false, bool cleanAllUndos = true)
-        {
-#if DEBUG
-            Debug.WriteLine("OpenProject");
-#endif
-            try
-            {
-                if (file != null)
-                {
-                    m_composition = await MediaComposition.LoadAsync(file);
-
-                    if (!skipResetStreamSource)
-                        ResetStreamSource();
-                }
-
-                return;
-            }
-            catch (Exception ex)
-            {
-                this.RaiseError(ex, "OpenProject", SeverityType.Sev_Critical);
-                return;
             }
         }
 
@@ -337,161 +274,6 @@ namespace MovieMaker
         }
 
 
-        public async Task<ImageStream> ExtractFirstClipFrame(MediaClip clip, int maxWidth = 0, int maxHeight = 0)
-        {
-#if DEBUG
-            Debug.WriteLine("ExtractClipAsPreview clip:{0}, width:{1}, height:{2}", clip, maxWidth, maxHeight);
-#endif
-            try
-            {
-                if (clip == null)
-                {
-                    return null;
-                }
-
-                BitmapBounds? bounds = null;
-                double ratioX;
-                double ratioY;
-                int newX;
-                int newY;
-
-                clip.GetThumbnailAsync((int)(clip.OriginalWidth), (int)(clip.OriginalHeight), new TimeSpan(1), VideoFramePrecision.NearestFrame);
-
-                if (maxWidth > 0 && maxHeight > 0)
-                {
-                    ratioX = (double)maxWidth / (double)clip.OriginalWidth;
-                    ratioY = (double)maxHeight / (double)clip.OriginalHeight;
-                    newX = (int)(clip.OriginalWidth * ratioY);
-                    newY = (int)(clip.OriginalHeight * ratioY);
-
-                    if (newX <= maxWidth)
-                    {
-                        bounds =new BitmapBounds()
-                        {
-                            X = (uint)((maxWidth - newX) / (2 * ratioY)),
-                            Y = (uint)0,
-                            Width = (uint)(maxWidth / ratioY),
-                            Height = (uint)(maxHeight / ratioY)
-                        };
-                        
-                        ImageStream frame= await clip.GetThumbnailAsync(
-                            0,
-                            0,
-                            VideoFramePrecision.NearestFrame,
-                            bounds);
-                        return frame;
-                    }
-
-                    bounds = new BitmapBounds()
-                    {
-                        X = 0,
-                        Y = (uint)((maxHeight - newY) / (2 * ratioX)),
-                        Width = (uint)(maxWidth / ratioX),
-                        Height = (uint)(maxHeight / ratioX)
-                    };
-
-                    ImageStream frame2= await clip.GetThumbnailAsync(
-                            0,
-                            0,
-                            VideoFramePrecision.NearestFrame,
-                            bounds);
-                    return frame2;
-                }
-
-                MediaEncodingProfile profile = m_composition.CreateDefaultEncodingProfile();
-                TimeSpan duration = TimeSpan.FromSeconds((double)profile.Video.FrameRate.Denominator / (double)profile.Video.FrameRate.Numerator);
-                TimeSpan position = clip.StartTimeInComposition;
-                if (position + duration > clip.EndTimeInComposition) position = clip.EndTimeInComposition; // for the last run
-                TimeSpan start = clip.StartTrimTime;
-                TimeSpan end = start + (position - clip.StartTimeInComposition);
-                TimeSpan startTimeInClip = end;
-
-                ImageStream image =  await clip.GetThumbnailAsync(
-                                startTimeInClip
-                                );
-                return image;
-            }
-            catch (Exception ex)
-            {
-                this.RaiseError(ex, "ExtractClipAsPreview", SeverityType.Sev_Critical);
-                return null;
-            }
-        }
-
-        public async Task<ImageStream> ExtractLastClipFrame(MediaClip clip, int maxWidth = 0, int maxHeight = 0)
-        {
-#if DEBUG
-            Debug.WriteLine("ExtractClipAsPreview clip:{0}, width:{1}, height:{2}", clip, maxWidth, maxHeight);
-#endif
-            try
-            {
-                if (clip == null)
-                {
-                    return null;
-                }
-
-                BitmapBounds? bounds = null;
-                double ratioX;
-                double ratioY;
-                int newX;
-                int newY;
-
-                clip.GetThumbnailAsync((int)(clip.OriginalWidth), (int)(clip.OriginalHeight), new TimeSpan(1), VideoFramePrecision.NearestFrame);
-
-                if (maxWidth > 0 && maxHeight > 0)
-                {
-                    ratioX = (double)maxWidth / (double)clip.OriginalWidth;
-                    ratioY = (double)maxHeight / (double)clip.OriginalHeight;
-                    newX = (int)(clip.OriginalWidth * ratioY);
-                    newY = (int)(clip.OriginalHeight * ratioY);
-
-                    if (newX <= maxWidth)
-                    {
-                        bounds = new BitmapBounds()
-                        {
-                            X = (uint)((maxWidth - newX) / (2 * ratioY)),
-                            Y = (uint)0,
-                            Width = (uint)(maxWidth / ratioY),
-                            Height = (uint)(maxHeight / ratioY)
-                        };
-
-                        ImageStream frame = await clip.GetThumbnailAsync(
-                            0,
-                            0,
-                            VideoFramePrecision.NearestFrame,
-                            bounds);
-                        return frame;
-                    }
-
-                    bounds = new BitmapBounds()
-                    {
-                        X = 0,
-                        Y = (uint)((maxHeight - newY) / (2 * ratioX)),
-                        Width = (uint)(maxWidth / ratioX),
-                        Height = (uint)(maxHeight / ratioX)
-                    };
-
-                    ImageStream frame2 = await clip.GetThumbnailAsync(
-                            0,
-                            0,
-                            VideoFramePrecision.NearestFrame,
-                            bounds);
-                    return frame2;
-                }
-
-
-                ImageStream image = await clip.GetThumbnailAsync(clip.GetClipDuration());
-                image.Seek(0);
-
-                return image;
-            }
-            catch (Exception ex)
-            {
-                this.RaiseError(ex, "ExtractClipAsPreview", SeverityType.Sev_Critical);
-                return null;
-            }
-        }
-
 
         public void MuteAllClips()
         {
@@ -514,124 +296,6 @@ namespace MovieMaker
             }
         }
 
-        public async Task ChangeAllImageDuration(TimeSpan duration)
-        {
-#if DEBUG
-            Debug.WriteLine("ChangeAllImageDuration");
-#endif
-            try
-            {
-                MediaClip firstClip = m_composition.Clips.FirstOrDefault(x => !x.IsAudioClip());
-                if (firstClip == null)
-                {
-                    return;
-                }
-
-                var clips = (from x in m_composition.Clips
-                            where x.IsImage()
-                            select x).ToList();
-
-                
-                foreach (MediaClip targetClip in clips)
-                {
-                    // change duration
-                    
-                    StorageFile file = await targetClip.OriginalFileReference.ToStorageFile();
-
-                    if (file != null)
-                    {
-                        MediaClip newClip = await MediaClip.CreateFromImageFileAsync(
-                            file,
-                            duration
-                            );
-                        int index = targetClip.IndexInComposition();
-                        TimeSpan position = targetClip.StartTimeInComposition;
-                        m_composition.Clips.Remove(targetClip);
-                        newClip.IndexInComposition(index);
-                        m_composition.Clips.Insert(newClip.IndexInComposition(), newClip);
-                    }
-                }
-
-                ResetStreamSource();
-            }
-            catch (Exception ex)
-            {
-                this.RaiseError(ex, "ChangeAllImageDuration", SeverityType.Sev_Critical);
-            }
-        }
-
-        
-        public async Task<ImageStream> ExtractSingleClipFrame(TimeSpan position, int maxWidth = 0, int maxHeight = 0)
-        {
-#if DEBUG
-            Debug.WriteLine("ExtractFrames");
-#endif
-            try
-            {
-                BitmapBounds? bounds = null;
-                double ratioX;
-                double ratioY;
-                int newX;
-                int newY;
-
-                m_composition.Clips[0].GetThumbnailAsync((int)(m_composition.Clips[0].OriginalWidth), (int)(m_composition.Clips[0].OriginalHeight), new TimeSpan(1), VideoFramePrecision.NearestFrame);
-
-                if (maxWidth > 0 && maxHeight > 0)
-                {
-                    ratioX = (double)maxWidth / (double)m_composition.Clips[0].OriginalWidth;
-                    ratioY = (double)maxHeight / (double)m_composition.Clips[0].OriginalHeight;
-                    newX = (int)(m_composition.Clips[0].OriginalWidth * ratioY);
-                    newY = (int)(m_composition.Clips[0].OriginalHeight * ratioY);
-
-                    if (newX <= maxWidth)
-                    {
-                        bounds = new BitmapBounds()
-                        {
-                            X = (uint)((maxWidth - newX) / (2 * ratioY)),
-                            Y = (uint)0,
-                            Width = (uint)(maxWidth / ratioY),
-                            Height = (uint)(maxHeight / ratioY)
-                        };
-
-
-                        ImageStream frame = await m_composition.Clips[0].GetThumbnailAsync(
-                            position,
-                            0,
-                            0,
-                            VideoFramePrecision.NearestFrame,
-                            bounds);
-                        return frame;
-                    }
-
-                    bounds = new BitmapBounds()
-                    {
-                        X = 0,
-                        Y = (uint)((maxHeight - newY) / (2 * ratioX)),
-                        Width = (uint)(maxWidth / ratioX),
-                        Height = (uint)(maxHeight / ratioX)
-                    };
-
-                    ImageStream frame2 = await m_composition.Clips[0].GetThumbnailAsync(
-                            position,
-                            0,
-                            0,
-                            VideoFramePrecision.NearestFrame,
-                            bounds);
-                    return frame2;
-                }
-
-
-                ImageStream image = await m_composition.Clips[0].GetThumbnailAsync(position);
-
-                return image;
-            }
-            catch (Exception ex)
-            {
-                this.RaiseError(ex, "ExtractSingleClipFrame", SeverityType.Sev_Critical);
-                return null;
-            }
-        }
-
 
         public async Task<List<ImageStream>> ExtractClipFrames(MediaClip clip, TimeSpan positionFromStart, TimeSpan duration, int width = 0, int height = 0, int fps=30)
         {
@@ -641,12 +305,12 @@ namespace MovieMaker
             try
             {
                 List<ImageStream> images = new List<ImageStream>();
-                TimeSpan position = clip.StartTimeInComposition;
+                TimeSpan position = clip.StartTimeInComposition + positionFromStart;
                 TimeSpan frameDuration = TimeSpan.FromSeconds (1/(double)fps);
 
-                while (position < clip.StartTimeInComposition.Add(duration) && position<clip.EndTimeInComposition)
+                while (position < clip.StartTimeInComposition.Add(positionFromStart + duration) && position<clip.EndTimeInComposition)
                 {
-                    ImageStream image = await GetThumbnailAsync(clip, position);
+                    ImageStream image = await m_composition.GetThumbnailAsync(position, width, height, VideoFramePrecision.NearestFrame);
                     images.Add(image);
                     position = position.Add(frameDuration);
                 }
@@ -677,6 +341,15 @@ namespace MovieMaker
 
             MediaStreamSource mediaStreamSource = m_composition.GeneratePreviewMediaStreamSource(width, height);
             return mediaStreamSource;
+        }
+
+        /// <summary>
+        /// Progress of a render, passed on to OnProgress.
+        /// </summary>
+        void OnProgressHandler(IAsyncOperationWithProgress<TranscodeFailureReason, double> asyncInfo, double progress)
+        {
+            if (m_parentHandler != null)
+                m_parentHandler(this, new ValueEventArgs<double>(progress));
         }
 
         public MediaComposition GetComposition()
@@ -718,14 +391,12 @@ namespace MovieMaker
                     return null;
                 }
 
-                if (Clips.Count <= IndexInComposition(clip))
+                if (Clips.Count <= clip.IndexInComposition())
                 {
                     return null;
                 }
 
-                AddRotation(Clips[IndexInComposition(clip)], VideoRotation.Clockwise90Degrees);
-
-                return null;
+                return await AddRotation(Clips[clip.IndexInComposition()], file, skipResetStreamSource);
             }
             catch (Exception ex)
             {
