@@ -436,41 +436,6 @@ namespace MovieMaker
         }
         #endregion
 
-        #region AppBarButtonCancel_Click
-        /// <summary>
-        ///     AppBarButtonCancel_Click event. Discards the work done with the current tool
-        /// </summary>
-        /// <param name="sender">The sender.</param>
-        /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
-        private async void AppBarButtonCancel_Click(object sender, RoutedEventArgs e)
-        {
-            // An open transitions popup is closed before the tool is left.
-            if (isTransitionDialogOpened)
-                popupTransitions.IsOpen = false;
-
-            // The category list is only swapped back when nothing changed. With changes made, the
-            // undo below restores the movie first.
-            if (noChangeFlag && ToolBoxcategoryOpened)
-            {
-                ToolBoxcategoryOpened = false;
-                ListboxToolBox.ItemsSource = dataSourceToolbarItems;
-            }
-                currentToolboxItem = ToolBarItemEnum._Undefined;
-            App.HideStatusBar();
-            // Edits made with this tool, or an empty movie, are rolled back to the undo level
-            // saved on entering.
-            if (!noChangeFlag || App.movieMaker.IsEmpty)
-            {
-                await movieMaker.OpenUndo(undoLevelBeforeEnteringTR, false);
-            }
-
-
-            // The rest of leaving the tool is shared with the hardware back button.
-            HardwareButtons_BackPressed(sender,
-                new Windows.Phone.UI.Input.BackPressedEventArgs());
-        }
-        #endregion
-
         #endregion
 
     }

@@ -27,7 +27,6 @@ namespace MovieMaker
 {
     public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSavePickerContinuable
     {
-        private TimeSpan forcePlayFrom = TimeSpan.Zero;
 
 
         #region 100-MENUBAR

@@ -100,17 +100,5 @@ namespace MovieMaker
             }
         }
 
-        /// <summary>
-        /// Progress callback for a transcode; the operation reports progress on 0 to 100, while the
-        /// status bar indicator takes 0 to 1, so 50 becomes 0.5.
-        /// </summary>
-        private async void TranscodeProgress(IAsyncOperationWithProgress<TranscodeFailureReason, double> ko, double progress)
-        {
-            // Skips the update once the operation is canceled or failed, and marshals the write
-            // onto the UI thread through the dispatcher.
-            if (ko.Status != AsyncStatus.Canceled && ko.Status != AsyncStatus.Error)
-                await this.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () => StatusBar.ProgressIndicator.ProgressValue = progress / 100);
-
-        }
     }
 }

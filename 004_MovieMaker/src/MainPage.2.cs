@@ -167,20 +167,6 @@ namespace MovieMaker
             }
         }
 
-        /// <summary>
-        /// Names must match visual states defined in the page XAML, since ToString() is passed to
-        /// GoToState.
-        /// </summary>
-        private enum GUIEditorStates
-        {
-            EditorState,
-            SubtitleState,
-            AddTimerState,
-            ApiState,
-            TitleState,
-            RenderingState,
-        }
-
         // Add Title Dialog Event
         private async void ButtonAddTitle_Click(object sender, RoutedEventArgs e)
         {

@@ -360,41 +360,5 @@ namespace MovieMaker
             }
         }
 
-        #region base image methods
-
-        /// <summary>
-        /// The element is rendered at its current on-screen size and encoded into the caller's
-        /// stream with the given codec. The caller owns the stream and must dispose it.
-        /// </summary>
-        public async Task<RenderTargetBitmap> WriteableBitmapToStorageFile(FrameworkElement uielement, IRandomAccessStream stream, Guid encoderId)
-        {
-
-            var screenshot = new RenderTargetBitmap();
-            
-
-            await screenshot.RenderAsync(uielement);
-
-
-            var pixelBuffer = await screenshot.GetPixelsAsync();
-
-            // The logical DPI is written as the image resolution metadata. It does not change the
-            // pixel dimensions.
-            float dpi = DisplayInformation.GetForCurrentView().LogicalDpi;
-
-            BitmapEncoder encoder = await BitmapEncoder.CreateAsync(encoderId, stream);
-
-            //get pixels from rendered bitmap
-
-            encoder.SetPixelData(BitmapPixelFormat.Bgra8, BitmapAlphaMode.Straight, (uint)screenshot.PixelWidth, (uint)screenshot.PixelHeight, dpi, dpi, pixelBuffer.ToArray());
-
-            //flush to storage file
-            await encoder.FlushAsync();
-
-            // The rendered bitmap is returned so the caller can show it without rendering again.
-            return screenshot;
-        }
-
-        #endregion
-
     }
 }
