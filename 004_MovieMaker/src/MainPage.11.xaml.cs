@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Xml.Serialization;
 using Windows.ApplicationModel.DataTransfer;
+using Windows.Foundation;
 using Windows.Graphics.Display;
 using Windows.Media;
 using Windows.Media.Editing;
@@ -35,9 +36,7 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Navigation;
 using Windows.UI.Notifications;
 using Windows.ApplicationModel.Resources.Core;
-using Ralrevia.HelpDesk.Universal;
 using Microsoft.WindowsAzure.MobileServices;
-using YoutubeExtractor;
 
 using MovieMaker.Models;
 
@@ -45,9 +44,7 @@ using VideoEffects;
 
 using Lumia.Imaging;
 
-using EasyHttp.Http;
 
-using Ralrevia.HelpDesk.Universal.Models;
 
 namespace MovieMaker
 {

@@ -44,8 +44,7 @@ namespace MovieMaker
                     else throw new Exception("Unexpected id");
 
                     // Pro users are let through by default.
-                    var canAdd = await App.IAP.CanUseIAP(productSKU,
-                                    whatHappenIfYouAreProUser: Ralrevia.IAPTools.IAPHelper.CanProceedActionDefault.canUse);
+                    var canAdd = await App.IAP.CanUseIAP(productSKU);
 
                     if (!canAdd)
                     {
@@ -242,7 +241,7 @@ namespace MovieMaker
                                     currentFilter.ToString());
 
                             //Save buffer on a new file
-                            currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + Path.GetExtension(currentImageFile.Name),
+                            currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + System.IO.Path.GetExtension(currentImageFile.Name),
                                 CreationCollisionOption.ReplaceExisting);
 
                             // The filtered image goes to a new GUID-named file, and the clip is
@@ -344,7 +343,7 @@ namespace MovieMaker
                                     // The filter was reset to None just above because it is now
                                     // baked into the new file. The clip therefore records "None",
                                     // while Image_Edit stores the filter name with the clip.
-                                    currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + Path.GetExtension(currentImageFile.Name),
+                                    currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + System.IO.Path.GetExtension(currentImageFile.Name),
                                         CreationCollisionOption.ReplaceExisting);
 
                                     await ImageManipulator.SaveBitmapAsync(nib.ToStream(), currentImageFile);

@@ -20,8 +20,6 @@ using Windows.Storage;
 using Windows.Storage.Streams;
 using MovieMaker.Models;
 using YouTubeEngine;
-using YouTubeEngine.Models;
-using YouTubeEngine.Models.JsPlayer;
 
 namespace MovieMaker
 {

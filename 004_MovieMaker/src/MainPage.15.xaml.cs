@@ -1,7 +1,6 @@
 using Lumia.Imaging;
 using Lumia.Imaging.Artistic;
 using Lumia.Imaging.Transforms;
-using Lumia.InteropServices.WindowsRuntime;
 using System;
 using Windows.ApplicationModel.Resources.Core;
 using Windows.Foundation;
@@ -30,7 +29,6 @@ using Windows.UI.Notifications;
 using System.Threading.Tasks;
 using Windows.ApplicationModel;
 using MovieMaker.Models;
-using Telerik.UI.Xaml.Controls.Primitives.TabStrip;
 
 // Pour en savoir plus sur le modèle d'élément Page vierge, consultez la page http://go.microsoft.com/fwlink/?LinkId=391641
 
@@ -68,8 +66,8 @@ namespace MovieMaker
                 image.Source = await buffer.ToImageSource();
                 // Previews are made from a squared copy of the picture, resized once, so every
                 // filter works on the same small buffer.
-                var rand = await ImageUtils.SquareImage(file);
-                var res = await ImageUtils.Resize(rand, 75, 75);
+                var rand = await ImageManipulator.SquareImage(file);
+                var res = await ImageManipulator.Resize(rand, 75, 75);
                 buffer = await res.ToBuffer();
                 foreach (LumiaFilters filter in Enum.GetValues(typeof(LumiaFilters)))
                 {

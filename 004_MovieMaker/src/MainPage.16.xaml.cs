@@ -1,27 +1,7 @@
 using Microsoft.WindowsAzure.MobileServices;
-using MovieMaker.AppViewModels;
-using MovieMaker.CustomAudioGraph;
-using MovieMaker.CustomControls;
 using MovieMaker.Models;
 using MovieMaker.Pages;
-using MovieMaker.Pages.Categories.Effects;
-using MovieMaker.Pages.Categories.Share;
-using MovieMaker.Pages.Categories.Transitions;
-using MovieMaker.Pages.Media.ChooseSlidesWindow;
-using MovieMaker.Pages.Media.Download;
-using MovieMaker.Pages.Media.Export;
-using MovieMaker.Pages.Media.Import;
-using MovieMaker.Pages.Media.SaveFileWindow;
 using MovieMaker.Pages.Plugins.Effects;
-using MovieMaker.Pages.Plugins.Image;
-using MovieMaker.Pages.Plugins.Music;
-using MovieMaker.Pages.Plugins.Record;
-using MovieMaker.Pages.Plugins.Speech;
-using MovieMaker.Pages.Plugins.Title;
-using MovieMaker.Pages.Plugins.Transitions;
-using MovieMaker.Pages.Plugins.TrimmAndVolume;
-using MovieMaker.Pages.Plugins.Video;
-using MovieMaker.Pages.WalkThrough;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,7 +35,6 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Animation;
 using YouTubeEngine;
-using YouTubeEngine.Settings;
 
 namespace MovieMaker
 {
@@ -174,7 +153,7 @@ namespace MovieMaker
                         }
                     case ToolBarItemEnum.AudioFade_TR:
                         {
-                            await AddFadeAudioTransition(250);
+                            await AddFadeAudioTransition(mediaPlayer.Position, 250);
 
                             break;
                         }
@@ -269,7 +248,7 @@ namespace MovieMaker
                             // Precise trimming keeps the rendered audio aligned with the clip's
                             // trim points.
                             var op = mc.RenderToFileAsync(file, Windows.Media.Editing.MediaTrimmingPreference.Precise, profile);
-                            op.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(wh);
+                            op.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(TranscodeProgressChanged);
                             await op;
 
                             // Hidden before the UI is re-enabled, and only after the render has

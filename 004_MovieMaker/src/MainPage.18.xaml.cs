@@ -14,75 +14,32 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Navigation;
-using RalreVia.Extensions;
 using MovieMaker.Models;
-using MovieMaker.ViewModels;
 using Windows.ApplicationModel.Store;
-using MovieMaker.OSVersionHelper;
 using Windows.UI.Xaml.Shapes;
-using MoviesMaker.Models;
 using Windows.Phone.UI.Input;
-using Microsoft.Xaml.Interactions.Core;
-using Microsoft.Xaml.Interactivity;
-using RalreVia.Lib.Playground.AudioHelpers;
-using mtm.Utils.Appointments;
-using Nokia.Lumia.Imaging;
 using YouTubeEngine.Services;
 using System.Threading.Tasks;
-using YouTubeEngine.Models;
-using Microsoft.Advertising.WinRT.UI;
-using RalreVia.Lib.Playground.Extensions;
 using Windows.UI.Popups;
-using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Navigation;
-using Windows.Phone.ApplicationModel;
 using Windows.UI.Notifications;
-using Microsoft.QueryStringDotNET;
-using OpenedAppLib;
 using Windows.ApplicationModel.DataTransfer;
-using WindowsOAuth2.Core;
-using MoviesMaker;
 using Windows.Data.Xml.Dom;
 using Windows.Graphics.Display;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MyToolkit.Multimedia;
-using mytoolkitextended.ViewModels;
-using Google.Apis.YouTube.v3.Data;
-using Google.Apis.YouTube.v3;
-using Google.Apis.Auth.OAuth2;
-using Google.Apis.Auth.OAuth2.Flows;
-using Google.Apis.Util.Store;
 using Windows.Storage.Search;
 using Windows.Data.Json;
-using LorenzHost.Utils;
-using LorenzHost.Services;
-using LorenzHost.Models;
 using Windows.UI.Xaml.Markup;
 using Windows.Storage.Streams;
 using Ralrevia.Base;
 using Windows.System;
-using YouTubeEngine.Constants;
-using Symbol = MovieMaker.Models.Symbol;
-using YouTubeEngine.Tools;
-using MyToolkit.Storage;
 using Windows.System.Display;
 using Windows.ApplicationModel.Core;
-using Moon;
-using SRmn;
-using Nokia.Graphics.Imaging;
 using LorenzRoxSoftware.Audio.MovieMaker;
 using Windows.UI.Xaml.Media.Imaging;
-using Microsoft.Xaml.Interactions.Media;
 using Windows.Graphics.Imaging;
-using Microsoft.Services.Store.Engagement;
-using static RalreVia.Hardware.Base.OSVersion;
-using RalreVia.Hardware.Base;
-using RalreVia.Base.Extensions;
 using Windows.System.Profile;
 using YouTubeEngine;
-using RalreVia.Hardware;
-using MoviesMaker.ViewModels;
 
 namespace MovieMaker
 {
@@ -160,8 +117,8 @@ namespace MovieMaker
 
                         // Squaring before resizing to 75x75 keeps each thumbnail from being
                         // stretched out of its aspect ratio.
-                        var squareImageFile = await ImageUtils.SquareImage(file);
-                        var imageStream = await ImageUtils.Resize(squareImageFile, 75, 75);
+                        var squareImageFile = await ImageManipulator.SquareImage(await file.ToStream());
+                        var imageStream = await ImageManipulator.Resize(squareImageFile, 75, 75);
                         var buffer2 = await imageStream.ToBuffer();
 
                         var size = new Windows.Foundation.Size(75, 75);
@@ -252,7 +209,7 @@ namespace MovieMaker
 
                 var originalSize = await GetOptimalImageSize(imagebuffer);
                 // The "none" entry skips the filter engine and shows the original image as it is.
-                if (currentFilter != LumiaFilters.none)
+                if (currentFilter != LumiaFilters.None)
                 {
                     imagebuffer = await filterEngine.ApplyFilter(imagebuffer, originalSize, currentFilter.ToString());
                 }

@@ -1,15 +1,9 @@
 using EasyHttpServer.Server;
-using AlneNoSoftware.Audio;
-using AlneNoSoftware.Audio.Encoder;
-using AlneNoSoftware.Audio.Utils;
 using System;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
-using Telerik.UI.Xaml.Controls.Input;
-using Telerik.Windows.Controls;
-using Ralrevia.Controls;
 using Ralrevia.IAPTools;
 using Windows.ApplicationModel.Core;
 using Windows.ApplicationModel.DataTransfer;
@@ -149,7 +143,7 @@ namespace MovieMaker
             }
         }
 
-        async void server_NewFile(object sender, NewFileArgs args)
+        async void server_NewFile(object sender)
         {
             try
             {
@@ -167,7 +161,7 @@ namespace MovieMaker
             }
         }
 
-        async void server_Connected(object sender, ConnectArgs args)
+        async void server_Connected(object sender)
         {
             try
             {

@@ -39,14 +39,9 @@ using Windows.Media.Transcoding;
 using Microsoft.WindowsAzure.MobileServices;
 using Windows.Storage.FileProperties;
 using Windows.UI.ViewManagement;
-using MovieMaker.ViewModels;
 using Windows.System.Display;
 using Windows.System.UserProfile;
 using Windows.UI.Xaml.Input;
-using MoviePreviewRenderer;
-using MediaClipItemCallback = MovieMaker.Models.MediaClipItemCallback;
-using AlneNoSoftware.DataModel;
-using EasyHttp.Http;
 
 namespace MovieMaker
 {
@@ -155,7 +150,7 @@ namespace MovieMaker
                     // The message is scheduled on the dispatcher without awaiting, so it appears
                     // after the dialog has finished closing.
                     if (chkDefaultMediaPath.IsChecked == true && proposedFileName.Contains($"{App.appName}"))
-                        Dispatcher.RunAsync(CoreDispatcherPriority.Normal, async () => { await DisplayMessage($"File will be saved on Music Library", ""); });
+                        Dispatcher.RunAsync(CoreDispatcherPriority.Normal, async () => { await App.DisplayMessage($"File will be saved on Music Library", ""); });
                 };
 
                 dialog.Content = outerStackPanel;
@@ -176,7 +171,7 @@ namespace MovieMaker
 
                 currentToolboxItem = ToolBarItemEnum._Add_Title;
                 HideAll();
-                ShowOkCancelAppButtonsOnly(show: false, icon: Symbol.Cancel);
+                ShowOkCancelAppButtonsOnly(false, Symbol.Cancel);
 
                 // Reset first so the controls below are filled from default title values, not from
                 // a previous title.

@@ -19,12 +19,7 @@ using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Navigation;
-using LorenzRoxSoftware.Audio.Processor;
 using Telerik.Core;
-using Ralrevia.Common;
-using Ralrevia.Diagnostics;
-using Ralrevia.mobileControlLibrary;
-using Ralrevia.Utilities;
 using VideoEffects;
 
 #pragma warning disable 1591
@@ -430,9 +425,9 @@ namespace MovieMaker
                     systemControls.PlaybackStatus = MediaPlaybackStatus.Paused;
                     this.SetPlayPauseButton(PlayPauseButtonState.Play);
 
-                    if (currentToolboxItem == ToolbarItems.Clips)
+                    if (currentToolboxItem == Models.ToolBarItemEnum._Undefined)
                     {
-                        // The selection follows the paused position only in the Clips toolbox and
+                        // The selection follows the paused position only while no tool is active and
                         // only past 250 ms, so a pause at the very start leaves the selection
                         // untouched.
                         if (mediaPlayer.Position > TimeSpan.FromMilliseconds(250))
@@ -487,7 +482,7 @@ namespace MovieMaker
             }
 
             // reset selections
-            if (this.currentToolboxItem == ToolbarItems.Clips)
+            if (this.currentToolboxItem == Models.ToolBarItemEnum._Undefined)
             {
                 DeselectAllClips(true, true);
                 DeselectAllTracks(true, true);

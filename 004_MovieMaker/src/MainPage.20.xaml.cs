@@ -21,7 +21,6 @@ using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Imaging;
-using Microsoft.Xaml.Interactivity;
 using System.Net.NetworkInformation;
 
 namespace MovieMaker
@@ -305,7 +304,7 @@ namespace MovieMaker
                 {
                     mic = new AudioRecorder();
 
-                    mic.DurationChange += Mic_DurationChange;
+                    mic.DurationChange += VoiceRecordTimer_Tick;
                 }
 
                 TextBlockVoiceRecordDuration.Text = Utils.FormatTime(TimeSpan.Zero, true);

@@ -1,4 +1,3 @@
-using MovieMaker.Controls;
 using LorenzRoxSoftware.Audio.MovieMaker;
 using System;
 using System.Linq;
@@ -21,10 +20,7 @@ using Windows.Graphics.Display;
 using Windows.Graphics.Imaging;
 using Windows.UI.Xaml.Input;
 using YouTubeEngine;
-using VideoEffects.RTCore;
-using Telerik.Core.Data;
 using Ralrevia.Base;
-using MemoryInfo;
 using Windows.System.Threading;
 using Windows.UI.Xaml.Navigation;
 

@@ -2,15 +2,12 @@ using LorenzRoxSoftware.Audio.MovieMaker;
 
 using Lumia.Imaging;
 using Lumia.Imaging.Artistic;
-using Lumia.Imaging.Compositing;
 using Lumia.Imaging.Adjustments;
 
 using MovieMaker.Common;
 using MovieMaker.Gui.Controls;
 using MovieMaker.Models;
 
-using Ralrevia.BaseTools;
-using Ralrevia.Controls;
 
 using Windows.ApplicationModel;
 using Windows.ApplicationModel.Activation;
@@ -701,7 +698,7 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
             VisualStateManager.GoToState(this, GUIEditorStates.
                 VolumeState.ToString(), true);
 
-            UpdateSliderRuler(currentTrack, deltaMs: 0);
+            UpdateSliderRuler(currentTrack);
             curOriginalVolume = currentTrack.Volume;
 
             currentToolboxItem = ToolBarItemEnum.AudioLevel;

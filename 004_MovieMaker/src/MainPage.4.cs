@@ -14,31 +14,20 @@ namespace MovieMaker {
     using Windows.UI.Xaml.Controls;
     using Windows.UI.Xaml.Input;
     using Windows.UI.Xaml.Media;
-    using Telerik.UI.Xaml.Controls.Slider;
-    using Ralrevia.Base.Crosscutting.UWP;
-    using Ralrevia.Base.Crosscutting.UWP.Toasts;
-    using Ralrevia.Controls.Diagnostics;
     using Windows.Graphics.Display;
     using Windows.Phone.UI.Input;
     using Windows.Storage.Streams;
     using Windows.UI.ViewManagement;
     using Windows.UI.Xaml.Navigation;
-    using Microsoft.Xaml.Interactivity;
     using Windows.Storage;
     using Windows.Media.Playback;
     using Windows.Media.Transcoding;
     using Windows.Media.Capture;
     using Windows.Graphics.Imaging;
-    using ControlsHost;
-    using MetroLog;
     using VideoEffects;
     using Windows.Foundation;
-    using MovieMaker.Controls;
-    using MovieMaker.Gui;
     using MovieMaker.Models;
     using Windows.ApplicationModel.Activation;
-    using Views;
-    using MovieMaker.MovieExport;
     using Windows.UI.Xaml.Controls.Primitives;
     using Windows.UI;
 
@@ -94,7 +83,7 @@ namespace MovieMaker {
                 List<StorageFile> imageFiles = Sampler.Frames;
                 if (imageFiles.Count == 0)
                     return;
-                var currentClipIndex = currentClip == null ? MediaClipData.NULLClip : currentClip.IndexInComposition();
+                var currentClipIndex = currentClip == null ? -1 : currentClip.IndexInComposition();
                 // Each frame lasts 1000/fps milliseconds; at 25 fps that is 40 ms, so 50 frames
                 // give a two-second video.
                 var fps = lastSampleType == Sampler.SampleTypes.KenBurns ? kenBurnsFps : samplerFps;
@@ -130,7 +119,7 @@ namespace MovieMaker {
                 profile.Audio = null;
                 IAsyncOperationWithProgress<TranscodeFailureReason, double> operation = TRCompositor.RenderToFileAsync(file2, MediaTrimmingPreference.Precise, profile);
                 operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>((asyncInfo, progressInfo) => {
-                    movieMaker.SetModalProgressBar(progressInfo);
+                    TranscodeProgress(asyncInfo, progressInfo);
                 });
                 await operation;
                 // The frame files are deleted only after the render has been awaited, because the

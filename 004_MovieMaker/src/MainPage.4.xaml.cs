@@ -1,9 +1,6 @@
 using Lumia.Imaging;
 using MovieMaker.Common;
-using MovieMaker.MovieMakerSync;
 using MovieMaker.Models;
-using MovieMaker.Views.Dialogs;
-using MovieMaker.Views.Pages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

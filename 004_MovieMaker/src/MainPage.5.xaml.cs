@@ -36,27 +36,19 @@ using Lumia.Imaging.Adjustments;
 using Lumia.Imaging.Artistic;
 using MovieMaker.Models;
 using VideoEffects;
-using test;
-using Surface_Server;
-using EasyHttp.Http;
-using dbUtils;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using Windows.Storage.Streams;
 using Microsoft.WindowsAzure.MobileServices;
-using Microsoft.Xaml.Interactivity;
 using Windows.UI.Popups;
 using Windows.ApplicationModel.DataTransfer;
-using Telerik.Windows.Core.Navigation;
 using Windows.UI.Xaml.Media.Imaging;
-using Lumia.Imaging.Compositing;
 using System.Diagnostics;
 using Windows.UI.Xaml.Shapes;
 using Windows.Media.Transcoding;
 using DayOfWeek = System.DayOfWeek;
 using Lumia.Imaging.Transforms;
 
-using MemoryInfoNative;
 
 
 namespace MovieMaker

@@ -1,13 +1,10 @@
 #define TRACE
 #define TRACE_PROCESS_BACKGROUND
 
-using LorenzRoxSoftware.Tools;
-using MovieMaker.Api;
 using MovieMaker.Models;
 using System;
 using Ralrevia.Base;
 using Ralrevia.IAPTools;
-using Ralrevia.Tools;
 using Windows.Foundation;
 using Windows.Media.Editing;
 using Windows.Media.Transcoding;

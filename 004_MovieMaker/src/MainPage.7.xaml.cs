@@ -29,40 +29,25 @@ using Windows.ApplicationModel.Activation;
 using Windows.ApplicationModel.DataTransfer;
 
 using Microsoft.WindowsAzure.MobileServices;
-using ExtensionMethods;
 using LorenzRoxSoftware.Audio.MovieMaker;
 using Ralrevia.Base;
 
-using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.RadialMenu;
 
 using YouTubeEngine;
-using StatEngine;
-using EasyHttp.Http;
-using EasyHttp.Infrastructure;
-using EasyHttp.Codecs;
-using HttpType = YouTubeEngine.HttpType;
 using Lumia.Imaging;
-using RennoNoPhone;
-using ColorPickerWPApp;
-using Ralrevia.Utility;
 
-using MemoryInfoAPI;
-using Microsoft.Phone.UserData;
-using MovieMaker.Base;
 using Windows.ApplicationModel.Store;
 using Windows.Services.Store;
 using Windows.UI.Core;
 using Ralrevia.IAPTools;
 using Windows.ApplicationModel.ExtendedExecution;
 using System.Collections.Concurrent;
-using MovieMaker.BackgroundTask;
 
 namespace MovieMaker
 {
     public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSavePickerContinuable
     {
-        async Task<bool> HandleLaunchers()
+        public async Task<bool> HandleLaunchers()
         {
             try
             {

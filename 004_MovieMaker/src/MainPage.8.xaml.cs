@@ -24,10 +24,8 @@ using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Navigation;
-using MovieMaker.EventArgs;
 using MovieMaker.Models;
 using MovieMaker.Pages;
-using Ralrevia.HybridCOntrols;
 using VideoEffects;
 using MediaElement = Windows.UI.Xaml.Controls.MediaElement;
 using DataTemplate = Windows.UI.Xaml.DataTemplate;
@@ -36,7 +34,6 @@ using MediaPlayer = Windows.Media.Playback.MediaPlayer;
 using Panel = Windows.UI.Xaml.Controls.Panel;
 using Size = Windows.Foundation.Size;
 using Clipboard = Windows.ApplicationModel.DataTransfer.Clipboard;
-using Extensions = Ralrevia.HybridCOntrols.Extensions;
 
 namespace MovieMaker
 {
@@ -58,7 +55,7 @@ namespace MovieMaker
                     var imageBuffer = await currentImageFile.ToBuffer();
                     // The image is resized to the optimal size only when a filter is applied. An
                     // unfiltered frame is saved at its full size.
-                    if (currentFilter != ImageFilterEnum.None)
+                    if (currentFilter != LumiaFilters.None)
                     {
                         var sizeInfo = await GetOptimalImageSize(imageBuffer);
                         imageBuffer = await filterEngine.ApplyFilter(imageBuffer, sizeInfo, currentFilter.ToString());
@@ -68,7 +65,7 @@ namespace MovieMaker
                     // saved copy.
                     currentImageFile = await KnownFolders.PicturesLibrary.CreateFileAsync(Guid.NewGuid() + Path.GetExtension(currentImageFile.Name),
                         CreationCollisionOption.ReplaceExisting);
-                    await imageBuffer.ToStream().SaveBitmapAsync(currentImageFile);
+                    await ImageManipulator.SaveBitmapAsync(imageBuffer.ToStream(), currentImageFile);
                     await App.DisplayMessage("Frame saved to Pictures gallery.");
                     return;
                 }
@@ -148,7 +145,7 @@ namespace MovieMaker
             }
         }
 
-        private async Task EncodeToDisk()
+        private async Task EncodeToDisk(bool skipDialogs = false)
         {
             try
             {

@@ -1,7 +1,5 @@
-using Telerik.Windows.Controls;
 using MovieMaker.Models;
-using MovieMaker.Recorder;
-using MovieMaker.Sampler;
+using static MovieMaker.Sampler;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +24,7 @@ namespace MovieMaker
 {
     public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSavePickerContinuable
     {
-        private async Task OpenCrossTransition()
+        private async Task OpenZoomTransition()
         {
             try
             {

@@ -28,9 +28,6 @@ using Windows.Storage.Streams;
 using Windows.Graphics.Imaging;
 using Windows.UI.Xaml.Controls;
 using System.CodeDom.Compiler;
-using Microsoft.Xaml.Interactivity;
-using Telerik.Core.Data;
-using Telerik.Data.Core;
 using Windows.System;
 
 namespace MovieMaker

@@ -14,7 +14,7 @@ namespace MovieMaker {
     /// <summary>
     /// MainPage
     /// </summary>
-    public sealed partial class MainPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.Storage.Pickers.Provider.IFileOpenPickerContinuable, global::Windows.Storage.Pickers.Provider.IFileSavePickerContinuable, global::Windows.UI.Xaml.Markup.IComponentConnector {
+    public sealed partial class MainPage : global::Windows.UI.Xaml.Controls.Page, global::MovieMaker.IFileOpenPickerContinuable, global::MovieMaker.IFileSavePickerContinuable, global::Windows.UI.Xaml.Markup.IComponentConnector {
 private async void AppBarButtonContinueLastProject_Click(object sender, RoutedEventArgs e)
 {
 try
@@ -148,7 +148,7 @@ AboutMessage += "\r\n\r\n\r\nVersion: " + Utils.Appversion();
 var result = await App.OkCancelDialog(AboutMessage, AboutTitle, "Send Email", "Contact form", true);
 if (result == ContentDialogResult.Primary)
 {
-string subject = "mailto:?to=support@moviestudio.example&subject=Hey, I need support for Movie Maker 8.1 ver " + Utils.Appversion() + " - RAM " + Utils.GetRamSize().FileSizeFormat() + "&body=In case of bug report, please write me your device model, describe what you did exactly, and if you can, please attach a screenshot of the error and the current video you were working on. This will allow me to recreate the same issue and fix it quickly ;) Thank you for your support !!";
+string subject = "mailto:?to=support@moviestudio.example&subject=Hey, I need support for Movie Maker 8.1 ver " + Utils.Appversion() + " - RAM " + Extensions.FileSizeFormat(Utils.GetRamSize()) + "&body=In case of bug report, please write me your device model, describe what you did exactly, and if you can, please attach a screenshot of the error and the current video you were working on. This will allow me to recreate the same issue and fix it quickly ;) Thank you for your support !!";
 await Windows.System.Launcher.LaunchUriAsync(new Uri(subject));
 }
 else if (result == ContentDialogResult.Secondary)

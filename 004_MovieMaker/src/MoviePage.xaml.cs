@@ -1,15 +1,7 @@
 using Lumia.Imaging;
 using LorenzRoxSoftware.Audio.MovieMaker;
-using MovieMaker.Controls;
-using MovieMaker.Controls2;
 using MovieMaker.Gui.Controls;
-using MovieMaker.Liverdy;
 using MovieMaker.Models;
-using MovieMaker.Partial;
-using MovieMaker.Service;
-using MovieMaker.TwoPagePivot;
-using MovieMaker.View;
-using MovieMaker.ViewModel;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices.WindowsRuntime;
