@@ -20,14 +20,11 @@ using Windows.Storage;
 using Windows.Storage.Streams;
 using MovieMaker.Models;
 using YouTubeEngine;
-using YouTubeEngine.Models;
-using YouTubeEngine.Models.JsPlayer;
 
 namespace MovieMaker
 {
     public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSavePickerContinuable
     {
-        private TimeSpan forcePlayFrom = TimeSpan.Zero;
 
 
         #region 100-MENUBAR
