@@ -44,8 +44,7 @@ namespace MovieMaker
                     else throw new Exception("Unexpected id");
 
                     // Pro users are let through by default.
-                    var canAdd = await App.IAP.CanUseIAP(productSKU,
-                                    whatHappenIfYouAreProUser: Ralrevia.IAPTools.IAPHelper.CanProceedActionDefault.canUse);
+                    var canAdd = await App.IAP.CanUseIAP(productSKU);
 
                     if (!canAdd)
                     {
@@ -242,7 +241,7 @@ namespace MovieMaker
                                     currentFilter.ToString());
 
                             //Save buffer on a new file
-                            currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + Path.GetExtension(currentImageFile.Name),
+                            currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + System.IO.Path.GetExtension(currentImageFile.Name),
                                 CreationCollisionOption.ReplaceExisting);
 
                             // The filtered image goes to a new GUID-named file, and the clip is
@@ -344,7 +343,7 @@ namespace MovieMaker
                                     // The filter was reset to None just above because it is now
                                     // baked into the new file. The clip therefore records "None",
                                     // while Image_Edit stores the filter name with the clip.
-                                    currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + Path.GetExtension(currentImageFile.Name),
+                                    currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + System.IO.Path.GetExtension(currentImageFile.Name),
                                         CreationCollisionOption.ReplaceExisting);
 
                                     await ImageManipulator.SaveBitmapAsync(nib.ToStream(), currentImageFile);
@@ -433,41 +432,6 @@ namespace MovieMaker
                 PanelMovieplayer.IsHitTestVisible = true;
                 App.HideStatusBar();
             }
-        }
-        #endregion
-
-        #region AppBarButtonCancel_Click
-        /// <summary>
-        ///     AppBarButtonCancel_Click event. Discards the work done with the current tool
-        /// </summary>
-        /// <param name="sender">The sender.</param>
-        /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
-        private async void AppBarButtonCancel_Click(object sender, RoutedEventArgs e)
-        {
-            // An open transitions popup is closed before the tool is left.
-            if (isTransitionDialogOpened)
-                popupTransitions.IsOpen = false;
-
-            // The category list is only swapped back when nothing changed. With changes made, the
-            // undo below restores the movie first.
-            if (noChangeFlag && ToolBoxcategoryOpened)
-            {
-                ToolBoxcategoryOpened = false;
-                ListboxToolBox.ItemsSource = dataSourceToolbarItems;
-            }
-                currentToolboxItem = ToolBarItemEnum._Undefined;
-            App.HideStatusBar();
-            // Edits made with this tool, or an empty movie, are rolled back to the undo level
-            // saved on entering.
-            if (!noChangeFlag || App.movieMaker.IsEmpty)
-            {
-                await movieMaker.OpenUndo(undoLevelBeforeEnteringTR, false);
-            }
-
-
-            // The rest of leaving the tool is shared with the hardware back button.
-            HardwareButtons_BackPressed(sender,
-                new Windows.Phone.UI.Input.BackPressedEventArgs());
         }
         #endregion
 

@@ -1,7 +1,6 @@
 using Lumia.Imaging;
 using Lumia.Imaging.Artistic;
 using Lumia.Imaging.Transforms;
-using Lumia.InteropServices.WindowsRuntime;
 using System;
 using Windows.ApplicationModel.Resources.Core;
 using Windows.Foundation;
@@ -30,7 +29,6 @@ using Windows.UI.Notifications;
 using System.Threading.Tasks;
 using Windows.ApplicationModel;
 using MovieMaker.Models;
-using Telerik.UI.Xaml.Controls.Primitives.TabStrip;
 
 // Pour en savoir plus sur le modèle d'élément Page vierge, consultez la page http://go.microsoft.com/fwlink/?LinkId=391641
 
@@ -68,8 +66,8 @@ namespace MovieMaker
                 image.Source = await buffer.ToImageSource();
                 // Previews are made from a squared copy of the picture, resized once, so every
                 // filter works on the same small buffer.
-                var rand = await ImageUtils.SquareImage(file);
-                var res = await ImageUtils.Resize(rand, 75, 75);
+                var rand = await ImageManipulator.SquareImage(file);
+                var res = await ImageManipulator.Resize(rand, 75, 75);
                 buffer = await res.ToBuffer();
                 foreach (LumiaFilters filter in Enum.GetValues(typeof(LumiaFilters)))
                 {
@@ -100,17 +98,5 @@ namespace MovieMaker
             }
         }
 
-        /// <summary>
-        /// Progress callback for a transcode; the operation reports progress on 0 to 100, while the
-        /// status bar indicator takes 0 to 1, so 50 becomes 0.5.
-        /// </summary>
-        private async void TranscodeProgress(IAsyncOperationWithProgress<TranscodeFailureReason, double> ko, double progress)
-        {
-            // Skips the update once the operation is canceled or failed, and marshals the write
-            // onto the UI thread through the dispatcher.
-            if (ko.Status != AsyncStatus.Canceled && ko.Status != AsyncStatus.Error)
-                await this.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () => StatusBar.ProgressIndicator.ProgressValue = progress / 100);
-
-        }
     }
 }
