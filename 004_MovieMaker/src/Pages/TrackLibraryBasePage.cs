@@ -151,6 +151,10 @@ namespace MovieMaker.Pages
                     return;
                 }
 
+                // A library is an add-on: its tracks go into the movie under the same trial gate as the plugins.
+                if (!await App.IAP.CanUseIAP(Library))
+                    return;
+
                 Player.Stop();
 
                 // Cancelling on the trim page deletes the just added track's file, so the movie gets a copy and
