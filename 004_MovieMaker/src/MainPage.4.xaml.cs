@@ -390,6 +390,11 @@ namespace MovieMaker
         }
         private Boolean CanAddToolboxItem(ToolBarItemEnum t, TimeSpan position)
         {
+            // Movie and TextBoxOverlay name editor modes, not tools.
+            if (t == ToolBarItemEnum.Movie || t == ToolBarItemEnum.TextBoxOverlay)
+            {
+                return false;
+            }
             // Effect (_FX) and transition (_TR) items belong only to the category sub-lists and
             // never appear on the main bar.
             if (t.ToString().EndsWith("_FX") || t.ToString().EndsWith("_TR"))

@@ -95,6 +95,11 @@ namespace MovieMaker
                         await Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                         {
                             this.ImageTemp.Source = src;
+                            // The title is drawn from Title.BackgroundImage; the thumbnail and
+                            // its remove button show while it is set.
+                            this.Title.BackgroundImage = src;
+                            this.bgTitleThumb.Visibility = Visibility.Visible;
+                            this.ButtonTitleRemoveImageBg.Visibility = Visibility.Visible;
                         });
                     }
                     else if (args.Files.Count == 1 || args.Files[0].Name.EndsWith(".mm") == true)

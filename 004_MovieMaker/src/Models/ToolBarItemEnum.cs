@@ -78,6 +78,13 @@ namespace MovieMaker.Models
         /// </summary>
         Effects_Category,
         Effects2_Category,
-        Transitions_Category
+        Transitions_Category,
+
+        /// <summary>
+        /// Editor modes, not tools (the toolbar leaves them out); appended so that no stored value
+        /// changes.
+        /// </summary>
+        Movie,
+        TextBoxOverlay
     }
 }

@@ -967,3 +967,309 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
         }
     }
 }
+
+// The first commit's bodies of ImageEdit, Delete, MoveRight and MoveLeft, written for another design (GridEdit,
+// ConfirmDialog, ListViewMediaClips, MessageBox, UndoStack, MoveClipTo); the built members have new bodies.
+public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSavePickerContinuable
+{
+    async private Task ImageEdit()
+    {
+        GridEdit.Visibility = Visibility.Collapsed;
+        ButtonStretch37.IsEnabled = false;
+        ButtonStretch54.IsEnabled = false;
+        ButtonStretch169.IsEnabled = false;
+        ButtonStretch916.IsEnabled = false;
+        ButtonStretch32.IsEnabled = false;
+
+        await ShowProgressAndDisableAll(message: AppResources.ToolBoxMediaImageEditingInProgress);
+
+        ToolboxItemEdit_Action();
+
+        ConfirmDialog.DialogCancelled += (o, args) =>
+        {
+            DeselectAllToolboxItems();
+        };
+
+        Action action = () =>
+        {
+            ConfirmDialog.DialogHeader = AppResources.ToolBoxMediaEditImageTool;
+            return;
+        };
+
+        await ConfirmDialog.DisplayDialogAsync(action);
+    }
+
+    async private void Delete()
+    {
+        try
+        {
+            if (movieMaker.IsEmpty)
+            {
+                return;
+            }
+
+            PauseMedia();
+
+            ToolBoxcategoryOpened = false;
+            // The clip list is reloaded before SelectedItems is read below.
+            await ListMediaClips_Loaded(sender: null, routedEventArgs: null);
+
+            bool ok = false;
+
+            // A Cut with fewer than two selected items opens the edit action and deletes nothing.
+            if (currentToolboxItem == ToolBarItemEnum.Cut &&
+                ListViewMediaClips.SelectedItems.Count < 2)
+            {
+                ToolboxItemEdit_Action();
+                return;
+            }
+
+            if (ListViewMediaClips.SelectedItems.Count < 2)
+            {
+                // The confirmation appears only while App.MessageBoxResult is None. Any other
+                // value counts as already confirmed.
+                if (App.MessageBoxResult == MessageBoxResult.None)
+                {
+                    var messageBoxResult = await MessageBox.ShowAsync(AppResources.ToolBoxMediaDeleteMediaConfirmation,
+                         AppResources.ToolBoxMediaDeleteMedia, MessageBoxButton.OKCancel);
+
+                    if (messageBoxResult == MessageBoxResult.OK)
+                        ok = true;
+                    else
+                        ok = false;
+                }
+                else
+                {
+                    ok = true;
+                }
+            }
+            else
+            {
+                string text = string.Format(AppResources.ToolBoxMediaDeleteSelectedItemsConfirmation,
+                    ListViewMediaClips.SelectedItems.Count);
+
+                if (App.MessageBoxResult == MessageBoxResult.None)
+                {
+                    var messageBoxResult = await MessageBox.ShowAsync(text, AppResources.ToolBoxMediaDeleteMedia,
+                        MessageBoxButton.OKCancel);
+
+                    if (messageBoxResult == MessageBoxResult.OK)
+                        ok = true;
+                    else
+                        ok = false;
+                }
+                else
+                {
+                    ok = true;
+                }
+
+                if (App.MessageBoxResult == MessageBoxResult.OK)
+                {
+                    var clipCount = movieMaker.Clips.Count;
+                    int x;
+
+                    foreach (MediaClipModel item in ListViewMediaClips.SelectedItems)
+                    {
+                        // An index inside the clip count is removed where it is; any other index
+                        // removes position 1.
+                        if ((x = item.IndexInComposition()) < clipCount)
+                            await movieMaker.RemoveClipAt(x);
+                        else
+                            await movieMaker.RemoveClipAt(1);
+                    }
+                }
+            }
+
+            if (ok)
+            {
+                UpdateMediaClipList(movieMaker.Clips);
+
+                // The tag-to-index map is rebuilt after the deletion. Dictionary.Add throws on a
+                // repeated tag, so background track tags must be unique.
+                BackgroundTagsToIndex = new Dictionary<string, int>();
+                var tracks = movieMaker.BackgroundAudioTracks;
+                for (int i = 0; i < tracks.Count; i++)
+                {
+                    var item = tracks[i];
+                    BackgroundTagsToIndex.Add(item.Tag, item.IndexInComposition());
+                }
+
+                CloseToolbox();
+                DisplayToolbarHighlight(null, visibile: false);
+                DisplayToolbarSplit(null, visibile: false);
+
+                currentClip = null;
+
+                // A new edit clears the redo history before RemoveClip is pushed for undo.
+                RedoStack.Clear();
+                UndoStack.Push(UndoRedoEnum.RemoveClip);
+
+                ToolbarNeedSetup = true;
+                CloseToolbox();
+                await HideProgressAndEnableAll();
+            }
+            else
+            {
+                await HideProgressAndEnableAll();
+                currentToolboxItem = ToolBarItemEnum.Undefined;
+            }
+        }
+        catch (Exception ex)
+        {
+            App.DisplayMessage(ex, "Delete clip failed");
+            await HideProgressAndEnableAll();
+        }
+    }
+
+    async private void MoveRight()
+    {
+        try
+        {
+            if (currentToolboxItem == ToolBarItemEnum.MoveClipToRight)
+            {
+                var currentTrackIndex = currentTrack.IndexInComposition();
+                var currentClipIndex = currentClip.IndexInComposition();
+                var tracksCount = movieMaker.BackgroundAudioTracks.Count;
+                var clipsCount = movieMaker.Clips.Count;
+
+                if (IsClipBarSelected)
+                {
+                    // Clips move two positions at a time and tracks one. At index clipsCount - 2 a
+                    // clip counts as the last movable one, and the move-left action runs instead.
+                    if (currentClipIndex == (clipsCount - 2))
+                    {
+                        DeselectAllToolboxItems();
+                        ToolboxItemMoveClipLeft_Action();
+                        return;
+                    }
+
+                    if (currentClipIndex < (clipsCount - 1))
+                    {
+                        if (await movieMaker.MoveClipTo(currentClipIndex, currentClipIndex + 2))
+                        {
+                            // Force to update the data bindings?
+                            for (int i = 0; i < movieMaker.Clips.Count; i++)
+                            {
+                                // Writing each element back to its own slot raises a replace
+                                // notification for every item, so bound views refresh.
+                                movieMaker.Clips[i] = movieMaker.Clips[i];
+                            }
+
+                            SelectCurrentClip(mediaPlayer.Position, retry: true);
+                            currentClip.IsCursorOver = false;
+
+                            UpdateMediaClipList(movieMaker.Clips);
+                        }
+                    }
+                }
+                else
+                {
+                    if (currentTrackIndex == (tracksCount - 2))
+                    {
+                        DeselectAllToolboxItems();
+                        ToolboxItemMoveClipLeft_Action();
+                        return;
+                    }
+
+                    if (currentTrackIndex < (tracksCount - 1))
+                    {
+                        if (await movieMaker.MoveTrackTo(currentTrackIndex, currentTrackIndex + 1))
+                        {
+                            // Force to update the data bindings?
+                            for (int i = 0; i < movieMaker.BackgroundAudioTracks.Count; i++)
+                            {
+                                movieMaker.BackgroundAudioTracks[i] = movieMaker.BackgroundAudioTracks[i];
+                            }
+
+                            SelectCurrentTrack(mediaPlayer.Position, retry: true);
+                            currentTrack.IsCursorOverClip = false;
+
+                            UpdateMediaClipList(movieMaker.BackgroundAudioTracks);
+                        }
+                    }
+                }
+
+                // After the ruler update, the 0.1 ms nudge changes its value so that its
+                // ValueChanged handler runs.
+                UpdateSliderRuler(TimeSpan.Zero);
+                SliderRuler.Value += 0.1;
+            }
+        }
+        catch (Exception ex)
+        {
+            App.DisplayMessage(ex, "MoveRight");
+        }
+    }
+    async private void MoveLeft()
+    {
+        try
+        {
+            if (currentToolboxItem == ToolBarItemEnum.MoveClipToLeft)
+            {
+                var currentTrackIndex = currentTrack.IndexInComposition();
+                var currentClipIndex = currentClip.IndexInComposition();
+
+                if (IsClipBarSelected)
+                {
+                    // A clip below index 2 cannot move two places left, and a single clip has
+                    // nowhere to go. In both cases the move-left action runs instead.
+                    if ((currentClipIndex < 2) || ((currentClipIndex > 0) && (movieMaker.Clips.Count <= 1)))
+                    {
+                        DeselectAllToolboxItems();
+                        ToolboxItemMoveClipLeft_Action();
+                        return;
+                    }
+
+                    if (currentClipIndex > 0)
+                    {
+                        if (await movieMaker.MoveClipTo(currentClipIndex, currentClipIndex - 2))
+                        {
+                            // Force to update the data bindings?
+                            for (int i = 0; i < movieMaker.Clips.Count; i++)
+                            {
+                                movieMaker.Clips[i] = movieMaker.Clips[i];
+                            }
+
+                            UpdateMediaClipList(movieMaker.Clips);
+                            SelectCurrentClip(mediaPlayer.Position, retry: true);
+                            currentClip.IsCursorOver = false;
+                        }
+                    }
+                }
+                else
+                {
+                    // The first track cannot move left.
+                    if (currentTrackIndex < 1)
+                    {
+                        DeselectAllToolboxItems();
+                        ToolboxItemMoveClipLeft_Action();
+                        return;
+                    }
+
+                    if (currentTrackIndex > 0)
+                    {
+                        if (await movieMaker.MoveTrackTo(currentTrackIndex, currentTrackIndex - 1))
+                        {
+                            // Force to update the data bindings?
+                            for (int i = 0; i < movieMaker.BackgroundAudioTracks.Count; i++)
+                            {
+                                movieMaker.BackgroundAudioTracks[i] = movieMaker.BackgroundAudioTracks[i];
+                            }
+
+                            UpdateMediaClipList(movieMaker.BackgroundAudioTracks);
+                            SelectCurrentTrack(mediaPlayer.Position, retry: true);
+                            currentTrack.IsCursorOverClip = false;
+                        }
+                    }
+                }
+
+                UpdateSliderRuler(TimeSpan.Zero);
+                SliderRuler.Value -= 0.1;
+            }
+        }
+        catch (Exception ex)
+        {
+            App.DisplayMessage(ex, "MoveLeft");
+        }
+    }
+}

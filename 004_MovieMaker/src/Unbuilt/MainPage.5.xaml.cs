@@ -676,3 +676,54 @@ namespace MovieMaker
         }
     }
 }
+
+namespace MovieMaker
+{
+    // The first commit's body of TextBlockPageTitle_Tapped, a project-file wizard written for another design
+    // (FilePickerFileWizardProperties, FileBrowserCommandEnum, movieMaker.OpenClipProject); the built handler calls
+    // UnlockCode.
+    public sealed partial class MainPage
+    {
+        private async void TextBlockPageTitle_Tapped(object sender, TappedRoutedEventArgs e) {
+            FilePickerFileWizardProperties filePickerFileWizardProperties = new FilePickerFileWizardProperties("VideoMovieMaker", List2.ToList());
+            var res = await filePickerFileWizardProperties.wait(this);
+            // Each pass through this loop creates a folder in the first checked location and then
+            // leaves, or shows the wizard again after an error.
+            while (res.Command == FileBrowserCommandEnum.FolderAndFileCreationMode) {
+                try {
+                    filePickerFileWizardProperties.newFolder.FolderCreate = false;
+                    var itemsFolderCreate = await filePickerFileWizardProperties.rowsListPayElementStack.GetAllWizardFilePickerItems();
+                    for (int i = 0; i < itemsFolderCreate.Count; i++) {
+                        if (filePickerFileWizardProperties.Tag1(filePickerFileWizardProperties.rowsListPayElementStack.Rows[i])) {
+
+                            await((Windows.Storage.StorageFolder)filePickerFileWizardProperties.rowsListPayElementStack.Tag(filePickerFileWizardProperties.rowsListPayElementStack.Rows[i])).CreateFolderAsync(filePickerFileWizardProperties.newFolder.NameFolder);
+                            return;
+                        }
+                    }
+                } catch (Exception ex) {
+                    App.DisplayMessage(ex, "TextBlockPageTitle_Tapped");
+
+                }
+                res = await filePickerFileWizardProperties.wait(this);
+            }
+            try {
+                if (res.Command == FileBrowserCommandEnum.None) {
+                    var items = await filePickerFileWizardProperties.rowsListPayElementStack.GetAllWizardFilePickerItems();
+
+                    for (int i = 0; i < items.Count; i++) {
+                        // Every checked row that holds a file is opened as a project, one after
+                        // another.
+                        if (filePickerFileWizardProperties.Tag1(filePickerFileWizardProperties.rowsListPayElementStack.Rows[i])) {
+                            if (items[i].FileOrFileInfo is Windows.Storage.StorageFile) {
+                                var f = filePickerFileWizardProperties.Tag(filePickerFileWizardProperties.rowsListPayElementStack.Rows[i]) as StorageFile;
+                                await movieMaker.OpenClipProject(f);
+                            }
+                        }
+                    }
+                }
+            } catch (Exception ex) {
+                App.DisplayMessage(ex, "AppBarButtonRestart");
+            }
+        }
+    }
+}

@@ -244,3 +244,65 @@ namespace MovieMaker
         }
     }
 }
+
+namespace MovieMaker
+{
+    // The first commit's body of imageBanner_Tapped, a banner slideshow player written for another design
+    // (StorableBitmapSourceFactory, mediaService, Composition, slideShowTimer); the built handler opens the store.
+    public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSavePickerContinuable
+    {
+        private async void imageBanner_Tapped(object sender, TappedRoutedEventArgs e)
+        {
+            try
+            {
+                // Taps less than 300 ms after the last accepted tap are ignored, so a double tap
+                // does not restart the clip twice.
+                const Int64 latencyInMilliseconds = 300;
+                bool exec = true;
+                if (this.lastBannerTapped == null) this.lastBannerTapped = DateTime.UtcNow;
+                else
+                {
+                    if (this.lastBannerTapped.AddMilliseconds(latencyInMilliseconds) < DateTime.UtcNow)
+                    {
+                        // The timestamp moves only when a tap is accepted, so a steady stream of
+                        // fast taps keeps being ignored.
+                        this.lastBannerTapped = DateTime.UtcNow;
+                        exec = true;
+
+                    }
+                    else
+                    {
+                        exec = false;
+                    }
+                }
+                if (exec)
+                {
+                    Point point = e.GetPosition(((Image)sender));
+                    // Each 100-pixel band across the banner picks one sample clip, so a tap at X =
+                    // 250 picks index 2. Anything left of 100 picks 0.
+                    UInt32 index = (point.X < 100) ? (UInt32)0 : (UInt32)(point.X / 100);
+                    StorageFile bannerFile = await StorableBitmapSourceFactory.GetBannerMovieFile(index);
+                    // The player is stopped first so the new source starts from the beginning
+                    // instead of resuming where the old clip was.
+                    if (this.MediaPlayer.CurrentState == MediaElementState.Playing || this.MediaPlayer.CurrentState == MediaElementState.Paused)
+                        this.MediaPlayer.Stop();
+
+                    // When no banner clip exists for that index, the player falls back to the
+                    // composition's exported video.
+                    this.mediaService.FileSource = bannerFile != null ? bannerFile : this.Composition.Export_Video_FileStorage;
+                    if (this.MediaPlayer.CurrentState != MediaElementState.Playing)
+                        this.MediaPlayer.Play();
+
+                    // A running slideshow is switched off by calling the toggle handler with the
+                    // ON button as sender, the same path a user tap takes.
+                    if (this.slideShowTimer != null && this.slideShowTimer.Enabled == true)
+                        this.btnSlideshowPlay_Click(this.btnSlideshowPlay_ON, null);
+                }
+            }
+            catch (Exception ex)
+            {
+                App.DisplayMessage(ex, "AppBarButtonSlot_Click");
+            }
+        }
+    }
+}
