@@ -85,9 +85,8 @@ namespace MovieMaker
             // Minutes and Seconds are components, not totals, so hours and days are dropped. For
             // example, 1:02:03.5 formats as "02:03.500".
             var text = string.Format("{0:00}", time.Minutes) + ":" + string.Format("{0:00}", time.Seconds);
-            // Milliseconds runs from 0 to 999 and "00" only pads, so 5 ms gives ".05" and 500 ms
-            // gives ".500". The field is not hundredths, and its width varies.
-            if (includeMs) text += "." + string.Format("{0:00}", time.Milliseconds);
+            // Milliseconds runs from 0 to 999, so it takes three digits: 5 ms gives ".005".
+            if (includeMs) text += "." + string.Format("{0:000}", time.Milliseconds);
             return text;
         }
 
