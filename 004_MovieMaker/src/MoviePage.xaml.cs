@@ -127,6 +127,7 @@ namespace MovieMaker
 
         private async void ButtonStillFrameTitleBackground_Click(System.Object sender, RoutedEventArgs e)
         {
+            ButtonAddTitle_Click(sender, e);
         }
 
         private void SliderRuler_PointerEntered(object sender, PointerRoutedEventArgs e)
