@@ -172,7 +172,7 @@ namespace MovieMaker
                                 }
                                 if(ApplicationData.Current.RoamingSettings.Values.ContainsKey("LastEncodedMoviePath"))
                                 {
-                                    var lastEncodedMoviePath = ApplicationData.Current.RoamingSettings.Values["LastEncodedMoviePath"].ToString();
+                                    var lastEncodedMoviePath = App.LastEncodedMoviePath = ApplicationData.Current.RoamingSettings.Values["LastEncodedMoviePath"].ToString();
                                     if(!string.IsNullOrEmpty(lastEncodedMoviePath))
                                     {
                                         // The stored path may point at a deleted movie. In that

@@ -233,6 +233,7 @@ namespace MovieMaker.Pages
                 }
                 // The path is stored before navigating, so the uploader pages can find the file.
                 App.LastEncodedMoviePath = srcFile.Path;
+                ApplicationData.Current.RoamingSettings.Values["LastEncodedMoviePath"] = srcFile.Path;
                 if (App.FlagU2YT)
                     await App.SecureNavigate(typeof(Plugins.Uploader.YU), null);//upload to youtube
                 else if (App.FlagU2IG)
