@@ -439,7 +439,7 @@ namespace MovieMaker
                 currentIndex = App.currentClip.IndexInComposition();
 
                 App.currentClip = await MediaClip.CreateFromFileAsync(destFile);
-                App.currentClip.AddOrUpdateFilePath(App.currentClip.FilePath());
+                App.currentClip.AddOrUpdateFilePath(destFile.Path);
                 App.currentClip.AddOrUpdateSubType(MediaTypeEnum.ClipTransition);
                 App.currentClip.Volume = 0;
 
