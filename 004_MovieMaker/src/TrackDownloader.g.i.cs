@@ -22,6 +22,12 @@ namespace MovieMaker {
         internal global::Windows.UI.Xaml.VisualState NotInLibraryState;
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.VisualState SelectionDisabledState;
+        
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        internal global::Windows.UI.Xaml.VisualState SelectionEnabledState;
+        
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.VisualStateGroup ProgressBarStates;
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -72,6 +78,8 @@ namespace MovieMaker {
             LibraryStates = (global::Windows.UI.Xaml.VisualStateGroup)this.FindName("LibraryStates");
             InLibraryState = (global::Windows.UI.Xaml.VisualState)this.FindName("InLibraryState");
             NotInLibraryState = (global::Windows.UI.Xaml.VisualState)this.FindName("NotInLibraryState");
+            SelectionDisabledState = (global::Windows.UI.Xaml.VisualState)this.FindName("SelectionDisabledState");
+            SelectionEnabledState = (global::Windows.UI.Xaml.VisualState)this.FindName("SelectionEnabledState");
             ProgressBarStates = (global::Windows.UI.Xaml.VisualStateGroup)this.FindName("ProgressBarStates");
             ProgressVisible = (global::Windows.UI.Xaml.VisualState)this.FindName("ProgressVisible");
             ProgressHidden = (global::Windows.UI.Xaml.VisualState)this.FindName("ProgressHidden");
