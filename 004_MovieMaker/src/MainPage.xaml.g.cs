@@ -437,6 +437,9 @@ namespace MovieMaker {
                 ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonFullscreen_Tapped;
             #line default
                 break;
+            case 81:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonStop_Click;
+                break;
             }
             this._contentLoaded = true;
         }
