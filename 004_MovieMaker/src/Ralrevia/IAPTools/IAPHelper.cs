@@ -1457,7 +1457,7 @@ namespace Ralrevia.IAPTools
                 long counter = 0;
                 long longDate = 0;
 
-                if (!long.TryParse(Utils.GetSettings(id.ToString() + "_firstUsage", "0", true), out longDate) || longDate == 0)
+                if (!long.TryParse(Utils.GetRoamingSettings(id.ToString() + "_firstUsage", "0", true), out longDate) || longDate == 0)
                 {
                     Utils.SaveRoamingSettings(id.ToString() + "_firstUsage", DateTime.Now.ToBinary().ToString());
                 }
