@@ -7,7 +7,7 @@
 namespace MovieMaker {
     
     
-    partial class GetCoinsPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class GetCoinsPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.Grid LayoutRoot;
@@ -56,6 +56,18 @@ namespace MovieMaker {
             StackPanelMessage = (global::Windows.UI.Xaml.Controls.StackPanel)this.FindName("StackPanelMessage");
             StoreItemCoins = (global::MovieMaker.Gui.Controls.StoreItem)this.FindName("StoreItemCoins");
             TextBlockMessage = (global::Windows.UI.Xaml.Controls.TextBlock)this.FindName("TextBlockMessage");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ContentRoot_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

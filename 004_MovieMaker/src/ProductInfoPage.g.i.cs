@@ -7,7 +7,7 @@
 namespace MovieMaker {
     
     
-    partial class ProductInfoPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class ProductInfoPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.Grid LayoutRoot;
@@ -56,6 +56,18 @@ namespace MovieMaker {
             ProductName = (global::Windows.UI.Xaml.Controls.TextBlock)this.FindName("ProductName");
             ProductLink = (global::Windows.UI.Xaml.Controls.HyperlinkButton)this.FindName("ProductLink");
             ProductImage = (global::Windows.UI.Xaml.Controls.Image)this.FindName("ProductImage");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ListBoxPayments_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

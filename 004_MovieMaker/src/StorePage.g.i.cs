@@ -7,7 +7,7 @@
 namespace MovieMaker {
     
     
-    partial class StorePage : global::Windows.UI.Xaml.Controls.Page {
+    partial class StorePage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.Grid LayoutRoot;
@@ -36,6 +36,18 @@ namespace MovieMaker {
             Title = (global::Windows.UI.Xaml.Controls.TextBlock)this.FindName("Title");
             ContentRoot = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("ContentRoot");
             ListViewProducts = (global::Windows.UI.Xaml.Controls.ListView)this.FindName("ListViewProducts");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.Controls.ListViewBase)(target)).ItemClick += this.ListViewProducts_ItemClick;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

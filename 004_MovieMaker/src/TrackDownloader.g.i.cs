@@ -7,7 +7,7 @@
 namespace MovieMaker {
     
     
-    partial class TrackDownloader : global::Windows.UI.Xaml.Controls.UserControl {
+    partial class TrackDownloader : global::Windows.UI.Xaml.Controls.UserControl, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.UserControl TrackDownloaderUC;
@@ -92,6 +92,27 @@ namespace MovieMaker {
             Progress = (global::Windows.UI.Xaml.Controls.ProgressBar)this.FindName("Progress");
             ButtonPlay = (global::Windows.UI.Xaml.Controls.Button)this.FindName("ButtonPlay");
             ButtonStop = (global::Windows.UI.Xaml.Controls.Button)this.FindName("ButtonStop");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonEnableSelection_Tapped;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonDownload_Tapped;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonPlay_Tapped;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonStop_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

@@ -5,7 +5,7 @@
 namespace MovieMaker {
     
     
-    partial class TrimPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class TrimPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonCancel;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -135,6 +135,80 @@ namespace MovieMaker {
             SliderRuler2 = (global::Windows.UI.Xaml.Controls.Slider)this.FindName("SliderRuler2");
             ButtonScaleRestore = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("ButtonScaleRestore");
             ButtonScaleUniformToFit = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("ButtonScaleUniformToFit");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.FrameworkElement)(target)).Loaded += this.TrimPage_Loaded;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonCancel_Click;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonAccept_Click;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarVideoInfo_Click;
+                break;
+            case 5:
+                ((global::Ralrevia.Controls.RangeSlider)(target)).ValueChanged += this.SliderRuler_ValueChanged;
+                break;
+            case 6:
+                ((global::Ralrevia.Controls.RangeSlider)(target)).ValueChanged += this.SliderRuler_ValueChanged;
+                break;
+            case 7:
+                ((global::Windows.UI.Xaml.Controls.Primitives.RangeBase)(target)).ValueChanged += this.SliderRulerSplit_ValueChanged;
+                break;
+            case 8:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonPrevFrame_Click;
+                break;
+            case 9:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonNextFrame_Click;
+                break;
+            case 10:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.Rectangle_Tapped;
+                break;
+            case 11:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.TextBlockTrimEnd_Tapped;
+                break;
+            case 12:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.TextBlockTrimEnd_Tapped;
+                break;
+            case 13:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.TextBlockTrimStart_Tapped;
+                break;
+            case 14:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.TextBlockTrimStart_Tapped;
+                break;
+            case 15:
+                ((global::Windows.UI.Xaml.Controls.MediaElement)(target)).CurrentStateChanged += this.mediaPlayer_CurrentStateChanged;
+                ((global::Windows.UI.Xaml.Controls.MediaElement)(target)).MediaOpened += this.mediaPlayer_MediaOpened;
+                break;
+            case 16:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.GridMediaPlayerControls_Tapped;
+                break;
+            case 17:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonPlayPause_Click;
+                break;
+            case 18:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonPlayPause_Click;
+                break;
+            case 19:
+                ((global::Windows.UI.Xaml.UIElement)(target)).PointerEntered += this.SliderRuler2_PointerEntered;
+                ((global::Windows.UI.Xaml.UIElement)(target)).PointerCaptureLost += this.SliderRuler2_PointerCaptureLost;
+                break;
+            case 20:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonScaleRestore_Tapped;
+                break;
+            case 21:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonScaleUniformToFit_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

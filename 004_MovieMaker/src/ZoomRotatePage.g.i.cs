@@ -5,7 +5,7 @@
 namespace MovieMaker {
     
     
-    partial class ZoomRotatePage : global::Windows.UI.Xaml.Controls.Page {
+    partial class ZoomRotatePage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Shapes.Rectangle rectangle1;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -114,6 +114,100 @@ namespace MovieMaker {
             ButtonBackground = (global::Windows.UI.Xaml.Controls.Button)this.FindName("ButtonBackground");
             PreviewSampler = (global::MovieMaker.Sampler)this.FindName("PreviewSampler");
             ButtonPlay = (global::Windows.UI.Xaml.Controls.AppBarButton)this.FindName("ButtonPlay");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.FrameworkElement)(target)).Loaded += this.ZoomRotate_Loaded;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 5:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 6:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 7:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 8:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 9:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 10:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 11:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 12:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 13:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 14:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 15:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 16:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 17:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 18:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 19:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 20:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 21:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ColorPicker_Tapped;
+                break;
+            case 22:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonCancel_Click;
+                break;
+            case 23:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonAccept_Click;
+                break;
+            case 24:
+                ((global::MovieMaker.Sampler)(target)).Completed += this.Sampler_Completed;
+                ((global::MovieMaker.Sampler)(target)).OnProgress += this.Sampler_OnProgress;
+                break;
+            case 25:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonBackground_Tapped;
+                break;
+            case 26:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonBackground_Tapped;
+                break;
+            case 27:
+                ((global::MovieMaker.Sampler)(target)).Completed += this.PreviewSampler_Completed;
+                break;
+            case 28:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonPlay_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

@@ -7,7 +7,7 @@
 namespace MovieMaker.Pages {
     
     
-    partial class DownloadVideoPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class DownloadVideoPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.TextBlock TextBlockTitle;
@@ -48,6 +48,21 @@ namespace MovieMaker.Pages {
             ProgressContainer = (global::Windows.UI.Xaml.Controls.StackPanel)this.FindName("ProgressContainer");
             ProgressText = (global::Windows.UI.Xaml.Controls.TextBlock)this.FindName("ProgressText");
             ProgressDownload = (global::Windows.UI.Xaml.Controls.ProgressBar)this.FindName("ProgressDownload");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonSearch_Click;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.ListViewBase)(target)).ItemClick += this.ListViewVideos_ItemClick;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

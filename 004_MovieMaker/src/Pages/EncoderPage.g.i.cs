@@ -5,7 +5,7 @@
 namespace MovieMaker.Pages {
     
     
-    partial class EncoderPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class EncoderPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonAccept;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -72,6 +72,30 @@ namespace MovieMaker.Pages {
             ComboBoxAudioQuality = (global::Windows.UI.Xaml.Controls.ComboBox)this.FindName("ComboBoxAudioQuality");
             ComboBoxAudioSampleRate = (global::Windows.UI.Xaml.Controls.ComboBox)this.FindName("ComboBoxAudioSampleRate");
             ComboBoxAudioBit4Sample = (global::Windows.UI.Xaml.Controls.ComboBox)this.FindName("ComboBoxAudioBit4Sample");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonAccept_Click;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarVideoInfo_Click;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonBrowseDestinationFolder_Click;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.Controls.Primitives.Selector)(target)).SelectionChanged += this.ComboBoxFormat_SelectionChanged;
+                break;
+            case 5:
+                ((global::Windows.UI.Xaml.Controls.Primitives.Selector)(target)).SelectionChanged += this.ComboBoxAudioFormat_SelectionChanged;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

@@ -7,7 +7,7 @@
 namespace MovieMaker.Pages {
     
     
-    partial class FeelingLuckyPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class FeelingLuckyPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Media.Animation.Storyboard SB_Rays;
@@ -164,6 +164,29 @@ namespace MovieMaker.Pages {
             ButtonToggleSoundOn = (global::Windows.UI.Xaml.Controls.Button)this.FindName("ButtonToggleSoundOn");
             ButtonToggleSoundOff = (global::Windows.UI.Xaml.Controls.Button)this.FindName("ButtonToggleSoundOff");
             TextBlockCredit = (global::Windows.UI.Xaml.Controls.TextBlock)this.FindName("TextBlockCredit");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonBuyCoins_Tapped;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.UIElement)(target)).ManipulationStarted += this.LeverHandle_ManipulationStarted;
+                ((global::Windows.UI.Xaml.UIElement)(target)).ManipulationDelta += this.LeverHandle_ManipulationDelta;
+                ((global::Windows.UI.Xaml.UIElement)(target)).ManipulationCompleted += this.LeverHandle_ManipulationCompleted;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonToggleSoundOn_Tapped;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ButtonToggleSoundOff_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

@@ -5,7 +5,7 @@
 namespace MovieMaker.Pages {
     
     
-    partial class VideoCapturePage : global::Windows.UI.Xaml.Controls.Page {
+    partial class VideoCapturePage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Media.Animation.Storyboard SB_TapToFocus;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -171,6 +171,45 @@ namespace MovieMaker.Pages {
             GridTapToFocus = (global::Windows.UI.Xaml.Controls.Grid)this.FindName("GridTapToFocus");
             ellipse = (global::Windows.UI.Xaml.Shapes.Ellipse)this.FindName("ellipse");
             rectangle = (global::Windows.UI.Xaml.Shapes.Rectangle)this.FindName("rectangle");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.canvas_Tapped;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonCapture_Click;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonCapturePhoto_Click;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ToggleButtonFocus_Click;
+                break;
+            case 5:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ToggleButtonWhiteBalance_Click;
+                break;
+            case 6:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ToggleButtonExposure_Click;
+                break;
+            case 7:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.ButtonSettingsMode_Click;
+                break;
+            case 8:
+                ((global::Windows.UI.Xaml.Controls.Primitives.RangeBase)(target)).ValueChanged += this.SliderExposure_ValueChanged;
+                break;
+            case 9:
+                ((global::Windows.UI.Xaml.Controls.Primitives.RangeBase)(target)).ValueChanged += this.SliderWhiteBalance_ValueChanged;
+                break;
+            case 10:
+                ((global::Windows.UI.Xaml.Controls.Primitives.RangeBase)(target)).ValueChanged += this.SliderFocus_ValueChanged;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

@@ -5,7 +5,7 @@
 namespace MovieMaker.Pages.Plugins.Effects {
     
     
-    partial class EffectsPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class EffectsPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonCancel;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -45,6 +45,24 @@ namespace MovieMaker.Pages.Plugins.Effects {
             border1 = (global::Windows.UI.Xaml.Controls.Border)this.FindName("border1");
             ListboxToolBox = (global::Windows.UI.Xaml.Controls.ListView)this.FindName("ListboxToolBox");
             mediaPlayer = (global::Windows.UI.Xaml.Controls.MediaElement)this.FindName("mediaPlayer");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonCancel_Click;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonAccept_Click;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.UIElement)(target)).Tapped += this.ListboxToolBox_Tapped;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

@@ -5,7 +5,7 @@
 namespace MovieMaker.Pages.Plugins.Effects {
     
     
-    partial class SlowEffectPage : global::Windows.UI.Xaml.Controls.Page {
+    partial class SlowEffectPage : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonCancel;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
@@ -57,6 +57,24 @@ namespace MovieMaker.Pages.Plugins.Effects {
             SliderSlowRate = (global::Windows.UI.Xaml.Controls.Slider)this.FindName("SliderSlowRate");
             IconMute = (global::Windows.UI.Xaml.Controls.AppBarButton)this.FindName("IconMute");
             mediaPlayer = (global::Windows.UI.Xaml.Controls.MediaElement)this.FindName("mediaPlayer");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonCancel_Click;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonAccept_Click;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.Controls.Primitives.RangeBase)(target)).ValueChanged += this.SliderStretchRate_ValueChanged;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }

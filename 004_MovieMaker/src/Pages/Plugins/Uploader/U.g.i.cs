@@ -7,7 +7,7 @@
 namespace MovieMaker.Pages.Plugins.Uploader {
     
     
-    partial class U : global::Windows.UI.Xaml.Controls.Page {
+    partial class U : global::Windows.UI.Xaml.Controls.Page, global::Windows.UI.Xaml.Markup.IComponentConnector {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
         internal global::Windows.UI.Xaml.Controls.AppBarButton AppBarButtonCancel;
@@ -52,6 +52,27 @@ namespace MovieMaker.Pages.Plugins.Uploader {
             TextDescription = (global::Windows.UI.Xaml.Controls.TextBox)this.FindName("TextDescription");
             TextPassword = (global::Windows.UI.Xaml.Controls.PasswordBox)this.FindName("TextPassword");
             TextUsername = (global::Windows.UI.Xaml.Controls.TextBox)this.FindName("TextUsername");
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", " 4.0.0.0")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void Connect(int connectionId, object target) {
+            switch(connectionId)
+            {
+            case 1:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonCancel_Click;
+                break;
+            case 2:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarButtonAccept_Click;
+                break;
+            case 3:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.AppBarVideoInfo_Click;
+                break;
+            case 4:
+                ((global::Windows.UI.Xaml.Controls.Primitives.ButtonBase)(target)).Click += this.CheckBoxSaveAccount_Click;
+                break;
+            }
+            this._contentLoaded = true;
         }
     }
 }
