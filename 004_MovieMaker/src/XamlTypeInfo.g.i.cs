@@ -44,13 +44,16 @@ namespace MovieMaker.MovieMaker_XamlTypeInfo {
 
         private readonly Dictionary<Type, IXamlType> _xamlTypes = new Dictionary<Type, IXamlType>();
 
+        // The app's own assembly and RennoNo's, whose payment page (ZenbedorBrowser) the app navigates to.
+        private static readonly Assembly[] UserAssemblies = { typeof(App).GetTypeInfo().Assembly, typeof(global::RennoNo.Payment2).GetTypeInfo().Assembly };
+
         private static bool IsUserType(Type type) {
-            return type.GetTypeInfo().Assembly == typeof(App).GetTypeInfo().Assembly;
+            return UserAssemblies.Contains(type.GetTypeInfo().Assembly);
         }
 
         // The parser asks for the app's own types; the framework knows its own.
         public IXamlType GetXamlTypeByName(string fullName) {
-            Type type = string.IsNullOrEmpty(fullName) ? null : typeof(App).GetTypeInfo().Assembly.GetType(fullName);
+            Type type = string.IsNullOrEmpty(fullName) ? null : UserAssemblies.Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null);
             return type == null ? null : GetXamlTypeByType(type);
         }
 
