@@ -612,8 +612,7 @@ namespace MovieMaker.Pages
                 // Subscribed here and removed in OnNavigatedFrom, so only the page on screen
                 // reacts to the back key.
                 HardwareButtons.BackPressed += HardwareButtons_BackPressed;
-                // CurrentProduct is still Undefined here, since the parameter is read only below.
-                if (App.IAP.IsBuyed(CurrentProduct))
+                if (e.Parameter != null && App.IAP.IsBuyed((IAPHelper.ProductId)e.Parameter))
                 {
                     await App.DisplayMessage("You already own this plugin.", "", "ok");
                     Frame.GoBack();
