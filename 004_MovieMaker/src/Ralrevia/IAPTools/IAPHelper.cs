@@ -83,7 +83,7 @@ namespace Ralrevia.IAPTools
                 if (product.ProductId==ProductId.YouTubeClient)
                 {
                     //remove FORTUMO which CAN'T manage IAPs of 1 month
-                    product.Payments.RemoveAt(1);
+                    product.Payments.RemoveAll(x => x.Type == PaymentModel.PaymentType.Fortumo);
                 }
 
                 App.currentExtraContent = product;
