@@ -15,14 +15,15 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void LibraryListsCatalogueTracksInLibraryWhenDownloadedAndOtherDownloadsOnce()
+        public void LibraryListsOnlyItsCatalogueTracksInLibraryWhenDownloaded()
         {
             var entries = new List<CatalogueEntry>
             {
                 new CatalogueEntry { Title = "Sea Breeze", Category = "Cinematics", Url = "http://server.example/ambient/Sea%20Breeze.mp3" },
                 new CatalogueEntry { Title = "Rain", Category = "Folk", Url = "http://server.example/ambient/Rain.mp3" },
             };
-            // TrackDownloader saved Sea Breeze under its address's last segment, still escaped.
+            // TrackDownloader saved Sea Breeze under its address's last segment, still escaped; My Song is another
+            // library's download.
             var library = new List<TrackModel>
             {
                 TrackCatalogue.FromLibraryFile(InMusicFolder("Sea%20Breeze.mp3"), "02:10", "2.00 MB"),
@@ -31,11 +32,9 @@ namespace MovieMaker.Tests
 
             var tracks = TrackCatalogue.Build(entries, library);
 
-            Assert.Equal(new[] { "Sea Breeze", "Rain", "My Song" }, tracks.Select(x => x.Title));
-            Assert.Equal(new[] { true, false, true }, tracks.Select(x => x.InLibrary));
+            Assert.Equal(new[] { "Sea Breeze", "Rain" }, tracks.Select(x => x.Title));
+            Assert.Equal(new[] { true, false }, tracks.Select(x => x.InLibrary));
             Assert.Equal("http://server.example/ambient/Sea%20Breeze.mp3", tracks[0].Source);
-            Assert.Equal(TrackModel.TrackCategory.Other, tracks[2].Category);
-            Assert.Equal("03:00", tracks[2].Duration);
         }
 
         [Fact]

@@ -7,14 +7,13 @@ namespace MovieMaker.Models
 {
     /// <summary>
     /// Builds the track list of a library page: the library's catalogue on the content server, each track in the
-    /// library when its file is already in the Music folder, then the Music folder's tracks that no catalogue entry
-    /// names.
+    /// library when its file is already in the Music folder.
     /// </summary>
     public static class TrackCatalogue
     {
         /// <summary>
         /// The name of the track's file in the Music folder. TrackDownloader saves a download under the last
-        /// segment of its address, still escaped (TrackModel.FileName); a track listed from the folder itself
+        /// segment of its address, still escaped (TrackModel.FileName); a track read from the folder itself
         /// has the file's own name.
         /// </summary>
         public static string LibraryFileName(TrackModel track)
@@ -53,10 +52,6 @@ namespace MovieMaker.Models
             var tracks = entries.Select(x => FromEntry(x)).ToList();
             foreach (var track in tracks)
                 track.InLibrary = libraryFileNames.Contains(track.FileName);
-
-            // A downloaded track is listed once: under its catalogue entry when it has one.
-            var catalogueFileNames = tracks.Select(x => x.FileName).ToList();
-            tracks.AddRange(libraryTracks.Where(x => !catalogueFileNames.Contains(LibraryFileName(x))));
 
             return tracks;
         }
