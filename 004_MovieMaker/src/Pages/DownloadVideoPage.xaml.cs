@@ -121,6 +121,10 @@ namespace MovieMaker.Pages
             {
                 ListViewVideos.IsEnabled = false;
 
+                // The download is the other half of the YouTube uploader/downloader, under the upload's trial gate.
+                if (!await App.IAP.CanUseIAP(global::Ralrevia.IAPTools.IAPHelper.ProductId.YouTubeClient, 24, 7, true, false))
+                    return;
+
                 var video = (YouTubeSimpleVideo)e.ClickedItem;
 
                 var videoInfos = await YouTubeService.Istance.GetVideoInfos(video);
@@ -144,6 +148,7 @@ namespace MovieMaker.Pages
                         await App.DisplayMessage("The video could not be downloaded, please retry.", string.Empty, "ok");
                     return;
                 }
+                App.IAP.AddUsage(global::Ralrevia.IAPTools.IAPHelper.ProductId.YouTubeClient);
 
                 // Handed to the trim page as just added media, as a captured video is.
                 if (downloadAsTrack)
