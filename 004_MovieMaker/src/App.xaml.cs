@@ -254,6 +254,9 @@ namespace MovieMaker
 					}
 				}
 
+				// The MainPage on screen handles the launch, as in OnFileActivated.
+				(rootFrame.Content as MainPage).HandleLaunchers();
+
 				// Ensure the current window is active
 				Window.Current.Activate();
 			}

@@ -111,13 +111,17 @@ namespace MovieMaker
                     var query = App.protocolActivatedEventArgs.Uri.Query;
                     if(!string.IsNullOrEmpty(query))
                     {
-                        // The whole query string must parse as an int for a position to be taken.
+                        // The query after its '?' must parse as an int for a position to be taken.
                         // Any other text leaves the position at zero, so the file is added as new
                         // media.
-                        if(int.TryParse(query, out mediaPositionMilliseconds))
+                        if(int.TryParse(query.TrimStart('?'), out mediaPositionMilliseconds))
                             mediaPosition = TimeSpan.FromMilliseconds(mediaPositionMilliseconds);
                     }
-                    string str = App.protocolActivatedEventArgs.Uri.OriginalString.ToLower();
+                    // The file name is the lowercased URI after "moviemaker:".
+                    string str = App.protocolActivatedEventArgs.Uri.OriginalString.ToLower().Substring("moviemaker:".Length);
+                    // Taken: cleared now, so an early return or a failure below does not leave it
+                    // pending for every later OnNavigatedTo.
+                    App.protocolActivatedEventArgs = null;
                     // Removes the query text from the lowercased URI so the extension test below
                     // sees the path's own ending. The query length is measured on the original
                     // URI, which works because lowercasing keeps the length.
@@ -190,7 +194,6 @@ namespace MovieMaker
                     }
                     else
                         return true;
-                    App.protocolActivatedEventArgs = null;
                 }
 
                 // A false result means no launcher was pending, or the protocol launch had a
