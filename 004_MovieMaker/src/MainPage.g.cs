@@ -87,8 +87,7 @@ try
 {
 if (PanelStartup.Visibility == Windows.UI.Xaml.Visibility.Visible)
 {
-await movieMaker.OpenLastSavedUndo(false);
-this.IsEnabled = false;
+AppBarButtonContinueLastProject_Click(sender, e);
 return;
 }
 PauseMedia();
@@ -97,6 +96,7 @@ if (!justSaved)
 if (await App.OkCancelDialog("Save the movie project before restarting ?", "save project", "ok", "cancel", false) == ContentDialogResult.Primary)
 {
 await SaveProject();
+return; // The save picker saves later: nothing is cleared under it.
 }
 }
 else if (await App.OkCancelDialog("Start a new project ?", "restart", "ok", "cancel", false) != ContentDialogResult.Primary)
