@@ -58,7 +58,6 @@ namespace MovieMaker
                     return;
                 }
 
-                var indexClip = currentClip.IndexInComposition();
                 TimeSpan ts = mediaPlayer.Position;
                 // Stored app-wide before any of the navigations below, together with the local
                 // copy used for the merge decision.
