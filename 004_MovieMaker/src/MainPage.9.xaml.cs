@@ -57,8 +57,7 @@ namespace MovieMaker
                 var args = e as FileOpenPickerContinuationEventArgs;
                 var args2 = e as FileSavePickerContinuationEventArgs;
 
-                // An open picker that was cancelled or returned no files falls through and does
-                // nothing.
+                // An open picker that was cancelled or returned no files only ends a replace.
                 if (args != null && args.Files != null && args.Files.Count > 0)
                 {
                     // The replace flag is cleared before use so a later pick does not replace
@@ -152,6 +151,11 @@ namespace MovieMaker
                         // picker returned them.
                         await this.AddNewMedia(args.Files, App.currentPosition, MediaTypeEnum.Undefined);
                     }
+                }
+                else if (args != null)
+                {
+                    // A cancelled replace must not remove the selection at the next pick.
+                    App.flagReplaceMedia = false;
                 }
                 else if (args2 != null && args2.File != null)
                 {
