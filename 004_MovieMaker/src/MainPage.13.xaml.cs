@@ -77,10 +77,10 @@ namespace MovieMaker
 
 
                 var dur = 0.0;
-                // If the text box can't be parsed in the current culture, the ruler slider's value
-                // is used instead.
+                // If the text box can't be parsed in the current culture, the duration slider's
+                // value is used instead.
                 if (!double.TryParse(TextBoxImageDuration.Text.Trim(), out dur))
-                    dur = SliderRuler.Value;
+                    dur = SliderDuration.Value;
 
                 var tmp = App.currentPosition;
 

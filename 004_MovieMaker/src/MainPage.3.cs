@@ -114,7 +114,7 @@ namespace MovieMaker
 
               // A comma decimal separator is turned into a dot before parsing, so "2,5" becomes
               // 2.5 s. Zero, negative or unparsable input leaves the durations unchanged.
-              if (double.TryParse(duration.Replace(",", "."), out selectedImageDuration) && selectedImageDuration > 0)
+              if (double.TryParse(duration.Replace(",", "."), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out selectedImageDuration) && selectedImageDuration > 0)
               {
                 await movieMaker.ChangeAllImageDuration(TimeSpan.FromSeconds(selectedImageDuration));
               }
