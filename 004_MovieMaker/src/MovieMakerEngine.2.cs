@@ -75,8 +75,8 @@ namespace MovieMaker
                 if (!m_composition.Clips.Contains(clip)) return null;
                 if (MediaPlayer != null) MediaPlayer.Pause();
                 // A move past either end of the list leaves the clip in place and returns the
-                // original clip.
-                if (clip == m_composition.Clips.ElementAt(m_composition.Clips.Count() - 1) && direction == MoveDirectionEnum.right) return clip;
+                // original clip. The silent filler clip at the end does not count as a clip to pass.
+                if (m_composition.Clips.SkipWhile(x => x != clip).Skip(1).All(x => x.IsAudioClip()) && direction == MoveDirectionEnum.right) return clip;
                 if (clip == m_composition.Clips.ElementAt(0) && direction == MoveDirectionEnum.left) return clip;
                 int clipIndex = GetRealIndexInClipsArray(clip);
                 MediaClip newClip = clip.Clone();
