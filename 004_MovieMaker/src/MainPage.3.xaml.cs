@@ -93,13 +93,9 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
 
             PauseMedia();
 
-            // These types sit on the clip bar. Every other block type is handled as a background
-            // audio track.
-            if (button.ClipType == MediaTypeEnum.Video ||
-                button.ClipType == MediaTypeEnum.BlackVideo ||
-                button.ClipType == MediaTypeEnum.Image ||
-                button.ClipType == MediaTypeEnum.ClipTransition ||
-                button.ClipType == MediaTypeEnum.Title)
+            // A block on the clip bar (the silent filler clip included) selects a clip. A block
+            // on the track bar selects a background audio track.
+            if (button.Parent == ClipBar)
             {
                 IsClipBarSelected = true;
                 var index = int.Parse(button.Tag.ToString()!);
@@ -165,12 +161,12 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
             App.currentPosition = mediaPlayer.Position;
 
             // When the selection moves between the clip bar and the track bar, the toolbox
-            // category closes and scrolls back to its first item. Items[0] needs at least one
-            // item; with none, the catch below reports the error.
+            // category closes and scrolls back to its first item, if it has one.
             if (isCurrentClipBarSelected != IsClipBarSelected)
             {
                 ToolBoxcategoryOpened = false;
-                ListboxToolBox.ScrollIntoView(ListboxToolBox.Items[0], ScrollIntoViewAlignment.Leading);
+                if (ListboxToolBox.Items.Count > 0)
+                    ListboxToolBox.ScrollIntoView(ListboxToolBox.Items[0], ScrollIntoViewAlignment.Leading);
             }
 
             UpdateToolbar(TimeSpan.FromMilliseconds(SliderRuler.Value));
