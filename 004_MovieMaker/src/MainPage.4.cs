@@ -178,6 +178,7 @@ namespace MovieMaker {
                     ToolBoxcategoryOpened = false;
                     ListboxToolBox.ItemsSource = this.dataSourceToolbarItems;
                     ShowDefaultToolbars(true, false);
+                    currentToolboxItem = Models.ToolBarItemEnum._Undefined; // The editor is closed, as after OK.
                 }
             } catch (Exception ex) {
                 App.DisplayMessage(ex, "Sampler_Completed");
