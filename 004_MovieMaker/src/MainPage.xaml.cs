@@ -577,6 +577,12 @@ namespace MovieMaker
                 AppBarButtonCancel.Icon = new SymbolIcon(Symbol.Cancel);
                 AppBarLoadProject.Visibility = Visibility.Collapsed;
                 AppBarExtraContent.Visibility = Visibility.Visible;
+                // Hidden by ShowOkCancelAppButtonsOnly and the voice recorder.
+                AppBarCleanTemp.Visibility = Visibility.Visible;
+                AppBarHelp.Visibility = Visibility.Visible;
+                AppBarAbout.Visibility = Visibility.Visible;
+                AppBarReset.Visibility = Visibility.Visible;
+                ButtonPlayPause.Visibility = Visibility.Visible;
 
                 // The optional 20 ms delay lets pending layout or animation start before the
                 // command bar becomes visible.
