@@ -135,12 +135,12 @@ namespace MovieMaker
                 }
                 else if (currentToolboxItem == ToolBarItemEnum._Voice_Note)
                 {
+                    // Unmuted before the recording is stopped and deleted, because an
+                    // exception on those awaits would skip this line.
+                    mediaPlayer.IsMuted = false;
                     //Delete current recording if present
                     if (mic != null)
                     {
-                        // Unmuted before the recording is stopped and deleted, because an
-                        // exception on those awaits would skip this line.
-                        mediaPlayer.IsMuted = false;
                         if (mic.IsRecording)
                             await mic.StopRecord();
                         await mic.DeleteLastRecording();
