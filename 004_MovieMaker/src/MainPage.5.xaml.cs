@@ -326,7 +326,26 @@ namespace MovieMaker
 
 
 
-        private void ButtonPlayPausePreviewVoiceRecord_Tapped(object sender, TappedRoutedEventArgs e) {
+        private async void ButtonPlayPausePreviewVoiceRecord_Tapped(object sender, TappedRoutedEventArgs e) {
+            try {
+                // Plays the last voice recording in an element of its own, so the movie player
+                // stays as the recorder left it; a tap during the preview stops it.
+                var preview = VoiceRecorderPanel.Children.OfType<MediaElement>().FirstOrDefault();
+                if (preview != null) {
+                    preview.Stop();
+                    VoiceRecorderPanel.Children.Remove(preview);
+                    return;
+                }
+                if (mic == null || mic.IsRecording || String.IsNullOrEmpty(mic.LastRecordingFileName))
+                    return;
+                var file = await movieMaker.TemporaryFolder.GetFileAsync(mic.LastRecordingFileName);
+                preview = new MediaElement() { AutoPlay = true };
+                preview.MediaEnded += (s, a) => VoiceRecorderPanel.Children.Remove(preview);
+                VoiceRecorderPanel.Children.Add(preview);
+                preview.SetSource(await file.OpenReadAsync(), file.ContentType);
+            } catch (Exception ex) {
+                App.DisplayMessage(ex, "ButtonPlayPausePreviewVoiceRecord_Tapped");
+            }
         }
 
 
