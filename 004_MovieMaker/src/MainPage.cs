@@ -112,8 +112,27 @@ namespace MovieMaker
                 App.DisplayMessage(ex, "AppBarButtonSave_Click");
             }
         }
-        private void ButtonImageCropResize_Click(object sender, RoutedEventArgs e)
+        private async void ButtonImageCropResize_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                // Fits the edited image to the movie's frame: scaled to cover the frame, then its
+                // centre cut to the frame's size, so it is not stretched. The result goes to a new
+                // temporary file, as the filters do, and the editor shows it.
+                var frame = movieMaker.GetComposition().CreateDefaultEncodingProfile().Video;
+                var decoder = await BitmapDecoder.CreateAsync(await currentImageFile.ToStream());
+                double scale = Math.Max((double)frame.Width / decoder.PixelWidth, (double)frame.Height / decoder.PixelHeight);
+                int scaledWidth = (int)Math.Ceiling(decoder.PixelWidth * scale);
+                int scaledHeight = (int)Math.Ceiling(decoder.PixelHeight * scale);
+                var fitted = await ImageManipulator.CropAndResize(await currentImageFile.ToStream(), (uint)(scaledWidth - frame.Width) / 2, (uint)(scaledHeight - frame.Height) / 2, frame.Width, frame.Height, scaledWidth, scaledHeight);
+                currentImageFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid() + System.IO.Path.GetExtension(currentImageFile.Name), CreationCollisionOption.ReplaceExisting);
+                await ImageManipulator.SaveBitmapAsync(fitted, currentImageFile);
+                image.Source = await (await currentImageFile.ToBuffer()).ToImageSource();
+            }
+            catch (Exception ex)
+            {
+                App.DisplayMessage(ex, "ButtonImageCropResize_Click");
+            }
         }
         private async void imageBanner_Tapped(object sender, TappedRoutedEventArgs e)
         {
