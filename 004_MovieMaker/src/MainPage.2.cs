@@ -187,6 +187,7 @@ namespace MovieMaker
                 // Awaited before the state change, so the editor only appears once the background
                 // image is loaded; a failure here leaves the toolbars hidden by HideAll.
                 Title.BackgroundImage = await currentImageFile.ToImageSource();
+                ImageTemp.Source = Title.BackgroundImage;
                 bgTitleThumb.Visibility = Visibility.Visible;
                 ButtonTitleRemoveImageBg.Visibility = Visibility.Visible;
                 VisualStateManager.GoToState(this, GUIEditorStates.TitleState.ToString(), true);
