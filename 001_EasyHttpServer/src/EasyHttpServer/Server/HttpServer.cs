@@ -209,7 +209,8 @@ namespace EasyHttpServer.Server
                         if (length < BufferSize)
                         {
                             requestText.CopyTo(0, buffer, 0, (int)length);
-                            await writeStream.WriteAsync(buffer.ToArray(), 0, (int)buffer.Length);
+                            int[] end = buffer.ToArray().Locate(HttpServerUtility.pattern4);
+                            await writeStream.WriteAsync(buffer.ToArray(), 0, end.GetLength(0) > 0 ? end[0] - 2 : (int)buffer.Length);
                             writeStream.Flush();
                             writeStream.Dispose();
                             writeData = false;
