@@ -167,7 +167,6 @@ namespace RennoNo
             CurrentPaymentPublicID = null;
             
 
-            PaymentInProgress = true;
             ViewModel.CountryCode = PaymentStorage.GetPaymentCountry();
 
             // On this early return Completed is raised with an error and a waiting ShowAsync call
@@ -184,6 +183,7 @@ namespace RennoNo
                 return;
             }
 
+            PaymentInProgress = true;
             ExecuteOnUIThread(() =>
             {
                 // Subscribed each time the window is shown and removed again on close, so that one
