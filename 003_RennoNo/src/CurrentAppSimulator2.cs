@@ -88,6 +88,9 @@ namespace RennoNo
                             var ImageUri = Json.String(product, "ImageUri", "");
                             if (ImageUri.Length > 0)
                                 livingStore.ImageUri = new Uri(ImageUri, UriKind.RelativeOrAbsolute);
+                            var Keywords = Json.Array(product, "Keywords");
+                            if (Keywords != null)
+                                livingStore.KeywordList.AddRange(Keywords.ConvertAll(keyword => keyword.StringValue));
 
                             // Entries with no ProductId are built but dropped; a repeated
                             // ProductId makes Add throw and aborts the rest of the load.
