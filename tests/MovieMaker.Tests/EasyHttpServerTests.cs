@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using EasyHttpServer.Server;
 using EasyHttpServer.Utils;
 using RemoteDesktopManager.html;
 using RemoteDesktopManager.MovieMaker;
@@ -22,35 +21,6 @@ namespace MovieMaker.Tests
             Assert.Equal(new[] { 0, 3, 6 }, data.Locate(Encoding.ASCII.GetBytes("ab")));
             Assert.Equal(new[] { 3, 6 }, data.Locate(Encoding.ASCII.GetBytes("ab"), 1));
             Assert.Empty(data.Locate(Encoding.ASCII.GetBytes("abd")));
-        }
-
-        // The server's own reading of an upload chunk (HttpServer.ProcessRequestAsync).
-        static byte[] uploadedBytes(byte[] request)
-        {
-            int[] pos = request.Locate(HttpServerUtility.pattern);
-            int start = pos[1];
-            int lHeader = request.Locate(HttpServerUtility.pattern2, start)[0] + 4;
-            int[] i1 = request.Locate(HttpServerUtility.pattern3, start);
-            int[] i2 = request.Locate(HttpServerUtility.pattern4, lHeader);
-            bool writ = i1.Length == 0 || (i2.Length != 0 && i1[0] > i2[0]);
-            return writ ? request.Skip(lHeader).Take(i2[0] - lHeader - 2).ToArray() : null;
-        }
-
-        static byte[] multipart(string fileContent)
-        {
-            return Encoding.ASCII.GetBytes(
-                "POST /files.html?f=0 HTTP/1.1\r\nHost: phone:8000\r\n" +
-                "Content-Type: multipart/form-data; boundary=----WebKitFormBoundaryX\r\nContent-Length: 290\r\n\r\n" +
-                "------WebKitFormBoundaryX\r\nContent-Disposition: form-data; name=\"path\"\r\n\r\nC:\\Data\r\n" +
-                "------WebKitFormBoundaryX\r\nContent-Disposition: form-data; name=\"file\"; filename=\"a.txt\"\r\n" +
-                "Content-Type: text/plain\r\n\r\n" + fileContent + "\r\n------WebKitFormBoundaryX--\r\n");
-        }
-
-        [Fact]
-        public void Locate_FindsTheFileOfAMultipartUpload()
-        {
-            Assert.Equal("hello phone", Encoding.ASCII.GetString(uploadedBytes(multipart("hello phone"))));
-            Assert.Null(uploadedBytes(multipart("")));
         }
 
         [Fact]

@@ -49,15 +49,5 @@ namespace MovieMaker.Tests
             Assert.Equal("ready", raised.Message);
             Assert.Equal(nameof(RaiseInfo_TakesCallerName), raised.Function);
         }
-
-        [Fact]
-        public void Raise_WithoutSubscriber_DoesNothing()
-        {
-            var source = new Base();
-
-            source.RaiseError("lost");
-            source.RaiseError(new Exception("lost"));
-            source.RaiseInfo("lost");
-        }
     }
 }

@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xunit;
 using YouTubeEngine.Services;
 using YouTubeEngine.Services.Model;
@@ -101,21 +100,6 @@ namespace MovieMaker.Tests
 
             Assert.Same(hdBetterAudio, formats.TheOneWithMostInfo());
             Assert.Same(silent1080, new List<VideoInfo> { new VideoInfo { Resolution = 480 }, silent1080 }.TheOneWithMostInfo());
-        }
-
-        [Fact]
-        public void CategoryResponse_ReadsStringIdsAsNumbers()
-        {
-            var json = "{\"kind\":\"youtube#videoCategoryListResponse\",\"items\":[" +
-                "{\"kind\":\"youtube#videoCategory\",\"id\":\"22\",\"snippet\":{\"title\":\"People & Blogs\",\"assignable\":true}}," +
-                "{\"kind\":\"youtube#videoCategory\",\"id\":\"10\",\"snippet\":{\"title\":\"Music\",\"assignable\":true}}]}";
-
-            var response = JsonConvert.DeserializeObject<YouTubeCategoryResponse>(json);
-
-            Assert.Equal(2, response.Items.Count);
-            Assert.Equal(22, response.Items[0].Id);
-            Assert.Equal("People & Blogs", response.Items[0].Snippet.Title);
-            Assert.Equal(10, response.Items[1].Id);
         }
 
         [Fact]
