@@ -1123,6 +1123,7 @@ namespace MovieMaker
                 // frame. For example, a 120 s range gives 1.2 s steps, and a 2 s range with 0.04 s
                 // frames gives 0.04 s steps.
                 double minimalStep = App.movieMaker.GetFrameDuration(TimeSpan.Zero).TotalSeconds;
+                SliderRuler2.Maximum = mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
                 double stepFrequency = SliderRuler2.Maximum / 100;
                 if (stepFrequency < minimalStep)
                     stepFrequency = minimalStep;
