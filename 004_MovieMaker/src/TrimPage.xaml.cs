@@ -609,10 +609,10 @@ namespace MovieMaker
                 {
                     if (App.JustAddedMedia)
                     {
-                        // When cancelling just-added media, Undo removes the addition first. For a
-                        // track, the file is then deleted as well.
-                        await App.movieMaker.Undo();
-                        if (!App.IsClipBarSelected && App.currentTrack != null)
+                        // Just-added media joins the movie only on Accept, so the movie stays as it
+                        // was. A track's file is deleted only if the app made it in its own folder
+                        // (a recording, a download, a library copy); a picked file is the user's own.
+                        if (!App.IsClipBarSelected && App.currentTrack != null && App.currentTrack.FilePath().StartsWith(App.movieMaker.TemporaryFolder.Path))
                             file = await StorageFile.GetFileFromPathAsync(App.currentTrack.FilePath());
                         if (file != null)
                             await file.DeleteAsync();
