@@ -240,8 +240,8 @@ namespace MovieMaker
                 {
                     AppBarVideoInfo.Label = "track info";
                     mediaStartTimeInComposition = App.currentTrack.StartTimeInComposition();
-                    //check if the track reach the movie end ande use this  end as the track end
-                    if (App.currentTrack.EndTimeInComposition() > App.movieMaker.Duration)
+                    //check if the track reach the movie end ande use this  end as the track end (a movie with no clips yet has no end)
+                    if (App.movieMaker.Clips.Count > 0 && App.currentTrack.EndTimeInComposition() > App.movieMaker.Duration)
                         App.currentTrack.TrimTimeFromEnd += (App.currentTrack.EndTimeInComposition() - App.movieMaker.Duration);
 
                     // A track placed before the movie start has a negative start time. The preview
