@@ -1310,7 +1310,7 @@ namespace MovieMaker
                     double maxSeconds = 50;
                     // A density is worked out here, but the options below use a fixed 10 pixels
                     // per second.
-                    int pixelsPerSecond = (int)(maxSeconds / App.currentClip.TrimmedDuration.TotalSeconds);
+                    int pixelsPerSecond = (int)(maxSeconds / comp.Duration.TotalSeconds);
                     if (pixelsPerSecond < 1) pixelsPerSecond = 1;
 
                     WaveformRendererOptions renderOptions = new WaveformRendererOptions
