@@ -176,6 +176,10 @@ namespace MovieMaker
 
 				StandardImage2.Width = img2OriginalWidth;
 				StandardImage2.Height = img2OriginalHeight;
+
+				// A slide starts the second image one container width or height away; its storyboard moves it to 0.
+				((CompositeTransform)StandardImage2.RenderTransform).TranslateX = selectedStoryboard == SB_SlideLeft ? scaledWidth : selectedStoryboard == SB_SlideRight ? -(double)scaledWidth : 0;
+				((CompositeTransform)StandardImage2.RenderTransform).TranslateY = selectedStoryboard == SB_SlideTop ? scaledHeight : selectedStoryboard == SB_SlideBottom ? -(double)scaledHeight : 0;
 			}
 			catch (Exception e)
 			{
