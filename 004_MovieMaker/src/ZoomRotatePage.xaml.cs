@@ -463,11 +463,11 @@ namespace MovieMaker
                 }
                 else
                 {
-                    // Playhead must be more than 250 ms past the start and 250 ms before the end,
-                    // or transitionClip1 keeps whatever value it already held and the new clip
-                    // goes after that clip's end.
-                    if (App.currentPosition > TimeSpan.FromMilliseconds(250) && App.currentPosition < (App.movieMaker.Duration - TimeSpan.FromMilliseconds(250)))
-                        transitionClip1 = App.movieMaker.Clips.OrderBy(x => x.StartTimeInComposition).LastOrDefault(x => x.EndTimeInComposition <= App.currentPosition);
+                    // The frames are the last of the clip under the playhead and the first of the
+                    // next (MainPage.PrepareForStaticTransition), so the new clip goes at the end
+                    // of the clip under the playhead, found as MainPage found it.
+                    TimeSpan position = App.movieMaker.AdjustClipPosition(App.currentPosition, 250);
+                    transitionClip1 = App.movieMaker.Clips.OrderBy(x => x.StartTimeInComposition).LastOrDefault(x => position >= x.StartTimeInComposition && position < x.EndTimeInComposition);
                     App.movieMaker.AddClip(App.currentClip, transitionClip1.EndTimeInComposition, MediaTypeEnum.Video, true, 100);
                 }
                 // The playhead moves to the start of the inserted transition, and the undo point
