@@ -316,7 +316,12 @@ namespace MovieMaker
 					propertySet.Add("Direction", 0);
 				}
 				else
-					return true;
+				{
+					// Fade-out ends at the track end, as for a clip.
+					propertySet.Add("StartTime", track.TrimmedDuration - (duration));
+					propertySet.Add("EndTime", track.TrimmedDuration);
+					propertySet.Add("Direction", 1);
+				}
 
 				// Passes true so the stream source is reset once, below, instead of twice.
 				AddAudioEffect(track, AudioEffectClassIds.FadeEffect.ToClassId(), propertySet, true);
