@@ -175,7 +175,7 @@ namespace MovieMaker.Pages
 
                     // create a black background with the total movie duration and remove all others tracks
                     App.movieMaker.Clips.Insert(0, MediaClip.CreateFromColor(Colors.Black, App.movieMaker.Duration));
-                    for (var i = 1; i < App.movieMaker.Clips.Count; i++)
+                    for (var i = App.movieMaker.Clips.Count - 1; i > 0; i--)
                     {
                         App.movieMaker.Clips.RemoveAt(i);
                     }
