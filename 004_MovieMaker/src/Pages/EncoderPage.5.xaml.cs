@@ -55,7 +55,7 @@ namespace MovieMaker.Pages
                     filename = filename.Replace("mp3", "").Replace(".wav", "").Replace(".wma", "").Replace(".m4a", "").Replace(".", "");
 
                     if (filename.Length == 0)
-                        filename = DateTime.Now.ToString("MM_dd_HH_mm_ss") + ".mp3";
+                        filename = DateTime.Now.ToString("MM_dd_HH_mm_ss");
 
                     TextBoxFileName.Text = filename;
 
