@@ -133,6 +133,8 @@ namespace MovieMaker.Pages
                         }
                         else if (result == ContentDialogResult.Secondary)
                         {
+                            // MainPage's share handler shares App.LastEncodedMoviePath, so it names the file just written.
+                            App.LastEncodedMoviePath = destFile.Path;
                             DataTransferManager.ShowShareUI();
                         }
                     }
