@@ -240,8 +240,8 @@ namespace MovieMaker
                 {
                     AppBarVideoInfo.Label = "track info";
                     mediaStartTimeInComposition = App.currentTrack.StartTimeInComposition();
-                    //check if the track reach the movie end ande use this  end as the track end
-                    if (App.currentTrack.EndTimeInComposition() > App.movieMaker.Duration)
+                    //check if the track reach the movie end ande use this  end as the track end (a movie with no clips yet has no end)
+                    if (App.movieMaker.Clips.Count > 0 && App.currentTrack.EndTimeInComposition() > App.movieMaker.Duration)
                         App.currentTrack.TrimTimeFromEnd += (App.currentTrack.EndTimeInComposition() - App.movieMaker.Duration);
 
                     // A track placed before the movie start has a negative start time. The preview
@@ -609,10 +609,10 @@ namespace MovieMaker
                 {
                     if (App.JustAddedMedia)
                     {
-                        // When cancelling just-added media, Undo removes the addition first. For a
-                        // track, the file is then deleted as well.
-                        await App.movieMaker.Undo();
-                        if (!App.IsClipBarSelected && App.currentTrack != null)
+                        // Just-added media joins the movie only on Accept, so the movie stays as it
+                        // was. A track's file is deleted only if the app made it in its own folder
+                        // (a recording, a download, a library copy); a picked file is the user's own.
+                        if (!App.IsClipBarSelected && App.currentTrack != null && App.currentTrack.FilePath().StartsWith(App.movieMaker.TemporaryFolder.Path))
                             file = await StorageFile.GetFileFromPathAsync(App.currentTrack.FilePath());
                         if (file != null)
                             await file.DeleteAsync();
@@ -1123,6 +1123,7 @@ namespace MovieMaker
                 // frame. For example, a 120 s range gives 1.2 s steps, and a 2 s range with 0.04 s
                 // frames gives 0.04 s steps.
                 double minimalStep = App.movieMaker.GetFrameDuration(TimeSpan.Zero).TotalSeconds;
+                SliderRuler2.Maximum = mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
                 double stepFrequency = SliderRuler2.Maximum / 100;
                 if (stepFrequency < minimalStep)
                     stepFrequency = minimalStep;
@@ -1309,7 +1310,7 @@ namespace MovieMaker
                     double maxSeconds = 50;
                     // A density is worked out here, but the options below use a fixed 10 pixels
                     // per second.
-                    int pixelsPerSecond = (int)(maxSeconds / App.currentClip.TrimmedDuration.TotalSeconds);
+                    int pixelsPerSecond = (int)(maxSeconds / comp.Duration.TotalSeconds);
                     if (pixelsPerSecond < 1) pixelsPerSecond = 1;
 
                     WaveformRendererOptions renderOptions = new WaveformRendererOptions

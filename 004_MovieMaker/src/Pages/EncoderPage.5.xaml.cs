@@ -55,7 +55,7 @@ namespace MovieMaker.Pages
                     filename = filename.Replace("mp3", "").Replace(".wav", "").Replace(".wma", "").Replace(".m4a", "").Replace(".", "");
 
                     if (filename.Length == 0)
-                        filename = DateTime.Now.ToString("MM_dd_HH_mm_ss") + ".mp3";
+                        filename = DateTime.Now.ToString("MM_dd_HH_mm_ss");
 
                     TextBoxFileName.Text = filename;
 
@@ -133,6 +133,8 @@ namespace MovieMaker.Pages
                         }
                         else if (result == ContentDialogResult.Secondary)
                         {
+                            // MainPage's share handler shares App.LastEncodedMoviePath, so it names the file just written.
+                            App.LastEncodedMoviePath = destFile.Path;
                             DataTransferManager.ShowShareUI();
                         }
                     }
@@ -175,7 +177,7 @@ namespace MovieMaker.Pages
 
                     // create a black background with the total movie duration and remove all others tracks
                     App.movieMaker.Clips.Insert(0, MediaClip.CreateFromColor(Colors.Black, App.movieMaker.Duration));
-                    for (var i = 1; i < App.movieMaker.Clips.Count; i++)
+                    for (var i = App.movieMaker.Clips.Count - 1; i > 0; i--)
                     {
                         App.movieMaker.Clips.RemoveAt(i);
                     }
