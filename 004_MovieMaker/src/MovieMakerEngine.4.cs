@@ -84,8 +84,13 @@ namespace MovieMaker
                 
                 CheckIndexes();
 
+                // An opened project becomes the first snapshot, so an export that edits it in
+                // place can reopen it.
                 if (cleanAllUndos)
+                {
                     await CleanUndos();
+                    await AddUndo();
+                }
 
                 await Task.Delay(10);
 
