@@ -109,6 +109,12 @@ namespace MovieMaker
                     {
                         resetSelection = true;
                     }
+                    // A kept selection from the composition that was reopened is taken again from
+                    // the reopened project at the playhead.
+                    if (currentClip != null && !movieMaker.Clips.Contains(currentClip))
+                        currentClip = GetCurrentClip(App.currentPosition);
+                    if (currentTrack != null && !movieMaker.BackgroundAudioTracks.Contains(currentTrack))
+                        currentTrack = movieMaker.BackgroundAudioTracks.LastOrDefault(x => x.StartTimeInComposition() <= App.currentPosition && x.EndTimeInComposition() >= App.currentPosition);
 
                     if (!resetSelection)
                     {
