@@ -70,12 +70,14 @@ namespace MovieMaker
                         if (this.IsClipBarSelected && this.currentClip != null)
                         {
                             this.mediaPlayer.Position = this.currentClip.StartTimeInComposition;
+                            App.currentPosition = this.currentClip.StartTimeInComposition;
                             this.SliderRuler.Value = this.currentClip.StartTimeInComposition.TotalMilliseconds;
                             await this.movieMaker.RemoveClip(this.currentClip, true);
                         }
                         else if (this.currentTrack != null)
                         {
                             this.mediaPlayer.Position = this.currentTrack.StartTimeInComposition();
+                            App.currentPosition = this.currentTrack.StartTimeInComposition();
                             this.SliderRuler.Value = this.currentTrack.StartTimeInComposition().TotalMilliseconds;
                             await this.movieMaker.RemoveTrack(this.currentTrack, true);
                         }

@@ -83,7 +83,7 @@ namespace MovieMaker
         private TimeSpan mediaStartTimeInComposition = TimeSpan.Zero;
         private BlockHandler block;
         private ToolBarItemEnum currentToolboxItemType;
-        private StatusBar statusBar = null;
+        private StatusBar statusBar = StatusBar.GetForCurrentView();
         Random rnd = new Random();
         private double lastStartValue = 0;
         private double lastEndValue = 0;
@@ -609,13 +609,15 @@ namespace MovieMaker
                 {
                     if (App.JustAddedMedia)
                     {
-                        // Just-added media joins the movie only on Accept, so the movie stays as it
-                        // was. A track's file is deleted only if the app made it in its own folder
+                        // Just-added media joins the movie only on Accept; the movie is reopened as
+                        // its last snapshot holds it, which brings back an item removed to be
+                        // replaced. A track's file is deleted only if the app made it in its own folder
                         // (a recording, a download, a library copy); a picked file is the user's own.
                         if (!App.IsClipBarSelected && App.currentTrack != null && App.currentTrack.FilePath().StartsWith(App.movieMaker.TemporaryFolder.Path))
                             file = await StorageFile.GetFileFromPathAsync(App.currentTrack.FilePath());
                         if (file != null)
                             await file.DeleteAsync();
+                        await App.movieMaker.OpenUndo(App.movieMaker.CurrentUndoLevel);
                     }
 
                     await App.SecureNavigate(typeof(MainPage), null);
