@@ -65,6 +65,7 @@ namespace MovieMaker
                     }
                     currentToolboxItem = editType;
                     CheckboxKenBurns.IsChecked = false;
+                    currentFilter = LumiaFilters.None;
 
                     // The slider stops at 10, so a longer duration is clamped on the slider while
                     // the text box keeps the full value; a duration of 14 shows slider 10 and text
