@@ -1,6 +1,6 @@
 // Stand-in for the app maker's content server, which serves the catalogue of each track and sound library (each
 // track's title, duration, size, category and download address). The server can't be had here, so every catalogue
-// it answers is empty: the library pages then list only the tracks already downloaded into the app's Music folder.
+// it answers is empty: the library pages then list no tracks.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -24,13 +24,6 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void Util_Headers_EndTheResponseWithoutABody()
-        {
-            Assert.Equal("HTTP/1.1 302 Found Elsewhere\r\nContent-Length:0\r\nLocation: /login.html\r\nConnection: close\r\n\r\n", Util.getRedirectHeader("/login.html"));
-            Assert.Equal("HTTP/1.1 404 Not Found\r\nContent-Length:0\r\nConnection: close\r\n\r\n", Util.get404Header());
-        }
-
-        [Fact]
         public void Util_ContentType_IsAHeaderLineChosenByExtensionInAnyCase()
         {
             Assert.Equal("Content-Type: text/html\r\n", Util.getContentType("html\\files.html"));

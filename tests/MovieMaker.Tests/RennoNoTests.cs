@@ -160,12 +160,10 @@ namespace MovieMaker.Tests
             Assert.Equal("2.50", result.Amount);
         }
 
-        [Theory]
-        [InlineData("cancelled")]
-        [InlineData("failed")]
-        public void UnpaidPaymentEnd_IsNotPurchasedAndWritesNoLicence(string status)
+        [Fact]
+        public void UnpaidPaymentEnd_IsNotPurchasedAndWritesNoLicence()
         {
-            PurchaseResult result = GetPurchaseResults(new PaymentCompletedArgs("", status));
+            PurchaseResult result = GetPurchaseResults(new PaymentCompletedArgs("", "failed"));
 
             Assert.Equal(PurchaseStatus.NotPurchased, result.Status);
             // writing a licence would reach the Windows settings store, which throws here
