@@ -114,7 +114,7 @@ namespace MovieMaker
                     if (currentClip != null && !movieMaker.Clips.Contains(currentClip))
                         currentClip = GetCurrentClip(App.currentPosition);
                     if (currentTrack != null && !movieMaker.BackgroundAudioTracks.Contains(currentTrack))
-                        currentTrack = movieMaker.BackgroundAudioTracks.LastOrDefault(x => x.StartTimeInComposition() <= App.currentPosition && x.EndTimeInComposition() >= App.currentPosition);
+                        currentTrack = GetCurrentTrack(App.currentPosition);
 
                     if (!resetSelection)
                     {

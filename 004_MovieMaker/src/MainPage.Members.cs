@@ -193,8 +193,7 @@ namespace MovieMaker
 
                 double scale = GetTimelineScale(TrackBar);
                 var tracks = movieMaker.BackgroundAudioTracks.OrderBy(x => x.IndexInComposition()).ToList();
-                // Where tracks overlap, the one that starts later is the one at the position.
-                BackgroundAudioTrack trackAtPosition = tracks.LastOrDefault(x => x.StartTimeInComposition() <= position && x.EndTimeInComposition() >= position);
+                BackgroundAudioTrack trackAtPosition = GetCurrentTrack(position);
 
                 TimeSpan prevEnd = TimeSpan.Zero;
                 foreach (var track in tracks)
@@ -220,6 +219,14 @@ namespace MovieMaker
             {
                 App.DisplayMessage(ex, "UpdateTrackBar");
             }
+        }
+
+        /// <summary>
+        /// The track at the position; where tracks overlap, the one that starts later.
+        /// </summary>
+        private BackgroundAudioTrack GetCurrentTrack(TimeSpan position)
+        {
+            return movieMaker.BackgroundAudioTracks.OrderBy(x => x.IndexInComposition()).LastOrDefault(x => x.StartTimeInComposition() <= position && x.EndTimeInComposition() >= position);
         }
 
         #endregion
