@@ -137,8 +137,13 @@ namespace RennoNo
                 return;
             }
 
-            // Numbers and any other type are written as quoted strings, and a null value throws
-            // here.
+            if (value == null)
+            {
+                SB.Append("null");
+                return;
+            }
+
+            // Numbers and any other type are written as quoted strings.
             SB.AppendFormat("\"{0}\"", value.ToString());
         }
     }
