@@ -43,10 +43,16 @@ namespace RennoNo.lib
 
         private void StopBackgroundSave()
         {
-            if (mSaveTask != null && mSaveTask.Status == TaskStatus.Running)
+            if (mSaveTask != null && !mSaveTask.IsCompleted)
             {
                 mTaskCancel.Cancel();
-                mSaveTask.Wait();
+                try
+                {
+                    mSaveTask.Wait();
+                }
+                catch (AggregateException)
+                {
+                }
             }
         }
         
