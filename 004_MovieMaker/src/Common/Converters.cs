@@ -76,7 +76,7 @@ namespace MovieMaker.Common
             // "02:05.500".
             var valore = string.Format("{0:00}", span.Minutes);
             valore += ":" + string.Format("{0:00}", span.Seconds);
-            valore += "." + string.Format("{0:00}", span.Milliseconds);
+            valore += "." + string.Format("{0:000}", span.Milliseconds);
             return valore;
         }
 
