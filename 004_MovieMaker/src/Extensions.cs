@@ -722,9 +722,8 @@ namespace MovieMaker
 
         public static System.IO.Stream ToStream(this IRandomAccessStream stream)
         {
-            // This is a plain cast, not a conversion; it throws InvalidCastException unless the
-            // object already is a Stream. AsStream2 performs a real wrapping conversion.
-            return (Stream)(stream);
+            // Wraps the stream as a .NET Stream, the same conversion AsStream2 performs.
+            return WindowsRuntimeStreamExtensions.AsStream(stream);
         }
 
         public static async Task<ImageSource> ToImageSource(this IBuffer buff)
