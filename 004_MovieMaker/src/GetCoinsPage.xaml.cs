@@ -113,8 +113,7 @@ namespace MovieMaker
                 // The screen is dimmed to 0.3 while the store page opens, as a visual cue that the
                 // tap was taken.
                 ContentRoot.Opacity = 0.3;
-                var webBrowser = new WebView();
-                webBrowser.Navigate(new Uri("http://www.windowsphone.com/s?appid=00000000-0000-0000-0000-000000000000"));
+                await Windows.System.Launcher.LaunchUriAsync(new Uri("http://www.windowsphone.com/s?appid=00000000-0000-0000-0000-000000000000"));
                 // After 2000 ms the progress indicator is hidden and full opacity returns, whether
                 // or not the store page opened.
                 Utils.RunDelayedMs(delay_ms: 2000, a: async () => 
