@@ -116,7 +116,10 @@ namespace MovieMaker
 
                     await encoder.FlushAsync();
 
-                    return fileStream;
+                    var resultStream = new InMemoryRandomAccessStream();
+                    await RandomAccessStream.CopyAsync(fileStream.GetInputStreamAt(0), resultStream);
+                    resultStream.Seek(0);
+                    return resultStream;
                 }
             }
             catch (Exception ex)
@@ -388,6 +391,18 @@ namespace MovieMaker
 
                 byte[] sourcePixels2 = pixelDataOverlay2.DetachPixelData();
 
+                // Blend the overlay over the source region using the overlay's alpha.
+                byte[] blendedPixels = new byte[sourcePixels.Length];
+                for (int i = 0; i + 3 < sourcePixels.Length && i + 3 < sourcePixels2.Length; i += 4)
+                {
+                    int alpha = sourcePixels2[i + 3];
+                    for (int c = 0; c < 3; c++)
+                    {
+                        blendedPixels[i + c] = (byte)((sourcePixels[i + c] * (255 - alpha) + sourcePixels2[i + c] * alpha) / 255);
+                    }
+                    blendedPixels[i + 3] = sourcePixels[i + 3];
+                }
+
                 // Encode pixels into StorageFile
                 using (var fileStream = await destFile.OpenAsync(Windows.Storage.FileAccessMode.ReadWrite))
                 {
@@ -398,8 +413,8 @@ namespace MovieMaker
                     encoder.SetPixelData(
                         BitmapPixelFormat.Bgra8,
                         BitmapAlphaMode.Straight,
-                        decoderSource.PixelWidth,
-                        decoderSource.PixelHeight,
+                        width,
+                        height,
                         decoderSource.DpiX,
                         decoderSource.DpiY,
                         sourcePixels);
@@ -407,11 +422,11 @@ namespace MovieMaker
                     encoder.SetPixelData(
                         BitmapPixelFormat.Bgra8,
                         BitmapAlphaMode.Straight,
-                        decoderOverlay.PixelWidth,
-                        decoderOverlay.PixelHeight,
+                        width,
+                        height,
                         decoderSource.DpiX,
                         decoderSource.DpiY,
-                        sourcePixels);
+                        blendedPixels);
 
                     await encoder.FlushAsync();
                 }
