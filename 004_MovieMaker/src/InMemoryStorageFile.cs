@@ -22,7 +22,7 @@ namespace MovieMaker
         {
 
             // Blocks on the conversion, so the stream is filled before the constructor returns.
-            data = toStream(image).Result;
+            data = Task.Run(() => toStream(image)).Result;
         }
 
         public void SetData(IRandomAccessStream image)
@@ -36,7 +36,7 @@ namespace MovieMaker
         }
         public void SetData(IBuffer image)
         {
-            data = toStream(image).Result;
+            data = Task.Run(() => toStream(image)).Result;
         }
 
         public IAsyncOperation<IRandomAccessStream> OpenAsync(FileAccessMode accessMode)
