@@ -106,7 +106,7 @@ namespace MovieMaker
 
                     // Decide what to do when the transcode operation completes.
                     this.renderOperation.Progress = progressHandler;
-                    await this.renderOperation;
+                    TranscodeFailureReason renderResult = await this.renderOperation;
 
                     // The shift is undone before Clips.Clear(), while Duration still covers the
                     // clips. After the clear, Duration would give a different offset and the
@@ -114,6 +114,11 @@ namespace MovieMaker
                     movieMaker.PostPoneAllTracks(-(movieMaker.Duration + TimeSpan.FromSeconds(5)));
 
                     noUndoChangeClip = true;
+
+                    if (renderResult != TranscodeFailureReason.None)
+                    {
+                        throw new Exception("Merging clips failed: " + renderResult.ToString());
+                    }
 
                     // The merged file replaces every clip as one clip at zero. An undo step is
                     // then recorded so the merge can be reversed.
