@@ -70,7 +70,7 @@ namespace MovieMaker
                 }
 
                 // The flag is set back to "no change" before the work starts. The next accept or
-                // cancel then sees a clean state, even if this one returns early.
+                // cancel then sees a clean state once this one has applied its work.
                 noChangeFlag = true;
                 justSaved = false;
                 PauseMedia();
@@ -217,6 +217,7 @@ namespace MovieMaker
                             {
                                 App.DisplayMessage("Minimum frame duration at 30fps is 33ms (0.033 sec).", "",
                                     "ok");
+                                noChangeFlag = false;
                                 return;
                             }
                         }
@@ -418,6 +419,7 @@ namespace MovieMaker
             {
                 // Any failure, including the unexpected tool id, is reported with the handler's
                 // name.
+                noChangeFlag = false;
                 App.DisplayMessage(message, "AppBarButtonAccept_Click");
             }
             finally
