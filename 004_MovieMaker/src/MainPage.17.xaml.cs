@@ -113,8 +113,8 @@ namespace MovieMaker
 
                 var buffer = await outputStream.ToBuffer();
 
-                // The UI is restored only on success; if extraction throws, the progress indicator
-                // stays up, the command bar stays disabled and the player stays dimmed at 0.3.
+                // The UI is restored here on success; if extraction throws, the catch below hides
+                // the progress indicator, re-enables the command bar and undims the player.
                 await StatusBar.ProgressIndicator.HideAsync();
                 await StatusBar.HideAsync();
 
@@ -134,6 +134,14 @@ namespace MovieMaker
             }
             catch (Exception ex)
             {
+                await StatusBar.ProgressIndicator.HideAsync();
+                await StatusBar.HideAsync();
+
+                this.commandBar.IsEnabled = true;
+
+                this.PanelMovieplayer.Opacity = 1;
+                this.PanelMovieplayer.IsHitTestVisible = true;
+
                 App.DisplayMessage(ex, "ExtractFrame");
             }
         }     
