@@ -150,9 +150,16 @@ namespace MovieMaker
                 
                 await Dispatcher.RunAsync(CoreDispatcherPriority.Normal, async () =>
                 {
-                    MainLoadingPercentage.Text = "Loading project...";
-                    await movieMaker.OpenLastSavedUndo(false);
-                    AppBarButtonCancel_Click(sender, null);
+                    try
+                    {
+                        MainLoadingPercentage.Text = "Loading project...";
+                        await movieMaker.OpenLastSavedUndo(false);
+                        AppBarButtonCancel_Click(sender, null);
+                    }
+                    catch (Exception ex)
+                    {
+                        App.DisplayMessage(ex, "server_NewFile");
+                    }
                 });
             }
             catch (Exception e)
