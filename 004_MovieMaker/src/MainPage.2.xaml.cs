@@ -9,6 +9,7 @@ using Windows.Media.MediaProperties;
 using Windows.Storage;
 using Windows.System.Display;
 using Windows.UI;
+using Windows.UI.Core;
 using Windows.UI.Popups;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;
@@ -210,6 +211,13 @@ namespace MovieMaker
 
                 // A new timer is created on every full-movie update; the clip and track overloads
                 // reuse it and assume this overload has run at least once before them.
+                var wasTracking = false;
+                if (tmrMovieTracker != null)
+                {
+                    wasTracking = tmrMovieTracker.IsEnabled;
+                    tmrMovieTracker.Stop();
+                    tmrMovieTracker.Tick -= tmrMovieTracker_Tick;
+                }
                 tmrMovieTracker = new DispatcherTimer();
                 tmrMovieTracker.Interval = TimeSpan.FromMilliseconds(SliderRuler.StepFrequency);
 
@@ -224,6 +232,10 @@ namespace MovieMaker
                 }
 
                 tmrMovieTracker.Tick += new EventHandler<object>(tmrMovieTracker_Tick);
+                if (wasTracking)
+                {
+                    tmrMovieTracker.Start();
+                }
             }
             catch (Exception ex)
             {
@@ -400,18 +412,21 @@ namespace MovieMaker
         void SystemControls_ButtonPressed(SystemMediaTransportControls sender, 
             SystemMediaTransportControlsButtonPressedEventArgs e)
         {
-            switch (e.Button)
+            var ignored = Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
             {
-                case SystemMediaTransportControlsButton.Play:
-                    this.PlayMedia();
-                    break;
-                case SystemMediaTransportControlsButton.Stop:
-                    this.StopMedia();
-                    break;
-                case SystemMediaTransportControlsButton.Pause:
-                    this.PauseMedia();
-                    break;
-            }
+                switch (e.Button)
+                {
+                    case SystemMediaTransportControlsButton.Play:
+                        this.PlayMedia();
+                        break;
+                    case SystemMediaTransportControlsButton.Stop:
+                        this.StopMedia();
+                        break;
+                    case SystemMediaTransportControlsButton.Pause:
+                        this.PauseMedia();
+                        break;
+                }
+            });
         }
 
         private void UpdateMediaState()
