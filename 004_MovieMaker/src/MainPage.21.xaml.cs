@@ -142,13 +142,13 @@ namespace MovieMaker
                 .FirstOrDefault(x => x.EndTimeInComposition >= position)
                     ;
 
-                // Takes the last duration_ms of the outgoing clip's trimmed length, at the
+                // Takes the last duration ms of the outgoing clip's trimmed length, at the
                 // sampler's size limits and frame rate.
-                clip1Frames = await movieMaker.ExtractClipFrames(transitionClip1, transitionClip1.TrimmedDuration - TimeSpan.FromMilliseconds(duration_ms), TimeSpan.FromMilliseconds(duration_ms), MainPage.SamplerMaxWidth, MainPage.SamplerMaxHeight, fps);
+                clip1Frames = await movieMaker.ExtractClipFrames(transitionClip1, transitionClip1.TrimmedDuration - TimeSpan.FromMilliseconds(duration), TimeSpan.FromMilliseconds(duration), MainPage.SamplerMaxWidth, MainPage.SamplerMaxHeight, fps);
 
-                // Takes the first duration_ms of the incoming clip, starting from its trimmed
+                // Takes the first duration ms of the incoming clip, starting from its trimmed
                 // start.
-                clip2Frames = await movieMaker.ExtractClipFrames(transitionClip2, TimeSpan.Zero, TimeSpan.FromMilliseconds(duration_ms), MainPage.SamplerMaxWidth, MainPage.SamplerMaxHeight, fps);
+                clip2Frames = await movieMaker.ExtractClipFrames(transitionClip2, TimeSpan.Zero, TimeSpan.FromMilliseconds(duration), MainPage.SamplerMaxWidth, MainPage.SamplerMaxHeight, fps);
             }
             catch (Exception ex)
             {
