@@ -279,9 +279,14 @@ namespace MovieMaker
                 if (this.transitionClip1 == null) throw new Exception("transitionClip1 not found");
 
                 // The next clip must start strictly after the position, so the clip found above is
-                // never picked again. If nothing follows, transitionClip2 stays null and
-                // clip2StaticFrame stays null, yet the method still returns true.
+                // never picked again. If nothing follows, the user is told so, and the catch block
+                // restores the page and returns false.
                 this.transitionClip2 = this.movieMaker.Clips.OrderBy(clip => clip.StartTimeInComposition).FirstOrDefault(c => (c.StartTimeInComposition > position) && (c.EndTimeInComposition > position));
+                if (this.transitionClip2 == null)
+                {
+                    await App.DisplayMessage("This transition is applied between two clips: please move the playhead to a clip that another image/video follows.", "", "ok");
+                    throw new Exception("transitionClip2 not found");
+                }
 
                 // EXTRACT THE STATIC IMAGE FOR THE CURRENT FRAME
                 if (this.transitionClip1 != null)

@@ -35,13 +35,6 @@ namespace MovieMaker
                 }
                 if (!await PrepareForStaticTransition())
                     return;
-                // With the playhead in the last clip no clip follows it, so there is no second frame.
-                if (clip2StaticFrame == null)
-                {
-                    exitSamplerElaboration();
-                    await App.DisplayMessage("This transition is applied between two clips: please move the playhead to a clip that another image/video follows.", "", "ok");
-                    return;
-                }
                 // Cleared before navigating, because the zoom-rotate editor renders on its own
                 // page instead of calling the sampler here.
                 samplerIsElaborating = false;
