@@ -138,7 +138,7 @@ namespace MovieMaker {
                 var oldClip = currentClip == null ? null : currentClip.Clone(); // Saves old clip for creating a TransitionVideoEffect.
                 currentClip = await MediaClip.CreateFromFileAsync(file2);
                 currentClip.AddOrUpdateFilePath(file2.Path);
-                App.currentClip.AddOrUpdateSubType(MediaTypeEnum.ClipTransition); // Flag to use for removal onMainMediaComposition_LoadCompleted etc.
+                currentClip.AddOrUpdateSubType(MediaTypeEnum.ClipTransition); // Flag to use for removal onMainMediaComposition_LoadCompleted etc.
                 currentClip.Volume = 0;
                 // A Ken Burns result is tagged as an Image clip that points at the source image
                 // file, not at the rendered MP4.
