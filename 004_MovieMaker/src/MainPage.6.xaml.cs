@@ -44,9 +44,11 @@ namespace MovieMaker
 			IAsyncOperationWithProgress<TranscodeFailureReason, double> ko,
 			double progress)
 		{
-			// The handler is async void, so an exception thrown here has nowhere to go; the save
-			// and export handlers below catch it instead.
-			await Window.Current.Dispatcher.RunAsync(
+			// The handler is async void, so an exception thrown here has nowhere to go; it is
+			// caught here as in the save and export handlers below.
+			try
+			{
+			await Dispatcher.RunAsync(
 				CoreDispatcherPriority.Normal,
 				new DispatchedHandler(
 					() =>
@@ -54,9 +56,19 @@ namespace MovieMaker
 						// Incoming progress runs 0 to 100 while the indicator takes 0 to 1, so 45
 						// becomes 0.45. The value is set on the UI thread because the transcode
 						// callback arrives on a worker thread.
-						this.StatusBar.ProgressIndicator.ProgressValue =
-							progress / 100;
+						if (this.StatusBar != null
+							&& this.StatusBar.ProgressIndicator != null)
+						{
+							this.StatusBar.ProgressIndicator.ProgressValue =
+								progress / 100;
+						}
 					}));
+			}
+			catch (Exception ex)
+			{
+				string message = ex.Message;
+				return;
+			}
 		}
 
 		private async void SaveProgressChanged(
@@ -65,7 +77,7 @@ namespace MovieMaker
 		{
 			try
 			{
-				await Window.Current.Dispatcher.RunAsync(
+				await Dispatcher.RunAsync(
 					CoreDispatcherPriority.Normal,
 					new DispatchedHandler(() =>
 					{
@@ -137,7 +149,7 @@ namespace MovieMaker
 		{
 			try
 			{
-				await Window.Current.Dispatcher.RunAsync(
+				await Dispatcher.RunAsync(
 					CoreDispatcherPriority.Normal,
 					new DispatchedHandler(() =>
 					{
