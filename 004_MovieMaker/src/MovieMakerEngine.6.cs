@@ -90,7 +90,12 @@ namespace MovieMaker
                             IAsyncOperationWithProgress<TranscodeFailureReason, double> renderOp = renderedComposition.RenderToFileAsync(encodeOnFile);
                             renderOp.Progress = (info, progress) => { };
 
-                            await renderOp;
+                            TranscodeFailureReason renderResult = await renderOp;
+
+                            if (renderResult != TranscodeFailureReason.None)
+                            {
+                                throw new Exception("Render failed: " + renderResult);
+                            }
 
                             if (OnChapter != null)
                             {
