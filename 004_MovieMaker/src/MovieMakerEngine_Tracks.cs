@@ -192,7 +192,7 @@ namespace MovieMaker
                     var adjustPosition = m_composition.Duration - (position + track.TrimmedDuration);
                     if (adjustPosition.TotalMilliseconds != 0.0)
                     {
-                        track.Delay += m_composition.Duration - (position + track.TrimmedDuration) - dur;
+                        track.Delay = position + adjustPosition - dur;
                     }
                     return;
                 }
