@@ -614,8 +614,8 @@ namespace MovieMaker
                 this.UpdateSliderRuler(this.movieMaker);
                 if (this.currentClip != null || this.currentTrack != null)
                 {
-                    this.textBlockDuration.Text = Utils.FormatTime(IsClipBarSelected ? this.currentClip.TrimmedDuration : this.currentTrack == null ? this.movieMaker.Duration : this.currentTrack.TrimmedDuration, true);
-                    if (IsClipBarSelected)
+                    this.textBlockDuration.Text = Utils.FormatTime(IsClipBarSelected ? (this.currentClip == null ? this.movieMaker.Duration : this.currentClip.TrimmedDuration) : this.currentTrack == null ? this.movieMaker.Duration : this.currentTrack.TrimmedDuration, true);
+                    if (IsClipBarSelected && this.currentClip != null)
                     {
                         // Example: for a clip running 5,000 to 9,000 ms, a position of 5,050
                         // becomes 5,001 and 8,950 becomes 8,999.
@@ -628,7 +628,7 @@ namespace MovieMaker
                             positionOrg = this.currentClip.EndTimeInComposition.TotalMilliseconds - 1;
                         }
                     }
-                    else if (this.currentTrack != null)
+                    else if (!IsClipBarSelected && this.currentTrack != null)
                     {
                         // For tracks the start test uses start minus 100 ms, so positions just
                         // after the track start are not nudged.
