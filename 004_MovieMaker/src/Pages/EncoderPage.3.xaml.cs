@@ -21,11 +21,15 @@ namespace MovieMaker.Pages {
                     if( selectedFolder == null ) {
                         selectedFolder = await KnownFolders.MusicLibrary.CreateFolderAsync("MovieMaker", CreationCollisionOption.OpenIfExists);
                         var musicFolder = Utils.GetSettings("SaveMusicFolder",selectedFolder.Path, false);
-                        // Unlike the video branch, a stored music folder that fails to open is not
-                        // caught here and falls to the outer handler, skipping
-                        // UpdateSelectedFolderTxt and Init.
-                        if (musicFolder != selectedFolder.Path)
-                            selectedFolder = await StorageFolder.GetFolderFromPathAsync(musicFolder);
+                        // Like the video branch, a stored music folder that fails to open is
+                        // ignored, so the Music library folder stays selected.
+                        if (musicFolder != selectedFolder.Path) {
+                            try {
+                                selectedFolder = await StorageFolder.GetFolderFromPathAsync(musicFolder);
+                            }
+                            catch (Exception) {
+                            }
+                        }
                     }
                 } else {
                     // The name is month, day and time without the year, so files from the same
