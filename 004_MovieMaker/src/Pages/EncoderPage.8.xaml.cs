@@ -165,6 +165,7 @@ namespace MovieMaker.Pages
                     if (ef4croping != null) transcoder.AddVideoEffect(ef4croping.ActivatableClassId, true, ef4croping.Properties);
                     // Crop pass: the output file is transcoded into the temp file with the square
                     // effect applied, so both files must be distinct.
+                    if (tmpFile4TickRemoval == null) tmpFile4TickRemoval = await ApplicationData.Current.TemporaryFolder.CreateFileAsync(@"squared.mp4", CreationCollisionOption.GenerateUniqueName);
                     var prepareOp = await transcoder.PrepareFileTranscodeAsync(file, tmpFile4TickRemoval, encodingProfile);
 
                     renderOperation2 = prepareOp.TranscodeAsync();
