@@ -222,8 +222,8 @@ namespace MovieMaker.Pages
                 ComboBoxFormat.SelectedIndex = 0;
 
             #region AudioProperty
-            AudioEncodingProperties nativeAudio = App.movieMaker.GetNativeResolution().Audio;
-             var nativeAudioFormat = nativeAudio.Subtype;
+            AudioEncodingProperties nativeAudio = App.movieMaker.GetNativeResolution()?.Audio;
+             var nativeAudioFormat = nativeAudio?.Subtype;
              // The Auto entry's tag differs by branch: AudioEncodingQuality.Auto in one, the
              // string "Auto" in the other. Code reading this tag must handle both types.
              if (nativeAudio != null && (Debugger.IsAttached || TextBoxFileName.Text.Contains("devuser")))
