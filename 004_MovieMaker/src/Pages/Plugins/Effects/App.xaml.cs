@@ -583,7 +583,13 @@ namespace MovieMaker.Pages.Plugins.Effects
                 AppBarButtonCancel.IsEnabled = true;
                 this.transcodeOperation.Progress = new AsyncActionProgressHandler<double>(progressHandler);
 
-                await this.transcodeOperation;
+                try
+                {
+                    await this.transcodeOperation;
+                }
+                catch (OperationCanceledException)
+                {
+                }
 
                 // A cancelled transcode (from back or cancel) lands here and leaves the timeline
                 // unchanged.
