@@ -255,6 +255,10 @@ namespace MovieMaker.Pages.Plugins.Uploader
 				statusBar.HideAsync();
 				this.Opacity = 1;
 				this.IsHitTestVisible = true;
+				this.AppBarButtonAccept.IsEnabled = true;
+				this.TextDescription.IsEnabled = true;
+				this.TextTitle.IsEnabled = true;
+				this.TextTags.IsEnabled = true;
 				this.AppBarButtonAccept.Visibility = Visibility.Visible;
 				this.AppBarButtonCancel.Visibility = Visibility.Collapsed;
 			}
