@@ -298,8 +298,8 @@ namespace MovieMaker.Pages
 
 
         /// <summary>
-        /// These async void setters rethrow inside the task. A caller's try/catch cannot catch
-        /// that, because the exception is raised after the first await.
+        /// These async void setters show a failure to the user themselves. A caller's try/catch
+        /// cannot catch an exception raised inside an async void method.
         /// </summary>
         public async void SetFocus(uint value)
         {
@@ -319,7 +319,7 @@ namespace MovieMaker.Pages
             }
             catch (Exception exc)
             {
-                throw exc;
+                App.DisplayMessage(exc, "SetFocus");
             }
         }
 
@@ -334,7 +334,7 @@ namespace MovieMaker.Pages
             }
             catch (Exception exc)
             {
-                throw exc;
+                App.DisplayMessage(exc, "SetWhiteBalance");
             }
         }
 
@@ -349,7 +349,7 @@ namespace MovieMaker.Pages
             }
             catch (Exception exc)
             {
-                throw exc;
+                App.DisplayMessage(exc, "SetExposure");
             }
         }
 
