@@ -145,6 +145,7 @@ namespace MovieMaker
 
 				StandardImage1.Source = img1.ToImageSource();
 				StandardImage2.Source = img2 == null ? null : img2.ToImageSource();
+				StandardImage2.Visibility = Visibility.Visible;
 
 				BitmapImage bmpImg1 = img1.ToBitmapImage();
 				BitmapImage bmpImg2 = img2 == null ? null : img2.ToBitmapImage();
@@ -404,7 +405,7 @@ namespace MovieMaker
 						break;
 				}
 
-				// RotateZoom and unknown values leave selectedStoryboard as it was, which may be
+				// Unknown values leave selectedStoryboard as it was, which may be
 				// null after a finished run.
 				switch (transition)
 				{
@@ -440,6 +441,9 @@ namespace MovieMaker
 						break;
 					case TransitionsDynamic.Fold:
 						selectedStoryboard = this.SB_Fold;
+						break;
+					case TransitionsDynamic.RotateZoom:
+						selectedStoryboard = this.SB_RotateZoom;
 						break;
 				}
 
@@ -496,6 +500,7 @@ namespace MovieMaker
 
 		private void selectedStoryboard_Completed(object sender, object e)
 		{
+			SB_RotateZoom.Completed -= selectedStoryboard_Completed;
 			if (this.Completed != null)
 				this.Completed(this, EventArgs.Empty);
 		}
@@ -743,6 +748,7 @@ namespace MovieMaker
 				}
 
 				Frames.Add(file);
+				retFiles.Add(file);
 
 				//Update Progress
 				if (frameIndex != 0 && OnProgress != null)
