@@ -1,5 +1,6 @@
 namespace MovieMaker {
     using System;
+    using System.Threading.Tasks;
     using Windows.Foundation;
     using Windows.Storage.Pickers;
     using Windows.UI.Popups;
@@ -27,19 +28,33 @@ namespace MovieMaker {
 
         #region Methods
         /// <summary>
-        /// These are async void handlers, so each event shows its dialog without waiting for an
-        /// earlier one to close. Several events from one touch can each try to open a dialog.
+        /// These are async void handlers; an event that arrives while a dialog is still open
+        /// shows no dialog of its own. Several events from one touch can each try to open a dialog.
         /// </summary>
         private async void Scroller_Tapped(object sender, TappedRoutedEventArgs e) {
-            await new MessageDialog("Tapped").ShowAsync();
+            await ShowDialogAsync("Tapped");
         }
 
         private async void Scroller_PointerReleased(object sender, PointerRoutedEventArgs e) {
-            await new MessageDialog("PointerReleased").ShowAsync();
+            await ShowDialogAsync("PointerReleased");
         }
 
         private async void Scroller_ManipulationCompleted(object sender, ManipulationCompletedRoutedEventArgs e) {
-            await new MessageDialog("ManipulationCompleted").ShowAsync();
+            await ShowDialogAsync("ManipulationCompleted");
+        }
+
+        private bool isDialogShowing;
+
+        private async Task ShowDialogAsync(string text) {
+            if (isDialogShowing) {
+                return;
+            }
+            isDialogShowing = true;
+            try {
+                await new MessageDialog(text).ShowAsync();
+            } finally {
+                isDialogShowing = false;
+            }
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e) {
