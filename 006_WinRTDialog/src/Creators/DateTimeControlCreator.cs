@@ -35,7 +35,8 @@ namespace WinRT.Dialog.Creators
                 {
                     Path = new PropertyPath(property.Name),
                     Source = model,
-                    Mode = attribute.BindingMode
+                    Mode = attribute.BindingMode,
+                    Converter = new TimeOfDayConverter(property, model)
                 });
 
                 return tpControl;
@@ -57,6 +58,29 @@ namespace WinRT.Dialog.Creators
                 });
 
                 return dpControl;
+            }
+        }
+
+        private sealed class TimeOfDayConverter : IValueConverter
+        {
+            private readonly PropertyInfo _property;
+            private readonly Object _model;
+
+            public TimeOfDayConverter(PropertyInfo property, Object model)
+            {
+                _property = property;
+                _model = model;
+            }
+
+            public object Convert(object value, Type targetType, object parameter, string language)
+            {
+                return value is DateTime ? ((DateTime)value).TimeOfDay : TimeSpan.Zero;
+            }
+
+            public object ConvertBack(object value, Type targetType, object parameter, string language)
+            {
+                var current = (DateTime)_property.GetValue(_model);
+                return current.Date + (TimeSpan)value;
             }
         }
     }
