@@ -248,7 +248,7 @@ namespace MovieMaker
                             // trim points.
                             var op = mc.RenderToFileAsync(file, Windows.Media.Editing.MediaTrimmingPreference.Precise, profile);
                             op.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(TranscodeProgressChanged);
-                            await op;
+                            TranscodeFailureReason renderResult = await op;
 
                             // Hidden before the UI is re-enabled, and only after the render has
                             // finished.
@@ -257,6 +257,10 @@ namespace MovieMaker
                             commandBar.IsEnabled = true;
                             PanelMovieplayer.Opacity = 1;
                             PanelMovieplayer.IsHitTestVisible = true;
+                            if (renderResult != TranscodeFailureReason.None)
+                            {
+                                throw new Exception("Render failed: " + renderResult);
+                            }
 
                             // The original clip is muted only after rendering, so its sound is not
                             // heard twice and the render was not affected by the mute.

@@ -121,7 +121,7 @@ namespace MovieMaker {
                 operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>((asyncInfo, progressInfo) => {
                     TranscodeProgress(asyncInfo, progressInfo);
                 });
-                await operation;
+                TranscodeFailureReason renderResult = await operation;
                 // The frame files are deleted only after the render has been awaited, because the
                 // render reads from them.
                 for (int i = 0; i < imageFiles.Count; i++) {
@@ -132,6 +132,9 @@ namespace MovieMaker {
                 imageFiles.Clear();
                 TRCompositor.Clips.Clear(); // Clear for avoiding onMainMediaComposition_NaturalDurationChanged.
                 TRCompositor.BackgroundAudioTracks.Clear(); // Removes AudioTrack
+                if (renderResult != TranscodeFailureReason.None) {
+                    throw new Exception("Render failed: " + renderResult);
+                }
 
                 // The clone is taken before currentClip is replaced, because the Ken Burns branch
                 // needs the old clip's index.

@@ -166,7 +166,11 @@ namespace MovieMaker
 
 				var operation = newComposition.RenderToFileAsync(file, MediaTrimmingPreference.Precise, profile);
 				operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(OnProgressHandler);
-				await operation;
+				TranscodeFailureReason renderResult = await operation;
+				if (renderResult != TranscodeFailureReason.None)
+				{
+					throw new Exception("Render failed: " + renderResult);
+				}
 				if (m_parentHandler!=null)
 				{
 					// The listener is always sent a final 100 once the render has completed,
@@ -234,7 +238,11 @@ namespace MovieMaker
 				}
 				var operation = newClip.RenderToFileAsync(file);
 				operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(OnProgressHandler);
-				await operation;
+				TranscodeFailureReason renderResult = await operation;
+				if (renderResult != TranscodeFailureReason.None)
+				{
+					throw new Exception("Render failed: " + renderResult);
+				}
 				if (m_parentHandler != null)
 				{
 					m_parentHandler(this, new ValueEventArgs<double>(100));

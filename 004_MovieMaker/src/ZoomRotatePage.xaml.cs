@@ -423,7 +423,7 @@ namespace MovieMaker
                     {
                     }
                 };
-                await saveOperation;
+                TranscodeFailureReason renderResult = await saveOperation;
 
                 // Frame images are deleted only after the render has finished, because the image
                 // clips still read from these files until then.
@@ -436,6 +436,10 @@ namespace MovieMaker
                 frames.Clear();
                 TRCompositor.Clips.Clear();
                 TRCompositor.BackgroundAudioTracks.Clear();
+                if (renderResult != TranscodeFailureReason.None)
+                {
+                    throw new Exception("Render failed: " + renderResult);
+                }
                 currentIndex = App.currentClip.IndexInComposition();
 
                 App.currentClip = await MediaClip.CreateFromFileAsync(destFile);

@@ -197,7 +197,11 @@ namespace MovieMaker.Pages
 
 
 
-                    await renderOperation;
+                    TranscodeFailureReason renderResult = await renderOperation;
+                    if (renderResult != TranscodeFailureReason.None)
+                    {
+                        throw new Exception("Render failed: " + renderResult);
+                    }
 
                     await App.HideStatusBar();
 

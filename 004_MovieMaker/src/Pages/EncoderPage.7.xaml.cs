@@ -82,12 +82,16 @@ namespace MovieMaker.Pages
                                 catch (Exception) { }
                             };
                             this.renderOperation.Progress = handlerMMP4;
-                            await this.renderOperation;
+                            TranscodeFailureReason preRenderResult = await this.renderOperation;
                             // Shifts the tracks back by the same amount. Duration must be the same
                             // as at line 58, so nothing may change the timeline between the two
                             // calls.
                             App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                             restoreCompleted = true;
+                            if (preRenderResult != TranscodeFailureReason.None)
+                            {
+                                throw new Exception("Render failed: " + preRenderResult);
+                            }
                             // Saves an undo level before the clips are cleared, so the editing
                             // state can come back afterwards.
                             await App.movieMaker.AddUndo(0);
@@ -149,7 +153,11 @@ namespace MovieMaker.Pages
                     };
 
                     this.renderOperation.Progress = handler;
-                    await this.renderOperation;
+                    TranscodeFailureReason renderResult = await this.renderOperation;
+                    if (renderResult != TranscodeFailureReason.None)
+                    {
+                        throw new Exception("Render failed: " + renderResult);
+                    }
 
                     // Counter is stored as a string in roaming settings; a missing key starts it
                     // at zero.

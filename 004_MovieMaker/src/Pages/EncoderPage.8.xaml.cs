@@ -93,7 +93,7 @@ namespace MovieMaker.Pages
                                     // first quarter (0–0.25) of the bar.
                                     statusBar.ProgressIndicator.ProgressValue = percentComplete / 400;
                                 }))();
-                                await renderOperation;
+                                TranscodeFailureReason preRenderResult = await renderOperation;
                                 // Marks the first quarter as done; the next progress handler only
                                 // reacts while progressDone is between 25 and 50.
                                 progressDone = 25;
@@ -102,6 +102,10 @@ namespace MovieMaker.Pages
                                 // original positions.
                                 App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                                 flagstatusbarwaitscreen = true;
+                                if (preRenderResult != TranscodeFailureReason.None)
+                                {
+                                    throw new Exception("Render failed: " + preRenderResult);
+                                }
 
                                 // Records the current project as an undo step before the clips are
                                 // replaced by the single pre-rendered clip; the finally block
@@ -156,7 +160,11 @@ namespace MovieMaker.Pages
                     }))();
                     // The full project is now in the destination file; the crop pass reads it back
                     // from there.
-                    await renderOperation;
+                    TranscodeFailureReason renderResult = await renderOperation;
+                    if (renderResult != TranscodeFailureReason.None)
+                    {
+                        throw new Exception("Render failed: " + renderResult);
+                    }
 
                     #region croping...
                     progressDone = 50;

@@ -514,11 +514,11 @@ namespace MovieMaker.Pages.Plugins.Effects
                         });
                     });
 
-                    await renderOperation;
+                    TranscodeFailureReason renderResult = await renderOperation;
 
                     // A cancelled or failed render returns false before any transcoding starts,
                     // and twoStepEncoding stays false.
-                    if (renderOperation.Status == AsyncStatus.Completed)
+                    if (renderOperation.Status == AsyncStatus.Completed && renderResult == TranscodeFailureReason.None)
                     {
                         twoStepEncoding = true;
                     }
