@@ -121,7 +121,7 @@ namespace MovieMaker {
                 operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>((asyncInfo, progressInfo) => {
                     TranscodeProgress(asyncInfo, progressInfo);
                 });
-                await operation;
+                TranscodeFailureReason renderResult = await operation;
                 // The frame files are deleted only after the render has been awaited, because the
                 // render reads from them.
                 for (int i = 0; i < imageFiles.Count; i++) {
@@ -132,13 +132,16 @@ namespace MovieMaker {
                 imageFiles.Clear();
                 TRCompositor.Clips.Clear(); // Clear for avoiding onMainMediaComposition_NaturalDurationChanged.
                 TRCompositor.BackgroundAudioTracks.Clear(); // Removes AudioTrack
+                if (renderResult != TranscodeFailureReason.None) {
+                    throw new Exception("Render failed: " + renderResult);
+                }
 
                 // The clone is taken before currentClip is replaced, because the Ken Burns branch
                 // needs the old clip's index.
                 var oldClip = currentClip == null ? null : currentClip.Clone(); // Saves old clip for creating a TransitionVideoEffect.
                 currentClip = await MediaClip.CreateFromFileAsync(file2);
                 currentClip.AddOrUpdateFilePath(file2.Path);
-                App.currentClip.AddOrUpdateSubType(MediaTypeEnum.ClipTransition); // Flag to use for removal onMainMediaComposition_LoadCompleted etc.
+                currentClip.AddOrUpdateSubType(MediaTypeEnum.ClipTransition); // Flag to use for removal onMainMediaComposition_LoadCompleted etc.
                 currentClip.Volume = 0;
                 // A Ken Burns result is tagged as an Image clip that points at the source image
                 // file, not at the rendered MP4.

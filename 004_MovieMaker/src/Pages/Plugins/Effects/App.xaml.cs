@@ -514,11 +514,11 @@ namespace MovieMaker.Pages.Plugins.Effects
                         });
                     });
 
-                    await renderOperation;
+                    TranscodeFailureReason renderResult = await renderOperation;
 
                     // A cancelled or failed render returns false before any transcoding starts,
                     // and twoStepEncoding stays false.
-                    if (renderOperation.Status == AsyncStatus.Completed)
+                    if (renderOperation.Status == AsyncStatus.Completed && renderResult == TranscodeFailureReason.None)
                     {
                         twoStepEncoding = true;
                     }
@@ -583,7 +583,13 @@ namespace MovieMaker.Pages.Plugins.Effects
                 AppBarButtonCancel.IsEnabled = true;
                 this.transcodeOperation.Progress = new AsyncActionProgressHandler<double>(progressHandler);
 
-                await this.transcodeOperation;
+                try
+                {
+                    await this.transcodeOperation;
+                }
+                catch (OperationCanceledException)
+                {
+                }
 
                 // A cancelled transcode (from back or cancel) lands here and leaves the timeline
                 // unchanged.
