@@ -71,7 +71,7 @@ namespace MovieMaker.Pages {
                 // Unsubscribed here because the handler was added on every arrival.
                 Windows.Phone.UI.Input.HardwareButtons.BackPressed -= HardwareButtons_BackPressed;
                 await App.HideStatusBar();
-                pm(e);
+                OnLeftPage(e);
             }
             catch (Exception ex) {
                 App.DisplayMessage(ex, "OnNavigatedFrom");

@@ -121,7 +121,7 @@ namespace MovieMaker.Pages
         /// <summary>
         /// Called last when the page is left; the page keeps nothing else to release.
         /// </summary>
-        private void pm(NavigationEventArgs e)
+        private void OnLeftPage(NavigationEventArgs e)
         {
         }
 
