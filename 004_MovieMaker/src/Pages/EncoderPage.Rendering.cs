@@ -226,10 +226,10 @@ namespace MovieMaker.Pages
             return false;
         }
 
-        async void progressSub(Windows.Foundation.IAsyncOperationWithProgress<Windows.Media.Transcoding.TranscodeFailureReason, double> ko, double progress)
+        async void progressSub(Windows.Foundation.IAsyncOperationWithProgress<Windows.Media.Transcoding.TranscodeFailureReason, double> operation, double progress)
         {
             // Skips the update once the operation has failed or been cancelled.
-            if (ko.Status == Windows.Foundation.AsyncStatus.Error || ko.Status == Windows.Foundation.AsyncStatus.Canceled)
+            if (operation.Status == Windows.Foundation.AsyncStatus.Error || operation.Status == Windows.Foundation.AsyncStatus.Canceled)
             {
                 return;
             }
@@ -243,9 +243,9 @@ namespace MovieMaker.Pages
         }
 
 
-        async void progressSub(IAsyncActionWithProgress<double> ko, double progress) {
+        async void progressSub(IAsyncActionWithProgress<double> operation, double progress) {
 
-            if (ko.Status == AsyncStatus.Error || ko.Status == AsyncStatus.Canceled)
+            if (operation.Status == AsyncStatus.Error || operation.Status == AsyncStatus.Canceled)
             {
                 return;                 
             }
@@ -256,8 +256,8 @@ namespace MovieMaker.Pages
             });
         }
 
-        async void progressSubAction(Windows.Foundation.IAsyncActionWithProgress<double> ko, double progress) {
-            if (ko.Status == AsyncStatus.Error || ko.Status == AsyncStatus.Canceled)
+        async void progressSubAction(Windows.Foundation.IAsyncActionWithProgress<double> operation, double progress) {
+            if (operation.Status == AsyncStatus.Error || operation.Status == AsyncStatus.Canceled)
             {
                 return;                
             }
