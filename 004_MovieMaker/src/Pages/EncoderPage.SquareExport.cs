@@ -38,11 +38,11 @@ namespace MovieMaker.Pages
         {
             // Captured before anything else so the finally block can always reopen this undo
             // level, whichever path exits.
-            int indexundo = 0;
+            int undoLevel = 0;
 
             try
             {
-                indexundo = App.movieMaker.CurrentUndoLevel;
+                undoLevel = App.movieMaker.CurrentUndoLevel;
 
                 int progressDone;
                 if (file != null && !App.movieMaker.IsEmpty)
@@ -57,7 +57,7 @@ namespace MovieMaker.Pages
 
                     if (App.FlagU2IG) await SaveThumb4IG();
 
-                    bool flagstatusbarwaitscreen = true;
+                    bool tracksRestored = true;
 
                     progressDone = 0;
                     statusBar.ProgressIndicator.ProgressValue = 0;
@@ -83,7 +83,7 @@ namespace MovieMaker.Pages
                                 // While false, the finally block below knows the tracks are still
                                 // shifted and moves them back if the render throws or is
                                 // cancelled.
-                                flagstatusbarwaitscreen = false;
+                                tracksRestored = false;
                                 renderOperation = App.movieMaker.RenderToMP4Async(tmpFile4TickRemoval, encodingProfile, trimmingPreference);
 
                                 statusBar.ProgressIndicator.Text = "Encoding...";
@@ -101,7 +101,7 @@ namespace MovieMaker.Pages
                                 // Same offset, negated, so the tracks return exactly to their
                                 // original positions.
                                 App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
-                                flagstatusbarwaitscreen = true;
+                                tracksRestored = true;
                                 if (preRenderResult != TranscodeFailureReason.None)
                                 {
                                     throw new Exception("Render failed: " + preRenderResult);
@@ -135,13 +135,13 @@ namespace MovieMaker.Pages
                     {
                         // Only runs when the first render left the tracks shifted, so they are not
                         // moved back twice.
-                        if (!flagstatusbarwaitscreen)
+                        if (!tracksRestored)
                             App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                     }
 
                     // Built from the profile before its width and height are overwritten for the
                     // resize pass.
-                    IVideoEffectDefinition ef4croping = CreateSquareEffectDefinition(encodingProfile, (uint)squareSize);
+                    IVideoEffectDefinition squareCropEffect = CreateSquareEffectDefinition(encodingProfile, (uint)squareSize);
 
                     if (encodingProfile == null) renderOperation = App.movieMaker.RenderToMP4Async(file);
                     else renderOperation = App.movieMaker.RenderToMP4Async(file, encodingProfile, trimmingPreference);
@@ -170,7 +170,7 @@ namespace MovieMaker.Pages
                     progressDone = 50;
 
                     var transcoder = new MediaTranscoder();
-                    if (ef4croping != null) transcoder.AddVideoEffect(ef4croping.ActivatableClassId, true, ef4croping.Properties);
+                    if (squareCropEffect != null) transcoder.AddVideoEffect(squareCropEffect.ActivatableClassId, true, squareCropEffect.Properties);
                     // Crop pass: the output file is transcoded into the temp file with the square
                     // effect applied, so both files must be distinct.
                     if (tmpFile4TickRemoval == null) tmpFile4TickRemoval = await ApplicationData.Current.TemporaryFolder.CreateFileAsync(@"squared.mp4", CreationCollisionOption.GenerateUniqueName);
@@ -286,7 +286,7 @@ namespace MovieMaker.Pages
                 LayoutRoot.IsHitTestVisible = true;
                 AppBarButtonAccept.IsEnabled = true;
 
-                App.movieMaker.OpenUndo(indexundo, true);
+                App.movieMaker.OpenUndo(undoLevel, true);
             }
         }
     }
