@@ -151,10 +151,7 @@ namespace MovieMaker.Pages
                     {
                         if (progressDone >= 25 && progressDone < 50)
                         {
-                            var dd = progressDone;
-                            dd += (int)percentComplete / 4;
-
-                            progressDone = dd;
+                            progressDone += (int)percentComplete / 4;
                             statusBar.ProgressIndicator.ProgressValue = (double)progressDone / 100;
                         }
                     }))();
@@ -183,10 +180,7 @@ namespace MovieMaker.Pages
                     {
                         if (progressDone >= 50 && progressDone < 75)
                         {
-                            var dd = progressDone;
-                            dd += (int)percentComplete / 4;
-
-                            progressDone = dd;
+                            progressDone += (int)percentComplete / 4;
                             statusBar.ProgressIndicator.ProgressValue = (double)progressDone / 100;
                         }
                     }))();
