@@ -32,7 +32,7 @@ namespace MovieMaker.Pages
         {            
             int undoLevel = App.movieMaker.CurrentUndoLevel;
             AsyncOperationProgressHandler<TranscodeFailureReason, double> handler = null;
-            AsyncOperationProgressHandler<TranscodeFailureReason, double> handlerMMP4 = null;
+            AsyncOperationProgressHandler<TranscodeFailureReason, double> preRenderProgressHandler = null;
             bool restoreCompleted = true;
             try
             {
@@ -62,7 +62,7 @@ namespace MovieMaker.Pages
                             restoreCompleted = false;
                             renderOperation = App.movieMaker.RenderToMP4Async(tmpFile4TickRemoval, encoder, trimmingPreference);
                             this.statusBar.ProgressIndicator.Text = "Encoding...";
-                            handlerMMP4 = async (progressInfo, progress) => {
+                            preRenderProgressHandler = async (progressInfo, progress) => {
                                 try
                                 {
                                     if (progressInfo.Status == AsyncStatus.Error || progressInfo.Status == AsyncStatus.Canceled)
@@ -81,7 +81,7 @@ namespace MovieMaker.Pages
                                 }
                                 catch (Exception) { }
                             };
-                            this.renderOperation.Progress = handlerMMP4;
+                            this.renderOperation.Progress = preRenderProgressHandler;
                             TranscodeFailureReason preRenderResult = await this.renderOperation;
                             // Shifts the tracks back by the same amount. Duration must be the same
                             // as at line 58, so nothing may change the timeline between the two
