@@ -84,8 +84,8 @@ namespace MovieMaker.Pages
                             this.renderOperation.Progress = preRenderProgressHandler;
                             TranscodeFailureReason preRenderResult = await this.renderOperation;
                             // Shifts the tracks back by the same amount. Duration must be the same
-                            // as at line 58, so nothing may change the timeline between the two
-                            // calls.
+                            // as at the PostPoneAllTracks call above, so nothing may change the
+                            // timeline between the two calls.
                             App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                             restoreCompleted = true;
                             if (preRenderResult != TranscodeFailureReason.None)
