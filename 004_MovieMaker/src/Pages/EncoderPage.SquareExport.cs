@@ -173,10 +173,10 @@ namespace MovieMaker.Pages
                     if (tmpFile4TickRemoval == null) tmpFile4TickRemoval = await ApplicationData.Current.TemporaryFolder.CreateFileAsync(@"squared.mp4", CreationCollisionOption.GenerateUniqueName);
                     var prepareOp = await transcoder.PrepareFileTranscodeAsync(file, tmpFile4TickRemoval, encodingProfile);
 
-                    renderOperation2 = prepareOp.TranscodeAsync();
+                    transcodeOperation = prepareOp.TranscodeAsync();
 
                     statusBar.ProgressIndicator.Text = "Encoding...";
-                    renderOperation2.Progress = (IAsyncActionWithProgress<double> asyncInfo, double percentComplete) => new Action(async () => await Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
+                    transcodeOperation.Progress = (IAsyncActionWithProgress<double> asyncInfo, double percentComplete) => new Action(async () => await Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                     {
                         if (progressDone >= 50 && progressDone < 75)
                         {
@@ -184,7 +184,7 @@ namespace MovieMaker.Pages
                             statusBar.ProgressIndicator.ProgressValue = (double)progressDone / 100;
                         }
                     }))();
-                    await renderOperation2;
+                    await transcodeOperation;
                     progressDone = 75;
 
                     // If the profile already has the target size, the cropped temp file is final
@@ -201,10 +201,10 @@ namespace MovieMaker.Pages
 
                         var prepareOp2 = await transcoder2.PrepareFileTranscodeAsync(tmpFile4TickRemoval, file, encodingProfile);
 
-                        renderOperation2 = prepareOp2.TranscodeAsync();
+                        transcodeOperation = prepareOp2.TranscodeAsync();
 
                         statusBar.ProgressIndicator.Text = "Encoding...";
-                        renderOperation2.Progress = (IAsyncActionWithProgress<double> asyncInfo, double percentComplete) => new Action(async () => await Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
+                        transcodeOperation.Progress = (IAsyncActionWithProgress<double> asyncInfo, double percentComplete) => new Action(async () => await Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                         {
                             if (progressDone >= 75 && progressDone < 100)
                             {
@@ -223,9 +223,9 @@ namespace MovieMaker.Pages
                                 }
                             }
                         }))();
-                        await renderOperation2;
-                        renderOperation2.Close();
-                        renderOperation2 = null;
+                        await transcodeOperation;
+                        transcodeOperation.Close();
+                        transcodeOperation = null;
 
                         transcoder2.ClearEffects();
                         transcoder2 = null;

@@ -45,7 +45,7 @@ namespace MovieMaker.Pages
         private StorageFolder selectedFolder = null;
         private StatusBar statusBar = StatusBar.GetForCurrentView();
         private IAsyncOperationWithProgress<TranscodeFailureReason, double> renderOperation = null;
-        private IAsyncActionWithProgress<double> renderOperation2 = null;
+        private IAsyncActionWithProgress<double> transcodeOperation = null;
         private int progressDone = 0;
 
         public EncoderPage()
@@ -75,9 +75,9 @@ namespace MovieMaker.Pages
             {
                 if (e != null)
                     e.Handled = true;
-                if (renderOperation2 != null && renderOperation2.Status == AsyncStatus.Started)
+                if (transcodeOperation != null && transcodeOperation.Status == AsyncStatus.Started)
                 {
-                    renderOperation2.Cancel();
+                    transcodeOperation.Cancel();
                     return;
                 }
                 if (renderOperation != null && renderOperation.Status == AsyncStatus.Started)
