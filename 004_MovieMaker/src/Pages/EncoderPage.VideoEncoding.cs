@@ -73,62 +73,62 @@ namespace MovieMaker.Pages
                     fileName = DateTime.Now.ToString("MM_dd_HH_mm_ss") + ".mp4";
 
                 TextBoxFileName.Text = fileName;
-                var mtp = (MediaTrimmingPreference)Enum.Parse(typeof(MediaTrimmingPreference), (ComboBoxQuality.SelectedItem as ComboBoxItem).Tag.ToString());
+                var trimmingPreference = (MediaTrimmingPreference)Enum.Parse(typeof(MediaTrimmingPreference), (ComboBoxQuality.SelectedItem as ComboBoxItem).Tag.ToString());
                 var path = TextBoxDestinationFolder.Text;
                 var srcBitRate = int.Parse((ComboBoxRate.SelectedItem as ComboBoxItem).Tag.ToString());
                 var fps = (int)SliderFps.Value;
                 var encodingQuality = VideoEncodingQuality.Auto;
-                var customResize = 640;
+                var squareSize = 640;
                 bool customized = App.FlagU2IG;
 
-                bool nextLink = false;
-                bool fourSquared = false;
+                bool isUhd4K = false;
+                bool isQhd = false;
                 // Tags 101 to 110 are format codes handled here; any other tag is cast straight to
                 // VideoEncodingQuality, so those tags must match that enum's values.
-                var lr = (int)(ComboBoxFormat.SelectedItem as ComboBoxItem).Tag;
-                if (lr == 106)
+                var formatTag = (int)(ComboBoxFormat.SelectedItem as ComboBoxItem).Tag;
+                if (formatTag == 106)
                 {
                     customized = true;//instagram resolution  612x612
-                    customResize = 612;
+                    squareSize = 612;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (lr == 107)
+                else if (formatTag == 107)
                 {
                     customized = true;//instagram resolution 640x640
-                    customResize = 640;
+                    squareSize = 640;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (lr == 108)
+                else if (formatTag == 108)
                 {
                     customized = true;//instagram resolution 720x720
-                    customResize = 720;
+                    squareSize = 720;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (lr == 109)
+                else if (formatTag == 109)
                 {
                     customized = true;//instagram resolution 800x800
-                    customResize = 800;
+                    squareSize = 800;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (lr == 110)
+                else if (formatTag == 110)
                 {
                     customized = true;//instagram resolution 1080x1080
-                    customResize = 1080;
+                    squareSize = 1080;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (lr == 101)
+                else if (formatTag == 101)
                 {
-                    nextLink = true;
+                    isUhd4K = true;
                     encodingQuality = VideoEncodingQuality.HD1080p;
                 }
-                else if (lr == 102)
+                else if (formatTag == 102)
                 {
-                    fourSquared = true;
+                    isQhd = true;
                     encodingQuality = VideoEncodingQuality.HD1080p;
                 }
                 else
                 {
-                    encodingQuality = (VideoEncodingQuality)lr;
+                    encodingQuality = (VideoEncodingQuality)formatTag;
                 }
 
                 var prof = App.movieMaker.GetComposition().CreateDefaultEncodingProfile();
@@ -148,15 +148,15 @@ namespace MovieMaker.Pages
                     prof.Video.FrameRate.Denominator = 1;
                     // The rate combo box tag is taken as bits per second with no further scaling.
                     prof.Video.Bitrate = (uint)srcBitRate;
-                    if (nextLink)
+                    if (isUhd4K)
                     {
                         // These formats start from a 1080p profile and then override its size.
-                        prof.Video.Width = 3840;//nextlink resolution 
+                        prof.Video.Width = 3840;//UHD-4K resolution 
                         prof.Video.Height = 2160;
                     }
-                    else if (fourSquared)
+                    else if (isQhd)
                     {
-                        prof.Video.Width = 2048;//4squared resolution 
+                        prof.Video.Width = 2048;//QHD-2K resolution 
                         prof.Video.Height = 1440;
                     }
 
@@ -175,18 +175,18 @@ namespace MovieMaker.Pages
                     // 1080p or 720p one.
                     if (encodingQuality == VideoEncodingQuality.Auto)
                         prof = null;
-                    if (await RenderFile(srcFile, tmpFile, prof, mtp) == false)
+                    if (await RenderFile(srcFile, tmpFile, prof, trimmingPreference) == false)
                         return;
                 }
                 else if (!App.FlagU2IG)
                 {
-                    if (await SaveMediaToDiskSquared(srcFile, tmpFile, prof, customResize, mtp) == false)
+                    if (await SaveMediaToDiskSquared(srcFile, tmpFile, prof, squareSize, trimmingPreference) == false)
                         return;
                 }
                 else
                 {
                     //resize dimesions
-                    customResize = 640;//force 640x640
+                    squareSize = 640;//force 640x640
                     // Audio for the cloud upload is capped at mono, 16 bits and 44.1 kHz; values
                     // already lower are kept.
                     if (prof.Audio.ChannelCount > 1)
@@ -197,7 +197,7 @@ namespace MovieMaker.Pages
                         prof.Audio.SampleRate = 44100;
                     // Precise trimming allows up to 3 Mbit/s but caps frame rate at 25; the other
                     // preference only caps bitrate, at 1.5 Mbit/s.
-                    if (mtp == MediaTrimmingPreference.Precise)
+                    if (trimmingPreference == MediaTrimmingPreference.Precise)
                     {
                         if (prof.Video.Bitrate > 3000000)
                             prof.Video.Bitrate = 3000000;
@@ -214,19 +214,19 @@ namespace MovieMaker.Pages
                         if (prof.Video.Bitrate > 1500000)
                             prof.Video.Bitrate = 1500000;
                     }
-                    // In this branch customResize is always 640, so the chosen square size is
+                    // In this branch squareSize is always 640, so the chosen square size is
                     // ignored for cloud uploads.
                     if (encodingQuality == VideoEncodingQuality.Auto)
                     {
                         //instagram resolution 640x640
-                        prof.Video.Width = (uint)customResize;
-                        prof.Video.Height = (uint)customResize;
-                        if (await RenderFile(srcFile, tmpFile, prof, mtp) == false)
+                        prof.Video.Width = (uint)squareSize;
+                        prof.Video.Height = (uint)squareSize;
+                        if (await RenderFile(srcFile, tmpFile, prof, trimmingPreference) == false)
                             return;
                     }
                     else
                     {
-                        if (await SaveMediaToDiskSquared(srcFile, tmpFile, prof, customResize, mtp) == false)
+                        if (await SaveMediaToDiskSquared(srcFile, tmpFile, prof, squareSize, trimmingPreference) == false)
                             return;
                       
                     }
@@ -257,10 +257,10 @@ namespace MovieMaker.Pages
                     // Closing the dialog any other way does nothing further.
                     if (dialogResult == ContentDialogResult.Primary)
                     {
-                        var laucher = new Windows.System.LauncherOptions();
+                        var launcherOptions = new Windows.System.LauncherOptions();
                         // Lets the user choose which app plays the movie.
-                        laucher.DisplayApplicationPicker = true;
-                        await Windows.System.Launcher.LaunchFileAsync(srcFile, laucher);
+                        launcherOptions.DisplayApplicationPicker = true;
+                        await Windows.System.Launcher.LaunchFileAsync(srcFile, launcherOptions);
                     }
                     else if (dialogResult == ContentDialogResult.Secondary)
                     {
