@@ -241,8 +241,7 @@ namespace MovieMaker.Pages
                 else
                 {
                     //MetaData movie infos
-                    string result = await Utils.GetVideoInfos(srcFile);
-                    var info = result;
+                    string info = await Utils.GetVideoInfos(srcFile);
 
                     ContentDialog contentDialog = new ContentDialog();
                     contentDialog.Title = "Encoding complete";
@@ -251,8 +250,7 @@ namespace MovieMaker.Pages
                     contentDialog.PrimaryButtonText = "Play";
                     contentDialog.SecondaryButtonText = "Share";
 
-                    var dret = await contentDialog.ShowAsync();
-                    var dialogResult = dret;
+                    var dialogResult = await contentDialog.ShowAsync();
 
                     // Closing the dialog any other way does nothing further.
                     if (dialogResult == ContentDialogResult.Primary)
