@@ -94,11 +94,11 @@ namespace MovieMaker.Pages
                     int i = (int)((sender as ComboBox).SelectedItem as ComboBoxItem).Tag;
                     // Tags 106 to 108 all share 720p settings, and 101 and 102 share 1080p. Any
                     // other tag is cast straight to a VideoEncodingQuality value.
-                    if (i == 106) quality = VideoEncodingQuality.HD720p;
-                    else if (i == 107) quality = VideoEncodingQuality.HD720p;
-                    else if (i == 108) quality = VideoEncodingQuality.HD720p;
-                    else if (i == 101) quality = VideoEncodingQuality.HD1080p;
-                    else if (i == 102) quality = VideoEncodingQuality.HD1080p;
+                    if (i == (int)QualitySq612x612) quality = VideoEncodingQuality.HD720p;
+                    else if (i == (int)QualitySq640x640) quality = VideoEncodingQuality.HD720p;
+                    else if (i == (int)QualitySq720x720) quality = VideoEncodingQuality.HD720p;
+                    else if (i == (int)QualityUhd4K) quality = VideoEncodingQuality.HD1080p;
+                    else if (i == (int)QualityQhd) quality = VideoEncodingQuality.HD1080p;
                     else quality = (VideoEncodingQuality)i;
                     switch (quality)
                     {

@@ -86,42 +86,42 @@ namespace MovieMaker.Pages
                 // Tags 101 to 110 are format codes handled here; any other tag is cast straight to
                 // VideoEncodingQuality, so those tags must match that enum's values.
                 var formatTag = (int)(ComboBoxFormat.SelectedItem as ComboBoxItem).Tag;
-                if (formatTag == 106)
+                if (formatTag == (int)QualitySq612x612)
                 {
                     customized = true;//instagram resolution  612x612
                     squareSize = 612;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (formatTag == 107)
+                else if (formatTag == (int)QualitySq640x640)
                 {
                     customized = true;//instagram resolution 640x640
                     squareSize = 640;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (formatTag == 108)
+                else if (formatTag == (int)QualitySq720x720)
                 {
                     customized = true;//instagram resolution 720x720
                     squareSize = 720;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (formatTag == 109)
+                else if (formatTag == (int)QualitySq800x800)
                 {
                     customized = true;//instagram resolution 800x800
                     squareSize = 800;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (formatTag == 110)
+                else if (formatTag == (int)QualitySq1080x1080)
                 {
                     customized = true;//instagram resolution 1080x1080
                     squareSize = 1080;
                     encodingQuality = VideoEncodingQuality.HD720p;
                 }
-                else if (formatTag == 101)
+                else if (formatTag == (int)QualityUhd4K)
                 {
                     isUhd4K = true;
                     encodingQuality = VideoEncodingQuality.HD1080p;
                 }
-                else if (formatTag == 102)
+                else if (formatTag == (int)QualityQhd)
                 {
                     isQhd = true;
                     encodingQuality = VideoEncodingQuality.HD1080p;
