@@ -32,7 +32,7 @@ namespace MovieMaker.Pages
         {            
             int undoLevel = App.movieMaker.CurrentUndoLevel;
             AsyncOperationProgressHandler<TranscodeFailureReason, double> handler = null;
-            AsyncOperationProgressHandler<TranscodeFailureReason, double> handlerMMP4 = null;
+            AsyncOperationProgressHandler<TranscodeFailureReason, double> preRenderProgressHandler = null;
             bool restoreCompleted = true;
             try
             {
@@ -62,7 +62,7 @@ namespace MovieMaker.Pages
                             restoreCompleted = false;
                             renderOperation = App.movieMaker.RenderToMP4Async(tmpFile4TickRemoval, encoder, trimmingPreference);
                             this.statusBar.ProgressIndicator.Text = "Encoding...";
-                            handlerMMP4 = async (progressInfo, progress) => {
+                            preRenderProgressHandler = async (progressInfo, progress) => {
                                 try
                                 {
                                     if (progressInfo.Status == AsyncStatus.Error || progressInfo.Status == AsyncStatus.Canceled)
@@ -81,11 +81,11 @@ namespace MovieMaker.Pages
                                 }
                                 catch (Exception) { }
                             };
-                            this.renderOperation.Progress = handlerMMP4;
+                            this.renderOperation.Progress = preRenderProgressHandler;
                             TranscodeFailureReason preRenderResult = await this.renderOperation;
                             // Shifts the tracks back by the same amount. Duration must be the same
-                            // as at line 58, so nothing may change the timeline between the two
-                            // calls.
+                            // as at the PostPoneAllTracks call above, so nothing may change the
+                            // timeline between the two calls.
                             App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                             restoreCompleted = true;
                             if (preRenderResult != TranscodeFailureReason.None)
@@ -226,10 +226,10 @@ namespace MovieMaker.Pages
             return false;
         }
 
-        async void progressSub(Windows.Foundation.IAsyncOperationWithProgress<Windows.Media.Transcoding.TranscodeFailureReason, double> ko, double progress)
+        async void progressSub(Windows.Foundation.IAsyncOperationWithProgress<Windows.Media.Transcoding.TranscodeFailureReason, double> operation, double progress)
         {
             // Skips the update once the operation has failed or been cancelled.
-            if (ko.Status == Windows.Foundation.AsyncStatus.Error || ko.Status == Windows.Foundation.AsyncStatus.Canceled)
+            if (operation.Status == Windows.Foundation.AsyncStatus.Error || operation.Status == Windows.Foundation.AsyncStatus.Canceled)
             {
                 return;
             }
@@ -243,9 +243,9 @@ namespace MovieMaker.Pages
         }
 
 
-        async void progressSub(IAsyncActionWithProgress<double> ko, double progress) {
+        async void progressSub(IAsyncActionWithProgress<double> operation, double progress) {
 
-            if (ko.Status == AsyncStatus.Error || ko.Status == AsyncStatus.Canceled)
+            if (operation.Status == AsyncStatus.Error || operation.Status == AsyncStatus.Canceled)
             {
                 return;                 
             }
@@ -256,8 +256,8 @@ namespace MovieMaker.Pages
             });
         }
 
-        async void progressSubAction(Windows.Foundation.IAsyncActionWithProgress<double> ko, double progress) {
-            if (ko.Status == AsyncStatus.Error || ko.Status == AsyncStatus.Canceled)
+        async void progressSubAction(Windows.Foundation.IAsyncActionWithProgress<double> operation, double progress) {
+            if (operation.Status == AsyncStatus.Error || operation.Status == AsyncStatus.Canceled)
             {
                 return;                
             }
