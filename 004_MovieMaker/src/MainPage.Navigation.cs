@@ -41,7 +41,7 @@ namespace MovieMaker
 			x.DateCreated;
 
 		private async void TranscodeProgressChanged(
-			IAsyncOperationWithProgress<TranscodeFailureReason, double> ko,
+			IAsyncOperationWithProgress<TranscodeFailureReason, double> operation,
 			double progress)
 		{
 			// The handler is async void, so an exception thrown here has nowhere to go; it is
@@ -72,7 +72,7 @@ namespace MovieMaker
 		}
 
 		private async void SaveProgressChanged(
-			IAsyncOperationWithProgress<TranscodeFailureReason, double> ko,
+			IAsyncOperationWithProgress<TranscodeFailureReason, double> operation,
 			double progress)
 		{
 			try
@@ -144,7 +144,7 @@ namespace MovieMaker
 			x.IndexInComposition() > this.transitionClip1.IndexInComposition();
 
 		private async void ExportProgressChanged(
-			IAsyncOperationWithProgress<TranscodeFailureReason, double> ko,
+			IAsyncOperationWithProgress<TranscodeFailureReason, double> operation,
 			double progress)
 		{
 			try
@@ -326,9 +326,9 @@ namespace MovieMaker
 							e.Value / 100;
 					}));
 			}
-			catch (Exception a)
+			catch (Exception ex)
 			{
-				App.DisplayMessage(a, "movieMaker_OnProgress");
+				App.DisplayMessage(ex, "movieMaker_OnProgress");
 			}
 		}
 
@@ -445,10 +445,10 @@ namespace MovieMaker
 						ScrollIntoViewAlignment.Leading);
 				}
 			}
-			catch (Exception a)
+			catch (Exception ex)
 			{
 				App.DisplayMessage(
-					a,
+					ex,
 					"Main.OnNavigatedTo() " + step);
 			}
 		}
