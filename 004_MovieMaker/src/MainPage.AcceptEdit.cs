@@ -82,7 +82,7 @@ namespace MovieMaker
                 if (!double.TryParse(TextBoxImageDuration.Text.Trim(), out dur))
                     dur = SliderDuration.Value;
 
-                var tmp = App.currentPosition;
+                var insertPosition = App.currentPosition;
 
                 var tbi = currentToolboxItem;
                 switch (tbi)
@@ -99,14 +99,14 @@ namespace MovieMaker
                             //we need to append the current image into composition
                             var imageRet = new Windows.Storage.Streams.InMemoryRandomAccessStream();
 
-                            var rendetBitmap =
+                            var renderedBitmap =
                                 await
                                 CaptureToStreamAsync(OffscreenTitleRecorder, imageRet,
                                     Windows.Graphics.Imaging.BitmapEncoder.JpegEncoderId);
 
                             // If the capture returns null, no title clip is added, but an undo
                             // step is still recorded below.
-                            if (rendetBitmap != null)
+                            if (renderedBitmap != null)
                             {
                                 //Generate a random filename
                                 var uuiid = Guid.NewGuid();
@@ -130,7 +130,7 @@ namespace MovieMaker
                                 // Add clip to MovieMaker composition
                                 currentClip.AddOrUpdateFilePath(fileDestination.Path);
                                 currentClip.AddOrUpdateSubType(MediaTypeEnum.Title);
-                                movieMaker.AddClip(currentClip, tmp, MediaTypeEnum.Image);
+                                movieMaker.AddClip(currentClip, insertPosition, MediaTypeEnum.Image);
                             }
                             break;
                         }
@@ -383,7 +383,7 @@ namespace MovieMaker
                                     // Add clip to MovieMaker composition
                                     currentClip.AddOrUpdateImageFilter(currentFilter.ToString());
                                     currentClip.AddOrUpdateFilePath(currentImageFile.Path);
-                                    movieMaker.AddClip(currentClip, tmp, MediaTypeEnum.Image);
+                                    movieMaker.AddClip(currentClip, insertPosition, MediaTypeEnum.Image);
                                 }
                             }
 
@@ -395,7 +395,7 @@ namespace MovieMaker
                     default:
                         // Duration changes and any unlisted tool are applied to the whole movie
                         // from the current position.
-                        UpdateAll(tmp);
+                        UpdateAll(insertPosition);
                         break;
                 }
 
@@ -415,12 +415,12 @@ namespace MovieMaker
                 currentToolboxItem = ToolBarItemEnum._Undefined;
                 ShowDefaultToolbars(true);
             }
-            catch (Exception message)
+            catch (Exception ex)
             {
                 // Any failure, including the unexpected tool id, is reported with the handler's
                 // name.
                 noChangeFlag = false;
-                App.DisplayMessage(message, "AppBarButtonAccept_Click");
+                App.DisplayMessage(ex, "AppBarButtonAccept_Click");
             }
             finally
             {
