@@ -84,8 +84,7 @@ namespace MovieMaker
 
                 var insertPosition = App.currentPosition;
 
-                var tbi = currentToolboxItem;
-                switch (tbi)
+                switch (currentToolboxItem)
                 {
                     case ToolBarItemEnum._Add_Title:
                         {
@@ -109,10 +108,9 @@ namespace MovieMaker
                             if (renderedBitmap != null)
                             {
                                 //Generate a random filename
-                                var uuiid = Guid.NewGuid();
                                 // A GUID file name keeps every rendered title distinct in the
                                 // temporary folder.
-                                var strNewFilename = uuiid + ".jpg";
+                                var strNewFilename = Guid.NewGuid() + ".jpg";
 
                                 var fileDestination =
                                     await movieMaker.TemporaryFolder.CreateFileAsync(strNewFilename,
