@@ -403,14 +403,14 @@ namespace MovieMaker
         {
             // Reentrant calls are dropped rather than queued, so a snapshot requested while
             // another is being saved is lost.
-            if (busyAddingndo)
+            if (busyAddingUndo)
             {
                 return;
             }
 
             try
             {
-                busyAddingndo = true;
+                busyAddingUndo = true;
 
                 int undoLevel = currentUndoLevel + 1;
 
@@ -438,7 +438,7 @@ namespace MovieMaker
             }
             finally
             {
-                busyAddingndo = false;
+                busyAddingUndo = false;
             }
         }
 

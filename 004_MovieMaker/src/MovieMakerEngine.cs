@@ -31,7 +31,7 @@ namespace MovieMaker
         StorageFolder undoFld;
         int currentUndoLevel;
         int maxUndoLevel;
-        bool busyAddingndo;
+        bool busyAddingUndo;
 
         public event EventHandler<ValueEventArgs<double>> OnProgress;
         public event EventHandler<ValueEventArgs<double>> OnChapter;
