@@ -158,7 +158,7 @@ namespace MovieMaker
                         // After a double-tap reset, the stream reopens and the saved position is
                         // restored while the selection is kept; the slider is not rebuilt here,
                         // and the flag is cleared in finally.
-                        if (lastResetted4resume)
+                        if (resumeAfterStreamReset)
                         {
                             mediaPlayer.Position = App.currentPosition;
                             return;
@@ -183,7 +183,7 @@ namespace MovieMaker
             {
                 // Cleared on every exit, including early returns and exceptions, so only the first
                 // open after a reset takes the resume path.
-                lastResetted4resume = false;
+                resumeAfterStreamReset = false;
             }
         }
 
@@ -575,7 +575,7 @@ namespace MovieMaker
                         // Pushing the timestamp 2 s into the future blocks further taps for about
                         // 2.5 s while the stream reopens; play starts again after 1 s.
                         lastMoviePositionChange = DateTime.Now.AddSeconds(2);
-                        lastResetted4resume = true;
+                        resumeAfterStreamReset = true;
                         movieMaker.ResetStreamSource();
                         playClickCounter = 0;
                         Utils.RunDelayedMs(1000, () =>

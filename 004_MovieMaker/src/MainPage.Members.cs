@@ -45,7 +45,7 @@ namespace MovieMaker
         bool sliderPressed;
 
         int playClickCounter;
-        bool lastResetted4resume;
+        bool resumeAfterStreamReset;
         bool skipMediaElementClick;
 
         SystemMediaTransportControls systemControls;
