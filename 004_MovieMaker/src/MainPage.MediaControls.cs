@@ -383,7 +383,7 @@ namespace MovieMaker
         {
         }
 
-        public void DisableScreeAutoPowerOff(bool disableAutoPowerOff)
+        public void DisableScreenAutoPowerOff(bool disableAutoPowerOff)
         {
             if (displayRequestManager != null)
             {

@@ -367,7 +367,7 @@ namespace MovieMaker
 				AzureHelper azureHelper = new AzureHelper();
 				await azureHelper.CheckFirstAppUsage();
 
-				this.DisableScreeAutoPowerOff(true);
+				this.DisableScreenAutoPowerOff(true);
 
 				if (!this.movieMaker.IsEmpty)
 				{

@@ -523,7 +523,7 @@ namespace MovieMaker
 
 
 
-        private async void ShowDefaultToolbars(bool hideMainPanels = true, bool delayCommandBarVisilibily=false)
+        private async void ShowDefaultToolbars(bool hideMainPanels = true, bool delayCommandBarVisibility=false)
         {
             try
             {
@@ -586,7 +586,7 @@ namespace MovieMaker
 
                 // The optional 20 ms delay lets pending layout or animation start before the
                 // command bar becomes visible.
-                if (delayCommandBarVisilibily)
+                if (delayCommandBarVisibility)
                     await Task.Delay(20);
                 commandBar.Visibility = Visibility.Visible;
             }
