@@ -220,7 +220,7 @@ namespace MovieMaker
 
                         // Where tracks overlap, the cross fade takes priority over the fade in or
                         // fade out chosen by position.
-                        if (IsInstraTrack(position, true))
+                        if (IsNextToNeighbourTrack(position, true))
                         {
                             // The title is set only when it changes, to avoid needless change
                             // notifications on the bound item.

@@ -447,7 +447,7 @@ namespace MovieMaker
         /// neighbour track with a gap of no more than 100 ms. With no neighbour on that side, the
         /// result is the opposite of returnFalseIfAtStartOrEnd.
         /// </summary>
-        private bool IsInstraTrack(TimeSpan position, bool returnFalseIfAtStartOrEnd = false)
+        private bool IsNextToNeighbourTrack(TimeSpan position, bool returnFalseIfAtStartOrEnd = false)
         {
             try
             {
@@ -456,12 +456,12 @@ namespace MovieMaker
                 // second half against the next.
                 if (position <= this.currentTrack.StartTimeInComposition() + TimeSpan.FromMilliseconds(this.currentTrack.TrimmedDuration.TotalMilliseconds / 2))
                 {
-                    BackgroundAudioTrack track0 = this.movieMaker.BackgroundAudioTracks.FirstOrDefault(x => x.IndexInComposition() == idx - 1);
-                    if (track0 == null)
+                    BackgroundAudioTrack previousTrack = this.movieMaker.BackgroundAudioTracks.FirstOrDefault(x => x.IndexInComposition() == idx - 1);
+                    if (previousTrack == null)
                     {
                         return returnFalseIfAtStartOrEnd ? false : true;
                     }
-                    if (track0.EndTimeInComposition() >= this.currentTrack.StartTimeInComposition() - TimeSpan.FromMilliseconds(100))
+                    if (previousTrack.EndTimeInComposition() >= this.currentTrack.StartTimeInComposition() - TimeSpan.FromMilliseconds(100))
                     {
                         return true;
                     }
@@ -469,12 +469,12 @@ namespace MovieMaker
                 }
                 else if (position > this.currentTrack.EndTimeInComposition() - TimeSpan.FromMilliseconds(this.currentTrack.TrimmedDuration.TotalMilliseconds / 2))
                 {
-                    BackgroundAudioTrack track1 = this.movieMaker.BackgroundAudioTracks.FirstOrDefault(x => x.IndexInComposition() == idx + 1);
-                    if (track1 == null)
+                    BackgroundAudioTrack nextTrack = this.movieMaker.BackgroundAudioTracks.FirstOrDefault(x => x.IndexInComposition() == idx + 1);
+                    if (nextTrack == null)
                     {
                         return returnFalseIfAtStartOrEnd ? false : true;
                     }
-                    if (track1.StartTimeInComposition() <= this.currentTrack.EndTimeInComposition() + TimeSpan.FromMilliseconds(100))
+                    if (nextTrack.StartTimeInComposition() <= this.currentTrack.EndTimeInComposition() + TimeSpan.FromMilliseconds(100))
                     {
                         return true;
                     }
@@ -484,7 +484,7 @@ namespace MovieMaker
             }
             catch (Exception exc)
             {
-                App.DisplayMessage(exc, "IsInstraTrack");
+                App.DisplayMessage(exc, "IsNextToNeighbourTrack");
                 return false;
             }
         }
