@@ -211,23 +211,23 @@ namespace MovieMaker
                     // becomes 5.0 s.
                     foreach (var item in m_composition.BackgroundAudioTracks) // iterate in tracks list and look for adjustClipPosition offsets position
                     {
-                        TimeSpan val1 = item.StartTimeInComposition(); // absolute start position of the track
+                        TimeSpan trackStart = item.StartTimeInComposition(); // absolute start position of the track
 
-                        TimeSpan diff1 = position - val1;
+                        TimeSpan offsetFromStart = position - trackStart;
 
-                        if (System.Math.Abs(diff1.TotalMilliseconds) <= adjustClipPosition_ms)
+                        if (System.Math.Abs(offsetFromStart.TotalMilliseconds) <= adjustClipPosition_ms)
                         {
-                            position = val1;
+                            position = trackStart;
                             break;
                         }
 
-                        TimeSpan val2 = item.EndTimeInComposition(); // absolute end position of the track
+                        TimeSpan trackEnd = item.EndTimeInComposition(); // absolute end position of the track
 
-                        TimeSpan diff2 = position - val2;
+                        TimeSpan offsetFromEnd = position - trackEnd;
 
-                        if (System.Math.Abs(diff2.TotalMilliseconds) <= adjustClipPosition_ms)
+                        if (System.Math.Abs(offsetFromEnd.TotalMilliseconds) <= adjustClipPosition_ms)
                         {
-                            position = val2;
+                            position = trackEnd;
                             break;
                         }
                     }
