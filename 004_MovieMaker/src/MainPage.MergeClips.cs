@@ -242,9 +242,9 @@ namespace MovieMaker
                         // remaining is 20 s, middle is 10 s, and the split path runs when the
                         // position is past 50 s.
                         TimeSpan remainingTimeOfTrack = mediaPlayer.NaturalDuration.TimeSpan - currentTrack.StartTimeInComposition();
-                        TimeSpan middleRemaingTimeOfTrack = TimeSpan.FromMilliseconds(remainingTimeOfTrack.TotalMilliseconds / 2);
+                        TimeSpan middleRemainingTimeOfTrack = TimeSpan.FromMilliseconds(remainingTimeOfTrack.TotalMilliseconds / 2);
                         
-                        if (pos > mediaPlayer.NaturalDuration.TimeSpan - middleRemaingTimeOfTrack)
+                        if (pos > mediaPlayer.NaturalDuration.TimeSpan - middleRemainingTimeOfTrack)
                         {
                             if (movieMaker.SplitTrack(currentTrack, mediaPlayer.NaturalDuration.TimeSpan - currentTrack.StartTimeInComposition(), true) != null)
                                 if (movieMaker.AddAudioFade(currentTrack, MovieMakerEngine.FadeTypeEnum.FadeOut, TimeSpan.FromSeconds(5), false))

@@ -39,10 +39,10 @@ namespace MovieMaker
                     this.Opacity = 0.3;
                     this.IsHitTestVisible = false;
 
-                    var liddlefiles = await movieMaker.TemporaryFolder.GetFilesAsync();
-                    foreach (var liddlefile in liddlefiles)
+                    var tempFiles = await movieMaker.TemporaryFolder.GetFilesAsync();
+                    foreach (var tempFile in tempFiles)
                     {
-                        await liddlefile.DeleteAsync();
+                        await tempFile.DeleteAsync();
                     }
                     
                     var files = await movieMaker.TemporaryFolder.GetFilesAsync();

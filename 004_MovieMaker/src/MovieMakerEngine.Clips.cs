@@ -251,7 +251,7 @@ namespace MovieMaker
         /// </summary>
         public TimeSpan AdjustClipPosition(TimeSpan position, int maxDelta_ms = 250)
         {
-            TimeSpan endTImeInComposition;
+            TimeSpan endTimeInComposition;
             try
             {
                 if (position.TotalMilliseconds <= maxDelta_ms)
@@ -273,10 +273,10 @@ namespace MovieMaker
                             position = clip.StartTimeInComposition;
                             break;
                         }
-                        endTImeInComposition = clip.EndTimeInComposition;
-                        if (Math.Abs((position - endTImeInComposition).TotalMilliseconds) <= maxDelta_ms)
+                        endTimeInComposition = clip.EndTimeInComposition;
+                        if (Math.Abs((position - endTimeInComposition).TotalMilliseconds) <= maxDelta_ms)
                         {
-                            position = endTImeInComposition;
+                            position = endTimeInComposition;
                             break;
                         }
                     }
