@@ -291,40 +291,40 @@ namespace MovieMaker
                     // These context-dependent items are always removed first. They are added back
                     // in the loop below only if the current position still allows them, which also
                     // keeps Merge_Int next to Merge_Ext.
-                    var item1 = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Merge_Ext);
+                    var contextItem = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Merge_Ext);
 
-                    if (item1 != null)
+                    if (contextItem != null)
                     {
-                        dataSourceToolbarItems.Remove(item1);
+                        dataSourceToolbarItems.Remove(contextItem);
                     }
 
-                    item1 = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Merge_Int);
+                    contextItem = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Merge_Int);
 
-                    if (item1 != null)
+                    if (contextItem != null)
                     {
-                        dataSourceToolbarItems.Remove(item1);
+                        dataSourceToolbarItems.Remove(contextItem);
                     }
 
-                    item1 = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Effects_Category);
+                    contextItem = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Effects_Category);
 
-                    if (item1 != null)
+                    if (contextItem != null)
                     {
-                        dataSourceToolbarItems.Remove(item1);
+                        dataSourceToolbarItems.Remove(contextItem);
                     }
 
-                    item1 = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Effects2_Category);
+                    contextItem = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Effects2_Category);
 
-                    if (item1 != null)
+                    if (contextItem != null)
                     {
-                        dataSourceToolbarItems.Remove(item1);
+                        dataSourceToolbarItems.Remove(contextItem);
                     }
 
 
-                    item1 = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Transitions_Category);
+                    contextItem = dataSourceToolbarItems.FirstOrDefault(x => x.Type == ToolBarItemEnum.Transitions_Category);
 
-                    if (item1 != null)
+                    if (contextItem != null)
                     {
-                        dataSourceToolbarItems.Remove(item1);
+                        dataSourceToolbarItems.Remove(contextItem);
                     }
 
                     if (dataSourceToolbarItems != null)
