@@ -126,7 +126,7 @@ namespace MovieMaker
 
                     IsClipBarSelected = true;
 
-                    this.currentClip = await MediaClip.CreateFromFileAsync((IStorageFile)file);
+                    this.currentClip = await MediaClip.CreateFromFileAsync(file);
 
                     this.currentClip.AddOrUpdateFilePath(file.Path);
 

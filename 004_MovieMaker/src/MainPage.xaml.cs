@@ -198,7 +198,7 @@ namespace MovieMaker
                 // are read from and written to local storage.
                 roamingSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
 
-                DefaultViewModel["media"] = mediaPlayer as MediaElement;
+                DefaultViewModel["media"] = mediaPlayer;
 
                 systemControls = SystemMediaTransportControls.GetForCurrentView();
                 systemControls.ButtonPressed += SystemControls_ButtonPressed;
