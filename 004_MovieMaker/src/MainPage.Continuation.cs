@@ -88,8 +88,7 @@ namespace MovieMaker
                     if (args.ContinuationData.Keys.Contains("Operation") == true && args.ContinuationData["Operation"].ToString() == "SetTitleBackground")
                     {
                         var buffer = await args.Files[0].ToBuffer();
-                        var buffer2 = buffer;
-                        var src = await Extensions.ToImageSource(buffer2);
+                        var src = await Extensions.ToImageSource(buffer);
 
                         // Setting the source is marshalled to the UI thread, since this
                         // continuation may resume off it.

@@ -145,9 +145,7 @@ namespace MovieMaker
                 // A GUID name, plus GenerateUniqueName, keeps the merge output from overwriting an
                 // existing file in the temporary folder.
                 var generatedFile = await movieMaker.TemporaryFolder.CreateFileAsync((Guid.NewGuid()).ToString() + ".mp4", CreationCollisionOption.GenerateUniqueName);
-                var encodingFile = generatedFile;
-
-                await MergeAllVideoClips(encodingFile);
+                await MergeAllVideoClips(generatedFile);
               }
               break;
 

@@ -103,8 +103,7 @@ namespace MovieMaker {
                 }
 
                 // GenerateUniqueName lets the call succeed even if the GUID name already exists.
-                var file1 = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid().ToString() + ".mp4", CreationCollisionOption.GenerateUniqueName);
-                var file2 = file1;
+                var renderedFile = await movieMaker.TemporaryFolder.CreateFileAsync(Guid.NewGuid().ToString() + ".mp4", CreationCollisionOption.GenerateUniqueName);
 
                 var profile = movieMaker.GetComposition().CreateDefaultEncodingProfile();
                 // Low-RAM devices always render at VGA, and any other profile taller than 1080
@@ -117,7 +116,7 @@ namespace MovieMaker {
                 // Dropping the audio stream makes the output silent, which matches the Volume = 0
                 // set on the clip below.
                 profile.Audio = null;
-                IAsyncOperationWithProgress<TranscodeFailureReason, double> operation = TRCompositor.RenderToFileAsync(file2, MediaTrimmingPreference.Precise, profile);
+                IAsyncOperationWithProgress<TranscodeFailureReason, double> operation = TRCompositor.RenderToFileAsync(renderedFile, MediaTrimmingPreference.Precise, profile);
                 operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>((asyncInfo, progressInfo) => {
                     TranscodeProgress(asyncInfo, progressInfo);
                 });
@@ -139,8 +138,8 @@ namespace MovieMaker {
                 // The clone is taken before currentClip is replaced, because the Ken Burns branch
                 // needs the old clip's index.
                 var oldClip = currentClip == null ? null : currentClip.Clone(); // Saves old clip for creating a TransitionVideoEffect.
-                currentClip = await MediaClip.CreateFromFileAsync(file2);
-                currentClip.AddOrUpdateFilePath(file2.Path);
+                currentClip = await MediaClip.CreateFromFileAsync(renderedFile);
+                currentClip.AddOrUpdateFilePath(renderedFile.Path);
                 currentClip.AddOrUpdateSubType(MediaTypeEnum.ClipTransition); // Flag to use for removal onMainMediaComposition_LoadCompleted etc.
                 currentClip.Volume = 0;
                 // A Ken Burns result is tagged as an Image clip that points at the source image

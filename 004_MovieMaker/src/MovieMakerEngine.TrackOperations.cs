@@ -108,8 +108,7 @@ namespace MovieMaker
                             int index = Extensions.IndexInComposition(clip);
                             string filePath = Extensions.FilePath(clip);
 
-                            var _newclip = await MediaClip.CreateFromFileAsync(encodeOnFile);
-                            newClip = _newclip;
+                            newClip = await MediaClip.CreateFromFileAsync(encodeOnFile);
 
                             {
                                 Extensions.AddOrUpdateType(newClip, MediaTypeEnum.Video);
