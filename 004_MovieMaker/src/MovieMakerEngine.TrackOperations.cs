@@ -108,8 +108,7 @@ namespace MovieMaker
                             int index = Extensions.IndexInComposition(clip);
                             string filePath = Extensions.FilePath(clip);
 
-                            var _newclip = await MediaClip.CreateFromFileAsync(encodeOnFile);
-                            newClip = _newclip;
+                            newClip = await MediaClip.CreateFromFileAsync(encodeOnFile);
 
                             {
                                 Extensions.AddOrUpdateType(newClip, MediaTypeEnum.Video);
@@ -211,23 +210,23 @@ namespace MovieMaker
                     // becomes 5.0 s.
                     foreach (var item in m_composition.BackgroundAudioTracks) // iterate in tracks list and look for adjustClipPosition offsets position
                     {
-                        TimeSpan val1 = item.StartTimeInComposition(); // absolute start position of the track
+                        TimeSpan trackStart = item.StartTimeInComposition(); // absolute start position of the track
 
-                        TimeSpan diff1 = position - val1;
+                        TimeSpan offsetFromStart = position - trackStart;
 
-                        if (System.Math.Abs(diff1.TotalMilliseconds) <= adjustClipPosition_ms)
+                        if (System.Math.Abs(offsetFromStart.TotalMilliseconds) <= adjustClipPosition_ms)
                         {
-                            position = val1;
+                            position = trackStart;
                             break;
                         }
 
-                        TimeSpan val2 = item.EndTimeInComposition(); // absolute end position of the track
+                        TimeSpan trackEnd = item.EndTimeInComposition(); // absolute end position of the track
 
-                        TimeSpan diff2 = position - val2;
+                        TimeSpan offsetFromEnd = position - trackEnd;
 
-                        if (System.Math.Abs(diff2.TotalMilliseconds) <= adjustClipPosition_ms)
+                        if (System.Math.Abs(offsetFromEnd.TotalMilliseconds) <= adjustClipPosition_ms)
                         {
-                            position = val2;
+                            position = trackEnd;
                             break;
                         }
                     }
@@ -403,14 +402,14 @@ namespace MovieMaker
         {
             // Reentrant calls are dropped rather than queued, so a snapshot requested while
             // another is being saved is lost.
-            if (busyAddingndo)
+            if (busyAddingUndo)
             {
                 return;
             }
 
             try
             {
-                busyAddingndo = true;
+                busyAddingUndo = true;
 
                 int undoLevel = currentUndoLevel + 1;
 
@@ -438,7 +437,7 @@ namespace MovieMaker
             }
             finally
             {
-                busyAddingndo = false;
+                busyAddingUndo = false;
             }
         }
 
