@@ -486,8 +486,7 @@ namespace MovieMaker
             try
             {
 
-                var x = await file.GetBasicPropertiesAsync();
-                BasicProperties basicProperties = x;
+                BasicProperties basicProperties = await file.GetBasicPropertiesAsync();
                 return (long)basicProperties.Size;
 
             }
@@ -506,8 +505,7 @@ namespace MovieMaker
             try
             {
 
-                var x = await file.GetBasicPropertiesAsync();
-                BasicProperties basicProperties = x;
+                BasicProperties basicProperties = await file.GetBasicPropertiesAsync();
                 return Extensions.FileSizeFormat((long)basicProperties.Size);
 
             }
@@ -559,11 +557,7 @@ namespace MovieMaker
 
             // Reads the whole length into a new buffer, so the returned buffer does not share the
             // source's backing memory.
-            var x = await strm.ReadAsync(tmpbuf, (UInt32)strm.Size, InputStreamOptions.None);
-            IBuffer thebuf = x;
-            var outbuf = thebuf;
-
-            return outbuf;
+            return await strm.ReadAsync(tmpbuf, (UInt32)strm.Size, InputStreamOptions.None);
         }
 
         public static IStorageFile ToStorageFile(this IBuffer buff)
@@ -583,11 +577,7 @@ namespace MovieMaker
             // The (UInt32) cast caps this at 4 GB; larger streams would be truncated.
             Windows.Storage.Streams.Buffer tmpbuf = new Windows.Storage.Streams.Buffer((UInt32)stream.Size);
 
-            var x = await stream.ReadAsync(tmpbuf, (UInt32)stream.Size, InputStreamOptions.None);
-            IBuffer thebuf = x;
-            var outbuf = thebuf;
-
-            return outbuf;
+            return await stream.ReadAsync(tmpbuf, (UInt32)stream.Size, InputStreamOptions.None);
         }
 
         public static async Task<IBuffer> ToBuffer(this IStorageFile fl)
@@ -596,9 +586,7 @@ namespace MovieMaker
 
             IBuffer ib = null;
 
-            var x = await fl.OpenAsync(FileAccessMode.Read);
-            IRandomAccessStream t = x;
-            s = t;
+            s = await fl.OpenAsync(FileAccessMode.Read);
 
             try
             {
@@ -609,9 +597,7 @@ namespace MovieMaker
 
                     // With Partial the read can return fewer bytes than the file size; the result
                     // is not checked for that.
-                    var y = await s.ReadAsync(bytes.AsBuffer(0, (int)s.Size), (uint)s.Size, InputStreamOptions.Partial);
-                    IBuffer @do = y;
-                    ib = @do;
+                    ib = await s.ReadAsync(bytes.AsBuffer(0, (int)s.Size), (uint)s.Size, InputStreamOptions.Partial);
                 }
             }
             finally
@@ -630,20 +616,14 @@ namespace MovieMaker
         {
 
             // The caller owns the returned stream and must dispose it.
-            var x = await fl.OpenAsync(FileAccessMode.Read);
-            IRandomAccessStream by = x;
-            var s = by;
-
-            return s;
+            return await fl.OpenAsync(FileAccessMode.Read);
         }
 
         public static async Task<ImageSource> ToImageSource(this IStorageFile fl)
         {
 
             // The opened stream is handed to the BitmapImage and is not disposed here.
-            var x = await fl.OpenAsync(FileAccessMode.Read);
-            IRandomAccessStream by = x;
-            var s = by;
+            IRandomAccessStream s = await fl.OpenAsync(FileAccessMode.Read);
             return s.ToImageSource();
         }
 
@@ -808,9 +788,7 @@ namespace MovieMaker
         {
             try
             {
-                var x = await file.OpenAsync(FileAccessMode.Read);
-                IRandomAccessStream t = x;
-                var s = t;
+                IRandomAccessStream s = await file.OpenAsync(FileAccessMode.Read);
                 return s.ToBitmapImage();
 
 
