@@ -399,14 +399,14 @@ namespace MovieMaker
                 // other clips.
                 profile.Audio = null;
                 var saveOperation = TRCompositor.RenderToFileAsync(destFile, Windows.Media.Editing.MediaTrimmingPreference.Precise, profile);
-                saveOperation.Progress = async (ko, progress) =>
+                saveOperation.Progress = async (operation, progress) =>
                 {
                     try
                     {
                         // An exception here is swallowed by the catch below; it only skips the
                         // progress update, and the failure itself surfaces through awaiting
                         // saveOperation.
-                        if (ko.Status == AsyncStatus.Error)
+                        if (operation.Status == AsyncStatus.Error)
                         {
                             throw new Exception("Encoding error");
                         }
