@@ -385,7 +385,7 @@ namespace MovieMaker
                     // Each sampled frame becomes a still clip lasting one frame period: at 20 fps
                     // that is 50 ms, at 12 fps about 83 ms, so the clip count times the period
                     // sets the transition length.
-                    MediaClip nextClip = await MediaClip.CreateFromImageFileAsync(f, TimeSpan.FromMilliseconds((double)1000 / (double)fps));
+                    MediaClip nextClip = await MediaClip.CreateFromImageFileAsync(f, TimeSpan.FromMilliseconds(1000.0 / fps));
                     TRCompositor.Clips.Insert(i, nextClip);
                 }
 
@@ -415,7 +415,7 @@ namespace MovieMaker
                             // Encoding fills the second half of the bar: 50 % plus half the render
                             // progress, scaled to 0..1. Example: render at 40 gives 0.5 + 0.2 =
                             // 0.7, shown as "70%".
-                            this.statusBar.ProgressIndicator.ProgressValue = 50 / (double)100 + (progress / (double)(2 * 100));
+                            this.statusBar.ProgressIndicator.ProgressValue = 0.5 + progress / 200;
                             this.statusBar.ProgressIndicator.Text = (50 + (int)progress / 2).ToString() + "%";
                         });
                     }
@@ -499,7 +499,7 @@ namespace MovieMaker
             {
                 // Sampling fills the first half of the bar: a sampler value of 60 becomes 0.30 and
                 // "30%", so sampling and encoding together run from 0 to 100 %.
-                this.statusBar.ProgressIndicator.ProgressValue = e.Value/2 / (double)100;
+                this.statusBar.ProgressIndicator.ProgressValue = e.Value / 2 / 100;
                 this.statusBar.ProgressIndicator.Text = ((int)e.Value/2).ToString() + "%";
             }
             catch (Exception ex)
