@@ -149,14 +149,14 @@ namespace MovieMaker
         {
             try
             {
-                var ko = download.StartAsync();
+                var downloadTask = download.StartAsync();
                 // Progress callbacks arrive off the UI thread, so UpdateProgress goes through the
                 // Dispatcher.
-                ko.Progress = async (authResult, progress) =>
+                downloadTask.Progress = async (operation, progress) =>
                 {
                     try
                     {
-                        if (authResult.Status == AsyncStatus.Error) return;
+                        if (operation.Status == AsyncStatus.Error) return;
                         // Guards the division when the server sends no length, so the bar stays
                         // indeterminate. Integer math gives whole percents, e.g. 512 of 2048 bytes
                         // is 512*100/2048 = 25.
@@ -169,7 +169,7 @@ namespace MovieMaker
                     }
                 };
                 // A failed transfer throws here and is reported as false by the catch below.
-                await ko;
+                await downloadTask;
                 var responseInfo = download.GetResponseInformation();
                 // Only an exact 200 counts as success; any other status makes the caller delete
                 // the file.
