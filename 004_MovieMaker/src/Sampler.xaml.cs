@@ -481,7 +481,7 @@ namespace MovieMaker
 				TimeSpan duration = TimeSpan.FromMilliseconds(duration_ms);
 				// The storyboard is 1 s long, so 500 ms gives a speed ratio of 2 and 2000 ms gives
 				// 0.5. Zero gives an infinite ratio.
-				double speedRatio = 1000.0 / (double)duration.TotalMilliseconds;
+				double speedRatio = 1000.0 / duration.TotalMilliseconds;
 				selectedStoryboard.SpeedRatio = speedRatio;
 				// HoldEnd keeps the final rotation on screen after the preview ends.
 				selectedStoryboard.FillBehavior = FillBehavior.HoldEnd;
@@ -595,8 +595,8 @@ namespace MovieMaker
 			BitmapImage img = new BitmapImage();
 			img.SetSource(originalImage);
 
-			int maxWidth = (int)MainPage.SamplerMaxWidth;
-			int maxHeight = (int)MainPage.SamplerMaxHeight;
+			int maxWidth = MainPage.SamplerMaxWidth;
+			int maxHeight = MainPage.SamplerMaxHeight;
 
 			scaledWidth = (uint)img.PixelWidth;
 			scaledHeight = (uint)img.PixelHeight;
