@@ -203,7 +203,7 @@ namespace MovieMaker.Pages.Plugins.Effects
 
         private async void ListboxToolBox_Tapped(object sender, TappedRoutedEventArgs e)
         {
-            double tickMiliseconds;
+            double tickMilliseconds;
             TimeSpan ts;
 
             try
@@ -223,11 +223,11 @@ namespace MovieMaker.Pages.Plugins.Effects
 
                     DateTime now = DateTime.Now;
                     ts = now.Subtract(lastMoviePositionChange);
-                    tickMiliseconds = (double)ts.TotalMilliseconds;
+                    tickMilliseconds = (double)ts.TotalMilliseconds;
 
                     // A tap arriving within 500 ms of lastMoviePositionChange is ignored. The
                     // finally block still re-enables the list after this early return.
-                    if (tickMiliseconds < 500)
+                    if (tickMilliseconds < 500)
                     {
                         return;
                     }
