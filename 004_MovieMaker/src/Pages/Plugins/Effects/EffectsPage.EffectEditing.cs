@@ -223,7 +223,7 @@ namespace MovieMaker.Pages.Plugins.Effects
 
                     DateTime now = DateTime.Now;
                     ts = now.Subtract(lastMoviePositionChange);
-                    tickMilliseconds = (double)ts.TotalMilliseconds;
+                    tickMilliseconds = ts.TotalMilliseconds;
 
                     // A tap arriving within 500 ms of lastMoviePositionChange is ignored. The
                     // finally block still re-enables the list after this early return.
