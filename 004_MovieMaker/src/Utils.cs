@@ -132,9 +132,7 @@ namespace MovieMaker
             try
             {
                 HardwareToken token = HardwareIdentification.GetPackageSpecificToken(null);
-                var en = CryptographicBuffer.EncodeToBase64String(token.Id);
-
-                return en;
+                return CryptographicBuffer.EncodeToBase64String(token.Id);
             }
             catch (Exception exception)
             {
