@@ -432,8 +432,7 @@ namespace MovieMaker.Pages
                 // when two captures fall in the same second.
                 string FilePath = t.ToString("MM_dd_HH_mm_ss") + ".mp4";
 
-                var x = App.movieMaker.TemporaryFolder.CreateFileAsync(FilePath, CreationCollisionOption.GenerateUniqueName);
-                m_recordStorageFile = await x;
+                m_recordStorageFile = await App.movieMaker.TemporaryFolder.CreateFileAsync(FilePath, CreationCollisionOption.GenerateUniqueName);
 
                 MediaEncodingProfile recordProfile = null;
 
