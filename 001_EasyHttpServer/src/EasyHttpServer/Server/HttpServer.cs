@@ -209,7 +209,7 @@ namespace EasyHttpServer.Server
                         if (length < BufferSize)
                         {
                             requestText.CopyTo(0, buffer, 0, (int)length);
-                            int[] end = buffer.ToArray().Locate(HttpServerUtility.pattern4);
+                            int[] end = buffer.ToArray().Locate(HttpServerUtility.boundaryDashesPattern);
                             await writeStream.WriteAsync(buffer.ToArray(), 0, end.GetLength(0) > 0 ? end[0] - 2 : (int)buffer.Length);
                             writeStream.Flush();
                             writeStream.Dispose();
@@ -228,11 +228,11 @@ namespace EasyHttpServer.Server
                         if (pos.GetLength(0) > 1)
                         {
                             int start = pos[1];
-                            int lHeader = requestText.Locate(HttpServerUtility.pattern2, start)[0] + 4;
+                            int lHeader = requestText.Locate(HttpServerUtility.headerEndPattern, start)[0] + 4;
 
-                            int[] i1 = requestText.Locate(HttpServerUtility.pattern3, start);
+                            int[] i1 = requestText.Locate(HttpServerUtility.emptyValuePattern, start);
 
-                            int[] i2 = requestText.Locate(HttpServerUtility.pattern4, lHeader);
+                            int[] i2 = requestText.Locate(HttpServerUtility.boundaryDashesPattern, lHeader);
 
                             bool writ = false;
                             if (i1.GetLength(0) == 0)

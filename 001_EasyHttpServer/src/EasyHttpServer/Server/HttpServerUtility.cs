@@ -25,7 +25,7 @@ namespace EasyHttpServer.Server
         /// <summary>
         /// Blank line (CRLF CRLF) that ends a header block; the body starts right after it.
         /// </summary>
-        public static byte[] pattern2 = 
+        public static byte[] headerEndPattern = 
         {
         Convert.ToByte('\r'),
         Convert.ToByte('\n'),
@@ -37,7 +37,7 @@ namespace EasyHttpServer.Server
         /// Three CRLFs followed by dashes, for matching an empty value right before the next
         /// boundary line.
         /// </summary>
-        public static byte[] pattern3 = {
+        public static byte[] emptyValuePattern = {
         Convert.ToByte('\r'),
         Convert.ToByte('\n'),
         Convert.ToByte('\r'),
@@ -53,7 +53,7 @@ namespace EasyHttpServer.Server
         /// Six dashes, for matching the run of dashes that starts a multipart boundary line (a
         /// browser's boundary line starts with "------WebKitFormBoundary" or longer runs).
         /// </summary>
-        public static byte[] pattern4 = {
+        public static byte[] boundaryDashesPattern = {
         Convert.ToByte('-'),
         Convert.ToByte('-'),
         Convert.ToByte('-'),
