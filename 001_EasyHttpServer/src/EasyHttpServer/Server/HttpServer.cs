@@ -230,17 +230,17 @@ namespace EasyHttpServer.Server
                             int start = pos[1];
                             int lHeader = requestText.Locate(HttpServerUtility.headerEndPattern, start)[0] + 4;
 
-                            int[] i1 = requestText.Locate(HttpServerUtility.emptyValuePattern, start);
+                            int[] emptyValueMatches = requestText.Locate(HttpServerUtility.emptyValuePattern, start);
 
-                            int[] i2 = requestText.Locate(HttpServerUtility.boundaryDashesPattern, lHeader);
+                            int[] boundaryMatches = requestText.Locate(HttpServerUtility.boundaryDashesPattern, lHeader);
 
-                            bool writ = false;
-                            if (i1.GetLength(0) == 0)
-                                writ = true;
-                            if (i1.GetLength(0) != 0 && i2.GetLength(0) != 0 && i1[0] > i2[0])
-                                writ = true;
+                            bool partHasData = false;
+                            if (emptyValueMatches.GetLength(0) == 0)
+                                partHasData = true;
+                            if (emptyValueMatches.GetLength(0) != 0 && boundaryMatches.GetLength(0) != 0 && emptyValueMatches[0] > boundaryMatches[0])
+                                partHasData = true;
 
-                            if (lHeader > 0 && writ)
+                            if (lHeader > 0 && partHasData)
                             {
                                 writeData = true;
                                 tmpFile = await ApplicationData.Current.LocalFolder.CreateFileAsync("tmp_upload", CreationCollisionOption.ReplaceExisting);
@@ -251,10 +251,10 @@ namespace EasyHttpServer.Server
                             {
                                 byte[] buffer2 = new byte[(int)length - lHeader];
 
-                                if (i2.GetLength(0) > 0)
+                                if (boundaryMatches.GetLength(0) > 0)
                                 {
-                                    byte[] buffer3 = new byte[i2[0] - lHeader - 2];
-                                    requestText.CopyTo(lHeader, buffer3.AsBuffer(), 0, i2[0] - lHeader - 2);
+                                    byte[] buffer3 = new byte[boundaryMatches[0] - lHeader - 2];
+                                    requestText.CopyTo(lHeader, buffer3.AsBuffer(), 0, boundaryMatches[0] - lHeader - 2);
 
                                     await writeStream.WriteAsync(buffer3, 0, buffer3.Length);
                                     writeData = false;
