@@ -52,12 +52,12 @@ namespace WinRT.Dialog
 
         protected static void InitializeCreators()
         {
-            NativeCreators.Add(typeof(StringControlCreator), (IDynamicControlCreator)Activator.CreateInstance<StringControlCreator>());
-            NativeCreators.Add(typeof(BooleanControlCreator), (IDynamicControlCreator)Activator.CreateInstance<BooleanControlCreator>());
-            NativeCreators.Add(typeof(CommandControlCreator), (IDynamicControlCreator)Activator.CreateInstance<CommandControlCreator>());
-            NativeCreators.Add(typeof(DateTimeControlCreator), (IDynamicControlCreator)Activator.CreateInstance<DateTimeControlCreator>());
-            NativeCreators.Add(typeof(EnumerableControlCreator), (IDynamicControlCreator)Activator.CreateInstance<EnumerableControlCreator>());
-            NativeCreators.Add(typeof(EnumerationControlCreator), (IDynamicControlCreator)Activator.CreateInstance<EnumerationControlCreator>());
+            NativeCreators.Add(typeof(StringControlCreator), Activator.CreateInstance<StringControlCreator>());
+            NativeCreators.Add(typeof(BooleanControlCreator), Activator.CreateInstance<BooleanControlCreator>());
+            NativeCreators.Add(typeof(CommandControlCreator), Activator.CreateInstance<CommandControlCreator>());
+            NativeCreators.Add(typeof(DateTimeControlCreator), Activator.CreateInstance<DateTimeControlCreator>());
+            NativeCreators.Add(typeof(EnumerableControlCreator), Activator.CreateInstance<EnumerableControlCreator>());
+            NativeCreators.Add(typeof(EnumerationControlCreator), Activator.CreateInstance<EnumerationControlCreator>());
         }
 
         /// <summary>
