@@ -25,7 +25,17 @@ namespace MovieMaker
     /// </summary>
     public static class Extensions
     {
-
+        /// <summary>
+        /// A render can complete with a failure reason instead of throwing; this throws then, so the
+        /// caller's catch handles it as any other failed step.
+        /// </summary>
+        public static void ThrowIfRenderFailed(this TranscodeFailureReason result, string message = "Render failed: ")
+        {
+            if (result != TranscodeFailureReason.None)
+            {
+                throw new Exception(message + result);
+            }
+        }
 
         public static string ToClassId(this VideoEffectClassIds effect)
         {

@@ -115,10 +115,7 @@ namespace MovieMaker
 
                     noUndoChangeClip = true;
 
-                    if (renderResult != TranscodeFailureReason.None)
-                    {
-                        throw new Exception("Merging clips failed: " + renderResult.ToString());
-                    }
+                    renderResult.ThrowIfRenderFailed("Merging clips failed: ");
 
                     // The merged file replaces every clip as one clip at zero. An undo step is
                     // then recorded so the merge can be reversed.

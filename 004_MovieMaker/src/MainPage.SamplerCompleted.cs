@@ -131,9 +131,7 @@ namespace MovieMaker {
                 imageFiles.Clear();
                 TRCompositor.Clips.Clear(); // Clear for avoiding onMainMediaComposition_NaturalDurationChanged.
                 TRCompositor.BackgroundAudioTracks.Clear(); // Removes AudioTrack
-                if (renderResult != TranscodeFailureReason.None) {
-                    throw new Exception("Render failed: " + renderResult);
-                }
+                renderResult.ThrowIfRenderFailed();
 
                 // The clone is taken before currentClip is replaced, because the Ken Burns branch
                 // needs the old clip's index.

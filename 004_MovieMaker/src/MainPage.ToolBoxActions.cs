@@ -257,10 +257,7 @@ namespace MovieMaker
                             commandBar.IsEnabled = true;
                             PanelMovieplayer.Opacity = 1;
                             PanelMovieplayer.IsHitTestVisible = true;
-                            if (renderResult != TranscodeFailureReason.None)
-                            {
-                                throw new Exception("Render failed: " + renderResult);
-                            }
+                            renderResult.ThrowIfRenderFailed();
 
                             // The original clip is muted only after rendering, so its sound is not
                             // heard twice and the render was not affected by the mute.

@@ -167,10 +167,7 @@ namespace MovieMaker
 				var operation = newComposition.RenderToFileAsync(file, MediaTrimmingPreference.Precise, profile);
 				operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(OnProgressHandler);
 				TranscodeFailureReason renderResult = await operation;
-				if (renderResult != TranscodeFailureReason.None)
-				{
-					throw new Exception("Render failed: " + renderResult);
-				}
+				renderResult.ThrowIfRenderFailed();
 				if (m_parentHandler!=null)
 				{
 					// The listener is always sent a final 100 once the render has completed,
@@ -239,10 +236,7 @@ namespace MovieMaker
 				var operation = newClip.RenderToFileAsync(file);
 				operation.Progress = new AsyncOperationProgressHandler<TranscodeFailureReason, double>(OnProgressHandler);
 				TranscodeFailureReason renderResult = await operation;
-				if (renderResult != TranscodeFailureReason.None)
-				{
-					throw new Exception("Render failed: " + renderResult);
-				}
+				renderResult.ThrowIfRenderFailed();
 				if (m_parentHandler != null)
 				{
 					m_parentHandler(this, new ValueEventArgs<double>(100));

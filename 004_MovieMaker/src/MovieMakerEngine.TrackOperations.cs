@@ -92,10 +92,7 @@ namespace MovieMaker
 
                             TranscodeFailureReason renderResult = await renderOp;
 
-                            if (renderResult != TranscodeFailureReason.None)
-                            {
-                                throw new Exception("Render failed: " + renderResult);
-                            }
+                            renderResult.ThrowIfRenderFailed();
 
                             if (OnChapter != null)
                             {

@@ -436,10 +436,7 @@ namespace MovieMaker
                 frames.Clear();
                 TRCompositor.Clips.Clear();
                 TRCompositor.BackgroundAudioTracks.Clear();
-                if (renderResult != TranscodeFailureReason.None)
-                {
-                    throw new Exception("Render failed: " + renderResult);
-                }
+                renderResult.ThrowIfRenderFailed();
                 currentIndex = App.currentClip.IndexInComposition();
 
                 App.currentClip = await MediaClip.CreateFromFileAsync(destFile);

@@ -198,10 +198,7 @@ namespace MovieMaker.Pages
 
 
                     TranscodeFailureReason renderResult = await renderOperation;
-                    if (renderResult != TranscodeFailureReason.None)
-                    {
-                        throw new Exception("Render failed: " + renderResult);
-                    }
+                    renderResult.ThrowIfRenderFailed();
 
                     await App.HideStatusBar();
 

@@ -88,10 +88,7 @@ namespace MovieMaker.Pages
                             // timeline between the two calls.
                             App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                             restoreCompleted = true;
-                            if (preRenderResult != TranscodeFailureReason.None)
-                            {
-                                throw new Exception("Render failed: " + preRenderResult);
-                            }
+                            preRenderResult.ThrowIfRenderFailed();
                             // Saves an undo level before the clips are cleared, so the editing
                             // state can come back afterwards.
                             await App.movieMaker.AddUndo(0);
@@ -154,10 +151,7 @@ namespace MovieMaker.Pages
 
                     this.renderOperation.Progress = handler;
                     TranscodeFailureReason renderResult = await this.renderOperation;
-                    if (renderResult != TranscodeFailureReason.None)
-                    {
-                        throw new Exception("Render failed: " + renderResult);
-                    }
+                    renderResult.ThrowIfRenderFailed();
 
                     // Counter is stored as a string in roaming settings; a missing key starts it
                     // at zero.

@@ -102,10 +102,7 @@ namespace MovieMaker.Pages
                                 // original positions.
                                 App.movieMaker.PostPoneAllTracks(-(App.movieMaker.Duration + TimeSpan.FromSeconds(5)));
                                 tracksRestored = true;
-                                if (preRenderResult != TranscodeFailureReason.None)
-                                {
-                                    throw new Exception("Render failed: " + preRenderResult);
-                                }
+                                preRenderResult.ThrowIfRenderFailed();
 
                                 // Records the current project as an undo step before the clips are
                                 // replaced by the single pre-rendered clip; the finally block
@@ -158,10 +155,7 @@ namespace MovieMaker.Pages
                     // The full project is now in the destination file; the crop pass reads it back
                     // from there.
                     TranscodeFailureReason renderResult = await renderOperation;
-                    if (renderResult != TranscodeFailureReason.None)
-                    {
-                        throw new Exception("Render failed: " + renderResult);
-                    }
+                    renderResult.ThrowIfRenderFailed();
 
                     #region croping...
                     progressDone = 50;
