@@ -252,13 +252,9 @@ namespace MovieMaker.Pages.Plugins.Uploader
 					App.DisplayMessage(ex, "@force");
 				}
 				m_cancelationTokenSource = null;
-				statusBar.HideAsync();
+				ResetUploadState();
 				this.Opacity = 1;
 				this.IsHitTestVisible = true;
-				this.AppBarButtonAccept.IsEnabled = true;
-				this.TextDescription.IsEnabled = true;
-				this.TextTitle.IsEnabled = true;
-				this.TextTags.IsEnabled = true;
 				this.AppBarButtonAccept.Visibility = Visibility.Visible;
 				this.AppBarButtonCancel.Visibility = Visibility.Collapsed;
 			}
