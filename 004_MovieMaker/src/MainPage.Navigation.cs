@@ -40,36 +40,13 @@ namespace MovieMaker
 		private static DateTimeOffset FileDateCreated(StorageFile x) =>
 			x.DateCreated;
 
-		private async void TranscodeProgressChanged(
+		/// <summary>
+		/// The detach-audio render's progress; ExportProgressChanged does the work.
+		/// </summary>
+		private void TranscodeProgressChanged(
 			IAsyncOperationWithProgress<TranscodeFailureReason, double> operation,
-			double progress)
-		{
-			// The handler is async void, so an exception thrown here has nowhere to go; it is
-			// caught here as in the save and export handlers below.
-			try
-			{
-			await Dispatcher.RunAsync(
-				CoreDispatcherPriority.Normal,
-				new DispatchedHandler(
-					() =>
-					{
-						// Incoming progress runs 0 to 100 while the indicator takes 0 to 1, so 45
-						// becomes 0.45. The value is set on the UI thread because the transcode
-						// callback arrives on a worker thread.
-						if (this.StatusBar != null
-							&& this.StatusBar.ProgressIndicator != null)
-						{
-							this.StatusBar.ProgressIndicator.ProgressValue =
-								progress / 100;
-						}
-					}));
-			}
-			catch (Exception ex)
-			{
-				string message = ex.Message;
-				return;
-			}
-		}
+			double progress) =>
+			this.ExportProgressChanged(operation, progress);
 
 		private async void SaveProgressChanged(
 			IAsyncOperationWithProgress<TranscodeFailureReason, double> operation,
@@ -147,12 +124,17 @@ namespace MovieMaker
 			IAsyncOperationWithProgress<TranscodeFailureReason, double> operation,
 			double progress)
 		{
+			// The handler is async void, so an exception thrown here has nowhere to go; it is
+			// caught here.
 			try
 			{
 				await Dispatcher.RunAsync(
 					CoreDispatcherPriority.Normal,
 					new DispatchedHandler(() =>
 					{
+						// Incoming progress runs 0 to 100 while the indicator takes 0 to 1, so 45
+						// becomes 0.45. The value is set on the UI thread because the transcode
+						// callback arrives on a worker thread.
 						if (this.StatusBar != null
 							&& this.StatusBar.ProgressIndicator != null)
 						{
