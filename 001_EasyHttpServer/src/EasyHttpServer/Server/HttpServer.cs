@@ -199,7 +199,7 @@ namespace EasyHttpServer.Server
                     await input.ReadAsync(buffer, BufferSize, InputStreamOptions.Partial);
                     length = buffer.Length;
                       
-                    String temp = Encoding.UTF8.GetString(requestText, 0, requestText.Length);
+                    String temp = Encoding.UTF8.GetString(requestText, 0, (int)length);
 
                     if (Connected != null)
                         Connected(this);
@@ -389,7 +389,9 @@ namespace EasyHttpServer.Server
             
             using (Stream resp = os.AsStreamForWrite())
             {
-                if (!removeLogin && !Util.authorizedIp.Contains(address) && !path.EndsWith("login.html") && !path.EndsWith(".css") && !path.EndsWith(".js") && !path.EndsWith("bg-login.jpg"))
+                // The exempt suffixes are those of the page itself, without its query string.
+                String pagePath = path.Split('?')[0];
+                if (!removeLogin && !Util.authorizedIp.Contains(address) && !pagePath.EndsWith("login.html") && !pagePath.EndsWith(".css") && !pagePath.EndsWith(".js") && !pagePath.EndsWith("bg-login.jpg"))
                 {
                     string h = Util.getRedirectHeader("/login.html");
                     byte[] bytes = Encoding.UTF8.GetBytes(h);
