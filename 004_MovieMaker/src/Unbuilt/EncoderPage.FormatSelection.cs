@@ -125,7 +125,7 @@ namespace MovieMaker.Pages
 
         /// <summary>
         /// Two-pass square export. The first pass renders the cropped video into the temporary file
-        /// with a low quality H264 profile. On success the effects are cleared and SaveMediaToDisk
+        /// with a low quality H264 profile. When it ends the effects are cleared and, on success, SaveMediaToDisk
         /// writes the final file with the caller's profile. Returns false only when either file is
         /// null. Otherwise it returns true at once, before rendering finishes.
         /// </summary>
@@ -167,16 +167,16 @@ namespace MovieMaker.Pages
                 {
                     App.ShellControlsPresenter.DispatchIfNecessary(() =>
                     {
+                        // reset movie-maker
+                        movieMaker.VideoEffectDefinitions.Clear();
+
+                        AppBarButtonAccept.IsEnabled = true;
                         if (d.GetResults() != TranscodeFailureReason.None)
                         {
                             Utils.ShowMessageToast("TranscodeFailureReason=" + d.GetResults());
                         }
                         else
                         {
-                            // reset movie-maker
-                            movieMaker.VideoEffectDefinitions.Clear();
-
-                            AppBarButtonAccept.IsEnabled = true;
                             // The call is not awaited. Its progress and completion report through
                             // its own handlers.
                             SaveMediaToDisk(file, null, encodingProfile, MediaTrimmingPreference.Precise);
@@ -231,12 +231,11 @@ namespace MovieMaker.Pages
                                     var tempFile = await file.CopyAsync(this.folder, file.Name);
                                     this.TextBlockTitle.Text = tempFile.Path;
                                     // Delete runs only after the copy succeeded. If the copy
-                                    // throws, the source file is kept and the exception is
-                                    // swallowed.
+                                    // throws, the source file is kept and the error is shown.
                                     await file.DeleteAsync();
                                 }
                             }
-                            catch (Exception) { return; }
+                            catch (Exception ex) { Utils.ShowMessageToast(ex.Message); }
                         });
                     }
                     else

@@ -160,10 +160,10 @@ namespace MovieMaker
                     }
                     break;
                 case ToolBarItemEnum._Cut:
-                    await SaveProject();
-                    UndoList.Add(dataToSaveForUndo);
-                    SaveVisualStates();
                     if (movieMaker.SelectedClip != null) {
+                        await SaveProject();
+                        UndoList.Add(dataToSaveForUndo);
+                        SaveVisualStates();
                         if (movieMaker.SelectedClip.MediaType() == MediaTypeEnum.Image) {
                             // The index is taken before removal so the clip that moves into that
                             // slot can be selected next.
@@ -308,7 +308,7 @@ namespace MovieMaker
                             DataTransferManager.ShowShareUI();
                             break;
                         case 3:
-                            await Launcher.LaunchUriAsync(new Uri("ms-appdata:///local/output/" + filenameToDisplay));
+                            await Launcher.LaunchFileAsync(await (await Utils.GetCurrentVideoFolder()).GetFileAsync(filenameToDisplay));
                             break;
                     }
 
@@ -467,9 +467,8 @@ namespace MovieMaker
                             DataTransferManager.ShowShareUI();
                             break;
                         case 3:
-                            // The file is opened through its folder name under the app's local
-                            // folder.
-                            await Launcher.LaunchUriAsync(new Uri("ms-appdata:///local/" + extractedTempFile.Directory.Name + "/" + filenameToDisplay));
+                            // The file is opened where it was moved to, the current video folder.
+                            await Launcher.LaunchFileAsync(await (await Utils.GetCurrentVideoFolder()).GetFileAsync(filenameToDisplay));
                             break;
                     }
 

@@ -317,22 +317,23 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
         // Rendering starts only after this dialog call completes.
         await ConfirmDialog.DisplayDialogAsync(null, panel, string.Empty, string.Empty);
 
+        var prevBorderThickness = Border.BorderThickness;
         try
         {
-            var prevBorderThickness = Border.BorderThickness;
             Border.BorderThickness = new Thickness(0d, 0d, 0d, 0d);
             // Output is HD720. The encoding profile is derived from the crop target's height.
             await movieMaker.RenderToFile(file, VideoSizes.HD720, MultimediaHelpers.ConvertDoubleToMediaEncodingProfile(mediaCropTarget.Height));
-            Border.BorderThickness = prevBorderThickness;
         }
         catch (TaskCanceledException)
         {
         }
         catch (Exception ex)
         {
+            await MessageBox.ShowAsync(ex.Message, AppResources.Error);
         }
         finally
         {
+            Border.BorderThickness = prevBorderThickness;
             await HideProgressAndEnableAll();
         }
 
@@ -544,7 +545,7 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
                 var messageBoxResult2 = await MessageBox.ShowAsync(AppResources.ToolBoxMediaAnimationRestoreConfirmation,
                     AppResources.ToolBoxMediaAnimationRestore, MessageBoxButton.YesNo);
 
-                if (messageBoxResult2 == MessageBoxResult.OK)
+                if (messageBoxResult2 == MessageBoxResult.Yes)
                 {
                     // The playback rates are reapplied only if exactly one clip was added since
                     // curClips was counted, so only when the transition insert took place.
@@ -1063,7 +1064,7 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
                     ok = true;
                 }
 
-                if (App.MessageBoxResult == MessageBoxResult.OK)
+                if (ok)
                 {
                     var clipCount = movieMaker.Clips.Count;
                     int x;
@@ -1164,7 +1165,7 @@ public sealed partial class MainPage : Page, IFileOpenPickerContinuable, IFileSa
                 }
                 else
                 {
-                    if (currentTrackIndex == (tracksCount - 2))
+                    if (currentTrackIndex == (tracksCount - 1))
                     {
                         DeselectAllToolboxItems();
                         ToolboxItemMoveClipLeft_Action();

@@ -171,8 +171,8 @@ namespace MovieMaker
                 SecondaryButtonText = "Cancel",
             };
 
-            // Only this button sets buttonOkClicked. Closing the dialog with its OK or Cancel
-            // buttons leaves the flag false, so Closed sets lastFileName to empty.
+            // This button sets buttonOkClicked; the dialog's own OK button counts the same. Any
+            // other close leaves the flag false, so Closed sets lastFileName to empty.
             btn1.Click += (a, b) => {
                 buttonOkClicked = true;
                 dialog.Hide();
@@ -185,7 +185,7 @@ namespace MovieMaker
             // no usable name was chosen. In that case the other last* fields keep their earlier
             // values.
             dialog.Closed += (a, b) => {
-                if (!buttonOkClicked)
+                if (!buttonOkClicked && b.Result != ContentDialogResult.Primary)
                 {
                     lastFileName = string.Empty;
                     return;
@@ -200,7 +200,7 @@ namespace MovieMaker
                     return;
                 }
 
-                lastAudioEncodingFormat = AudioEncodingFormat.M4A;
+                lastAudioEncodingFormat = AudioEncodingFormat.MP3;
                 // These casts work because the combo boxes hold only enum values, and each has
                 // SelectedIndex 0, so an item is always selected.
                 lastAudioEncodingQuality = (AudioEncodingQuality)cmbAudioEncodingQuality.SelectedItem;
