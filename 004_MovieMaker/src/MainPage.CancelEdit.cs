@@ -138,11 +138,9 @@ namespace MovieMaker
                     // Unmuted before the recording is stopped and deleted, because an
                     // exception on those awaits would skip this line.
                     mediaPlayer.IsMuted = false;
-                    //Delete current recording if present
+                    //Delete current recording if present; DeleteLastRecording stops it first
                     if (mic != null)
                     {
-                        if (mic.IsRecording)
-                            await mic.StopRecord();
                         await mic.DeleteLastRecording();
                     }
                 }

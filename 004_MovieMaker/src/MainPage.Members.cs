@@ -123,6 +123,7 @@ namespace MovieMaker
 
         bool flagIGUpload;
 
+        string selectedFileName;
         AudioEncodingQuality selectedEncodingQuality;
         MediaTrimmingPreference selectedTrimmingPreferences;
         bool filePickerStops;

@@ -49,8 +49,9 @@ namespace MovieMaker
     {
         /// <summary>
         /// Builds and awaits a save dialog for an audio track; results come back through fields,
-        /// not a return value: selectedEncodingQuality and selectedTrimmingPreferences are set only
-        /// on ok, and filePickerStops is set to true on any other close.
+        /// not a return value: selectedFileName, selectedEncodingQuality and
+        /// selectedTrimmingPreferences are set only on ok, and filePickerStops is set to true on
+        /// any other close.
         /// </summary>
         private async Task OkCancelFileDialog(string proposedFileName, bool hideBrowse = false)
         {
@@ -117,9 +118,9 @@ namespace MovieMaker
                 okButton.Click += (o, eventArgs) =>
                 {
                     buttonOkClicked = true;
-                    // Rebinds only the local parameter; the edited name is visible to the Closed
-                    // handler but never reaches the caller.
-                    proposedFileName = txtFileName.Text;
+                    // The edited name goes to the Closed handler and, through selectedFileName,
+                    // to the caller.
+                    selectedFileName = proposedFileName = txtFileName.Text;
                     // SelectedItem is cast straight to the enum; both combos start at index 0, so
                     // it is non-null unless the user can clear the selection.
                     selectedEncodingQuality = (AudioEncodingQuality)cmbAudioEncodingQuality.SelectedItem;

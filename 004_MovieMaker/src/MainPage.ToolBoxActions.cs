@@ -390,8 +390,13 @@ namespace MovieMaker
             catch (Exception exception)
             {
                 // Any exception is reported with the handler name here. An async void handler has
-                // no caller to pass it to.
+                // no caller to pass it to. A merge that fails gives the page back as a finished
+                // one does.
                 App.DisplayMessage(exception, "ListboxToolBox_Tapped");
+                await App.HideStatusBar();
+                commandBar.IsEnabled = true;
+                PanelMovieplayer.Opacity = 1;
+                PanelMovieplayer.IsHitTestVisible = true;
             }
         }
 

@@ -303,8 +303,9 @@ namespace MovieMaker
                 if (MediaPlayer != null) MediaPlayer.Pause();
 
                 // Padding clips are dropped before positioning so that snapping and the split
-                // search only see real clips; the padding is not re-created here.
-                foreach (var audioClip in m_composition.Clips.Where(x => x.IsAudioClip()).ToList())
+                // search only see real clips; the padding is put back at the end.
+                var paddingClips = m_composition.Clips.Where(x => x.IsAudioClip()).ToList();
+                foreach (var audioClip in paddingClips)
                 {
                     m_composition.Clips.Remove(audioClip);
                 }
@@ -347,6 +348,15 @@ namespace MovieMaker
                         selectedClip = m_composition.Clips.First(x => x.StartTimeInComposition >= position);
                         m_composition.Clips.Insert(selectedClip.IndexInComposition(), clip);
                     }
+                }
+                // The added clip lengthens the timeline, so the padding still needed to reach the
+                // latest background track end is shorter, or none.
+                var padding = paddingClips.FirstOrDefault();
+                var audioEndTime = m_composition.BackgroundAudioTracks.Select(x => x.EndTimeInComposition()).DefaultIfEmpty().Max();
+                if (padding != null && audioEndTime > m_composition.Duration)
+                {
+                    padding.TrimTimeFromEnd += padding.TrimmedDuration - (audioEndTime - m_composition.Duration);
+                    m_composition.Clips.Add(padding);
                 }
                 UpdateClipIndexes();
                 if (!skipResetStreamSource)
@@ -408,17 +418,18 @@ namespace MovieMaker
                 // reached.
                 if (duration == TimeSpan.Zero) { SplitClip(clip, frmStart); return; }
 
-                if (frmStart == TimeSpan.Zero)
+                // A crop over the whole clip removes it, from whichever offset.
+                if (clip.TrimmedDuration == duration)
+                {
+                    m_composition.Clips.Remove(clip);
+                }
+                else if (frmStart == TimeSpan.Zero)
                 {
                     clip.TrimTimeFromStart += duration;
                 }
                 else if (frmStart + duration == clip.TrimmedDuration)
                 {
                     clip.TrimTimeFromEnd += duration;
-                }
-                else if (clip.TrimmedDuration == duration)
-                {
-                    m_composition.Clips.Remove(clip);
                 }
                 else
                 {

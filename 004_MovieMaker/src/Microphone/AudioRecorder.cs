@@ -107,14 +107,15 @@ namespace MovieMaker.Microphone
         {
             try
             {
-                // Recording is stopped first so the capture no longer writes to the file before it
-                // is deleted.
+                // The take is held before StopRecord clears the reference. Recording is stopped
+                // first so the capture no longer writes to the file before it is deleted.
+                var recording = this.m_recordStorageFile;
                 if (_isRecording)
                     await StopRecord();
 
-                if (this.m_recordStorageFile != null)
+                if (recording != null)
                 {
-                    await this.m_recordStorageFile.DeleteAsync();
+                    await recording.DeleteAsync();
                     // Clearing the reference makes a repeated call do nothing instead of deleting
                     // again.
                     this.m_recordStorageFile = null;

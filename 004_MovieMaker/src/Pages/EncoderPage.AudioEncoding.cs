@@ -97,14 +97,14 @@ namespace MovieMaker.Pages
 
                         default:
                             filename += ".mp3";
-                            encoder = MediaEncodingProfile.CreateM4a(encQuality);
+                            encoder = MediaEncodingProfile.CreateMp3(encQuality);
                             break;
                     }
 
                     TextBoxFileName.Text = filename;
                     // The channel count and bit depth are applied after the profile is created, so
-                    // they override the values that the CreateM4a, CreateWav or CreateWma presets
-                    // set.
+                    // they override the values that the CreateM4a, CreateWav, CreateWma or CreateMp3
+                    // presets set.
                     encoder.Audio.ChannelCount = (uint)encNbChannels;
                     encoder.Audio.BitsPerSample = (uint)encBit;
 
