@@ -446,20 +446,15 @@ namespace MovieMaker
 
                 if (lastSampleType == MovieMaker.Sampler.SampleTypes.SingleClipStart)
                 {
-                    // The end of the clip the frames came from: the new clip is not in the
-                    // composition yet.
-                    TimeSpan position = App.movieMaker.Clips[currentIndex].EndTimeInComposition;
-                    // Picks the last clip, ordered by start time, that ends by the end of that
-                    // clip: the clip itself.
-                    transitionClip1 = App.movieMaker.Clips.OrderBy(x => x.StartTimeInComposition).LastOrDefault(x => x.EndTimeInComposition <= position);
+                    // The clip the frames came from; the new clip is not in the composition yet.
+                    transitionClip1 = App.movieMaker.Clips[currentIndex];
                     // The new clip is inserted at the start of that clip, so the transition plays
                     // ahead of it.
                     App.movieMaker.AddClip(App.currentClip, transitionClip1.StartTimeInComposition, MediaTypeEnum.Video, true, 100);
                 }
                 else if (lastSampleType == MovieMaker.Sampler.SampleTypes.SingleClipEnd)
                 {
-                    TimeSpan position = App.movieMaker.Clips[currentIndex].EndTimeInComposition;
-                    transitionClip1 = App.movieMaker.Clips.OrderBy(x => x.StartTimeInComposition).LastOrDefault(x => x.EndTimeInComposition <= position);
+                    transitionClip1 = App.movieMaker.Clips[currentIndex];
                     // The new clip is inserted at the end of that clip, so the transition follows
                     // it.
                     App.movieMaker.AddClip(App.currentClip, transitionClip1.EndTimeInComposition, MediaTypeEnum.Video, true, 100);
