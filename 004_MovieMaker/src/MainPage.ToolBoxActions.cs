@@ -393,10 +393,7 @@ namespace MovieMaker
                 // no caller to pass it to. A merge that fails gives the page back as a finished
                 // one does.
                 App.DisplayMessage(exception, "ListboxToolBox_Tapped");
-                await App.HideStatusBar();
-                commandBar.IsEnabled = true;
-                PanelMovieplayer.Opacity = 1;
-                PanelMovieplayer.IsHitTestVisible = true;
+                await HideProgressAndEnableAll(false);
             }
         }
 
