@@ -125,9 +125,9 @@ namespace MovieMaker.Pages
 
         /// <summary>
         /// Two-pass square export. The first pass renders the cropped video into the temporary file
-        /// with a low quality H264 profile. When it ends the effects are cleared and, on success, SaveMediaToDisk
-        /// writes the final file with the caller's profile. Returns false only when either file is
-        /// null. Otherwise it returns true at once, before rendering finishes.
+        /// with a low quality H264 profile. When it ends the effects are cleared and, on success,
+        /// SaveMediaToDisk writes the final file with the caller's profile. Returns false only when
+        /// either file is null. Otherwise it returns true at once, before rendering finishes.
         /// </summary>
         async Task<bool> SaveMediaToDiskSquared(StorageFile file, StorageFile tmpFile4TickRemoval, MediaEncodingProfile encodingProfile = null, int squareSize = 640, MediaTrimmingPreference trimmingPreference = MediaTrimmingPreference.Precise)
         {
