@@ -72,6 +72,8 @@ namespace MovieMaker
             try
             {
                 MediaEncodingProfile profile = m_composition.CreateDefaultEncodingProfile();
+                profile.Video.Width = (uint)width;
+                profile.Video.Height = (uint)height;
                 profile.Video.FrameRate.Denominator = 1;
                 profile.Video.FrameRate.Numerator = (uint)fps;
 

@@ -424,6 +424,12 @@ namespace MovieMaker
             try
             {
                 Windows.Phone.UI.Input.HardwareButtons.BackPressed -= HardwareButtons_BackPressed;
+                // The tracker only serves this page, so it stops when the page is left.
+                if (tmrMovieTracker != null)
+                {
+                    tmrMovieTracker.Stop();
+                    tmrMovieTracker.Tick -= tmrMovieTracker_Tick;
+                }
                 // The token is dropped on leaving the page, so a late Back press cannot try to
                 // cancel the render.
                 m_cancellationTokenSource = null;

@@ -275,9 +275,12 @@ namespace MovieMaker
             var jpegEffectRenderer = new JpegRenderer(jpegEffect);
             var jpegOutput = await jpegEffectRenderer.RenderAsync();
 
-            // The JPEG bytes are copied into a fresh in-memory stream, which the caller owns.
+            // The JPEG bytes are copied into a fresh in-memory stream, which the caller owns. The
+            // write wrapper buffers, so it is flushed before the stream is handed back.
             using (var _stream = jpegOutput.AsStream()) {
-                await _stream.CopyToAsync(jpegStream.AsStreamForWrite());
+                var _target = jpegStream.AsStreamForWrite();
+                await _stream.CopyToAsync(_target);
+                await _target.FlushAsync();
             }
 
             return (InMemoryRandomAccessStream)jpegStream;
@@ -402,6 +405,10 @@ namespace MovieMaker
         #region FILTER CODE
 
         private async void listBoxFilters_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            // Resetting the items clears the selection (index -1); there is no filter to apply.
+            if (ListBoxFilters.SelectedIndex < 0)
+                return;
+
             var path = EditingImg.Source as BitmapImage; ;
 
             if (path != null) {

@@ -137,6 +137,9 @@ namespace EasyHttpServer.Server
                 // first block: name length at offset 12, file name from offset 16, then file data
                 await input.ReadAsync(buffer, BufferSize, InputStreamOptions.Partial);
                 int nameLength = BitConverter.ToInt32(requestText, 12);
+                // A name that doesn't fit in the block received is no file: the connection is dropped.
+                if (nameLength < 0 || nameLength > (int)buffer.Length - 16)
+                    return;
                 String fileName = Encoding.UTF8.GetString(requestText, 16, nameLength);
 
                 tmpFile = await ApplicationData.Current.LocalFolder.CreateFileAsync(Path.GetFileName(fileName), CreationCollisionOption.ReplaceExisting);
